@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Brarator.Unity.Utilities {
+    public class BringToFrontOnAwake : MonoBehaviour {
+        void Awake() {
+            gameObject.transform.SetAsLastSibling();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PlayOnPointerClick : MonoBehaviour {
+
+    public void OnPointerDownDelegate()
+    {
+        Debug.Log("PointerDown");
+    }
+}

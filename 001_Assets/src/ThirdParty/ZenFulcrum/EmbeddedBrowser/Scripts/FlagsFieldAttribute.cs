@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ZenFulcrum.EmbeddedBrowser {
+public class FlagsFieldAttribute : PropertyAttribute {
+
+}
+
+}

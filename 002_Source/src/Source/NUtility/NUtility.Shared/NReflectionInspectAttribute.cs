@@ -1,0 +1,10 @@
+using System;
+
+namespace NUtility.Shared
+{
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property)]
+    public class NReflectionInspect : Attribute
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace NUtility.Shared
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class NReflectionCompare : Attribute
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+namespace ThePit.Logic.Battles
+{
+    public interface IAiController
+    {
+        FighterInstance Fighter { get; }
+
+        BattleMap Map { get; }
+
+        void Init(FighterInstance fighter);
+
+        FighterAction GetNextAction();
+    }
+}

@@ -1,0 +1,9 @@
+namespace ThePit.Logic.Dungeons
+{
+    public enum CheckpointType
+    {
+        NULL,
+        QuickTravel,
+        Respawn
+    }
+}

@@ -1,0 +1,10 @@
+namespace ThePit.Logic.Dungeons
+{
+    public enum DungeonNodePathStatus
+    {
+        Blocked,
+        Open,
+        EnemyGuard,
+        AllyGuard
+    }
+}

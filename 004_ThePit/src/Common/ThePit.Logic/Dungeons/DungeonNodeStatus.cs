@@ -1,0 +1,9 @@
+namespace ThePit.Logic.Dungeons
+{
+    public enum DungeonNodeStatus
+    {
+        Unexplored,
+        Encountered,
+        Explored
+    }
+}

@@ -1,0 +1,29 @@
+namespace ThePit.Logic.Dungeons
+{
+    public enum DungeonPortalType
+    {
+        NULL,
+        Default,
+        GuildHall,
+        Portal01,
+        Portal02,
+        Portal03,
+        Portal04,
+        Portal05,
+        Portal06,
+        Portal07,
+        Portal08,
+        Portal09,
+        Portal10,
+        Portal11,
+        Portal12,
+        Portal13,
+        Portal14,
+        Portal15,
+        Portal16,
+        Portal17,
+        Portal18,
+        Portal19,
+        Portal20
+    }
+}

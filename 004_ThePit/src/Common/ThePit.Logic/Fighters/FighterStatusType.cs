@@ -1,0 +1,9 @@
+namespace ThePit.Logic.Fighters
+{
+    public enum FighterStatusType
+    {
+        NULL,
+        InBattle,
+        Deployed
+    }
+}

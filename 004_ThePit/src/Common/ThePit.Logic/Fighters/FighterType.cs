@@ -1,0 +1,14 @@
+namespace ThePit.Logic.Fighters
+{
+    public enum FighterType
+    {
+        NULL,
+        Hero,
+        Mage,
+        Archer,
+        Rogue,
+        Warrior,
+        Paladin,
+        Healer
+    }
+}

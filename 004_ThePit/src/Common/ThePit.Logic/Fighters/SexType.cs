@@ -1,0 +1,9 @@
+namespace ThePit.Logic.Fighters
+{
+    public enum SexType
+    {
+        NULL,
+        Male,
+        Female
+    }
+}

@@ -1,0 +1,10 @@
+namespace ThePit.Logic.Client
+{
+    public enum GuildHallEdit
+    {
+        TogglePath,
+        SwapRoom,
+        DestroyRoom,
+        BuildRoom
+    }
+}

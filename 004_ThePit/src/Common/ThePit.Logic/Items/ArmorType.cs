@@ -1,0 +1,11 @@
+namespace ThePit.Logic.Items
+{
+    public enum ArmorType
+    {
+        NULL,
+        Cloth,
+        Leather,
+        Mail,
+        Plate
+    }
+}

@@ -1,0 +1,10 @@
+namespace ThePit.Logic.Items
+{
+    public enum ConsumableTarget
+    {
+        Self,
+        Fighter,
+        Item,
+        MyGuild
+    }
+}

@@ -1,0 +1,12 @@
+namespace ThePit.Logic.Items
+{
+    public enum ConsumableType
+    {
+        NULL,
+        XpPotion,
+        TreasureChest,
+        TreasureMap,
+        RepairKit,
+        GateKey,
+    }
+}

@@ -1,0 +1,13 @@
+namespace ThePit.Logic.Items
+{
+    public enum EquipmentSlot
+    {
+        NULL,
+
+        MainHandWeapon,
+        OffhandWeapon,
+
+        Armor,
+        Trinket
+    }
+}

@@ -1,0 +1,11 @@
+namespace ThePit.Logic.Items
+{
+    public enum ItemLocationType
+    {
+        NULL,
+        Mailbox,
+        Player,
+        Fighter,
+        Quest
+    }
+}

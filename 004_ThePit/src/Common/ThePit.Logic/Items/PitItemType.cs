@@ -1,0 +1,11 @@
+namespace ThePit.Logic.Items
+{
+    public enum PitItemType
+    {
+        NULL,
+        Weapon,
+        Armor,
+        Trinket,
+        Consumable
+    }
+}

@@ -1,0 +1,21 @@
+namespace ThePit.Logic.Items
+{
+    public enum DamageType
+    {
+        NULL,
+
+        Physical,
+
+        Fire,
+
+        Frost,
+
+        Lightning,
+
+        Poison,
+
+        Disease,
+
+        Holy
+    }
+}

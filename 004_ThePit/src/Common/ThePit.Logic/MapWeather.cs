@@ -1,0 +1,11 @@
+namespace ThePit.Logic.Battles
+{
+    public enum MapWeather
+    {
+        NULL,
+        Normal,
+        Wet,
+        Cold,
+        Battle
+    }
+}

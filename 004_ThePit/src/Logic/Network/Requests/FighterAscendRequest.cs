@@ -1,0 +1,39 @@
+using NUtility.Shared.Network;
+using ThePit.Logic.Fighters;
+
+namespace ThePit.Logic.Network.Requests {
+    public class FighterAscendRequest : ClientRequest {
+
+        public int FighterId;
+
+        public override byte TypeIdentityByte { get { return 78; } }
+
+        protected override int GetCacheBufferSize() {
+            return 4;
+        }
+
+        public override void Serialize(IBinaryBuffer data) {
+
+            data.Write(this.FighterId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data) {
+
+            this.FighterId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session) {
+            server.Execute(session, this);
+        }
+
+        public static FighterAscendRequest Get(PitFighter fighter) {
+            var cache = _cache;
+            cache.Cache = null;
+
+            cache.FighterId = fighter.Id;
+            
+            return cache;
+        }
+        private static readonly FighterAscendRequest _cache = new FighterAscendRequest();
+    }
+}

@@ -1,0 +1,46 @@
+using System.Net.Sockets;
+using NUtility.Shared.Network;
+using ThePit.Logic.Client;
+using ThePit.Logic.Fighters;
+
+namespace ThePit.Logic.Network.Requests
+{
+    public class FighterToggleAiRequest : ClientRequest
+    {
+        public int FighterId;
+
+        public override byte TypeIdentityByte
+        {
+            get { return 74; }
+        }
+
+        protected override int GetCacheBufferSize()
+        {
+            return 4;
+        }
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(FighterId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            FighterId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+
+        private static readonly FighterToggleAiRequest _cache = new FighterToggleAiRequest();
+
+        public static FighterToggleAiRequest Get(PitFighter fighter)
+        {
+            _cache.Cache = null;
+            _cache.FighterId = fighter.Id;
+            return _cache;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ThePit.Logic.Quests
+{
+    public enum PitQuestType : int
+    {
+        NULL,
+        Solo,
+        Guild,
+        Community
+    }
+}

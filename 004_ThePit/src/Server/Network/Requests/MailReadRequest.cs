@@ -1,0 +1,41 @@
+using NUtility.Shared.Network;
+using ThePit.Logic.Fighters;
+using ThePit.Logic.Items;
+using ThePit.Logic.Players;
+
+namespace ThePit.Logic.Network.Requests
+{
+    public class MailReadRequest : ClientRequest
+    {
+        public override byte TypeIdentityByte { get { return 18; } }
+        protected override int GetCacheBufferSize()
+        {
+            return 4; // int
+        }
+
+        public int MailId;
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(MailId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            this.MailId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+
+        public static MailReadRequest Get(MailItem mail)
+        {
+            return new MailReadRequest
+            {
+                MailId = mail.Id
+            };
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using NUtility.Shared.Network;
+using ThePit.Logic.Fighters;
+
+namespace ThePit.Logic.Network.Requests
+{
+    public class FighterToggleHelmRequest : ClientRequest
+    {
+        public int FighterId;
+
+        public override byte TypeIdentityByte => 68;
+
+        protected override int GetCacheBufferSize()
+        {
+            return 4;
+
+        }
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(FighterId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            FighterId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+
+        private static readonly FighterToggleHelmRequest _cache = new FighterToggleHelmRequest();
+
+        public static FighterToggleHelmRequest Get(PitFighter fighter)
+        {
+            _cache.Cache = null;
+
+            _cache.FighterId = fighter.Id;
+            return _cache;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using NUtility.Shared.Network;
+using ThePit.Logic.Guilds;
+
+namespace ThePit.Logic.Network.Requests
+{
+    public class GuildInviteAcceptRequest : ClientRequest
+    {
+        public int GuildId;
+
+        public override byte TypeIdentityByte => 120;
+
+        protected override int GetCacheBufferSize()
+        {
+            return 4;
+        }
+
+        public override void Serialize(IBinaryBuffer data)
+        {
+            data.Write(GuildId);
+        }
+
+        public override void Deserialize(IBinaryBuffer data)
+        {
+            GuildId = data.GetInt();
+        }
+
+        public override void Execute(IPitServer server, IServerSession session)
+        {
+            server.Execute(session, this);
+        }
+
+        private static readonly GuildInviteAcceptRequest _cache = new GuildInviteAcceptRequest();
+
+        public static GuildInviteAcceptRequest Get(PitGuild guild)
+        {
+            _cache.Cache = null;
+
+            _cache.GuildId = guild.Id;
+            return _cache;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using ThePit.Logic.Events;
+
+namespace ThePit.Logic.Quests;
+
+public class QuestChannels : GameEventChannelCollection<PitQuest>
+{
+    public QuestChannels(PitQuest quest) : base(quest)
+    {
+        Add(GameEventChannelType.Quest);
+    }
+}
