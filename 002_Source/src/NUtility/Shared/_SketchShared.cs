@@ -29,10 +29,7 @@ namespace NUtility.Shared {
     public static bool ContainsNonAlpha(string s, bool sp) => false; public static bool ContainsNonAlphaNumeric(string s, bool sp) => false;
     public static bool ContainsNonAlphaNonSpecial(string s, bool sp) => false; public static bool ContainsNonAlphaNumericNonSpecial(string s, bool sp) => false; }
   public static class ProfanityFilter { public static string Clean(string s) => s; public static bool Contains(string s) => false; }
-  public static class NCrypt { public static byte[] Serialize(string[] values) => null; public static string[] Deserialize(byte[] blob) => null; }
   public interface INCompressionProvider { byte[] Compress(byte[] d); byte[] Compress(byte[] d, int length); byte[] Decompress(byte[] d); byte[] Decompress(byte[] d, int length); }
   public interface INSerializeProvider { void Serialize(object o, out byte[] data, out int length); object Deserialize(byte[] data); }
   public class NBinarySerializer : INSerializeProvider { public void Serialize(object o, out byte[] data, out int length) { data = null; length = 0; } public object Deserialize(byte[] data) => null; }
-  public abstract class SbHashedObject {}
-  public abstract class SbMutable { public int LastChangedId { get; private set; } protected virtual void OnChanged() {} }
 }

@@ -52,3 +52,8 @@ namespace NUtility.Shared.Network {
     public static TcpConnector Connect(IBraratorLogger logger, Action<Socket, TcpConnector> onSuccess, Action<TcpConnector> onFailed, string host, int port, int timeoutMs) => null;
   }
 }
+namespace NUtility.Shared {
+  public static class NCrypt { public static byte[] Serialize(string[] values) => null; public static string[] Deserialize(byte[] blob) => null; }
+  public abstract class SbHashedObject {}
+  public abstract class SbMutable { public int LastChangedId { get; private set; } protected virtual void OnChanged() {} }
+}
