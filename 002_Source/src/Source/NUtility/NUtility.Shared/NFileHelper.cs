@@ -111,7 +111,7 @@ namespace NUtility.Shared
 
         #region Delete File / Folder
 
-        public static void TryDeleteFile(IBraratorLogger logger, string filePath, bool async)
+        public static void TryDeleteFile(IBraratorLogger logger, string filePath, bool async = false)
         {
             if (string.IsNullOrEmpty(filePath))
             {
@@ -478,7 +478,7 @@ namespace NUtility.Shared
 
         #region Write
 
-        public static void TrySaveFile(IBraratorLogger logger, string filePath, byte[] data, bool asnyc)
+        public static void TrySaveFile(IBraratorLogger logger, string filePath, byte[] data, bool asnyc = false)
         {
             if (string.IsNullOrEmpty(filePath))
             {
