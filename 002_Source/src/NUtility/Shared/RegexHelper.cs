@@ -3,14 +3,15 @@ using System.Text.RegularExpressions;
 namespace NUtility.Shared
 {
     /// <summary>
-    /// Character filters for user text. Letters and digits are ASCII; "special" is the punctuation that names, chat,
-    /// chat links ([ITEM#12]), e-mail addresses and URLs use. Markup characters (&lt; &gt; \) are never special.
+    /// Character filters for user text. Letters and digits are ASCII; "special" is the printable ASCII punctuation that
+    /// names, chat, chat links ([ITEM#12]), e-mail addresses and URLs use, less the backslash and backquote.
+    /// Rich text tags (&lt;b&gt;, &lt;color=red&gt;) are removed by StripMarkup.
     /// </summary>
     public static class RegexHelper
     {
         private const string ALPHA = "a-zA-Z";
         private const string NUMERIC = "0-9";
-        private const string SPECIAL = @"!""#$%&'()*+,\-./:;=?@\[\]^_{|}~";
+        private const string SPECIAL = @"!""#$%&'()*+,\-./:;<=>?@\[\]^_{|}~";
 
         private static readonly Regex _markup = new Regex("<[^<>]*>", RegexOptions.Compiled);
         private static readonly Regex _doubleSpaces = new Regex(" {2,}", RegexOptions.Compiled);
