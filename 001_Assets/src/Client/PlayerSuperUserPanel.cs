@@ -79,7 +79,7 @@ public class PlayerSuperUserPanel : DirePanelBase
 			sb.Append("/");
 			sb.Append(caps.Fighters);
 			sb.Append(" Fighters - ");
-			if (modStatus.RewardTier > PlayerRewardTier.None)
+			if (modStatus.RewardTier > DireRewardTier.NULL)
 			{
 				sb.Append(modStatus.RewardTier);
 			}

@@ -197,15 +197,15 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager>
 			{
 				switch (enchant)
 				{
-					case EnchantType.Voltic:
+					case EnchantType.Lightning:
 						return VolticWand;
-					case EnchantType.Flame:
+					case EnchantType.Fire:
 						return FlameWand;
 					case EnchantType.Frost:
 						return FrostWand;
-					case EnchantType.Venom:
+					case EnchantType.Poison:
 						return VenomWand;
-					case EnchantType.Ichor:
+					case EnchantType.Disease:
 						return IchorWand;
 					case EnchantType.Holy:
 						return HolyWand;
@@ -217,15 +217,15 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager>
 			{
 				switch (enchant)
 				{
-					case EnchantType.Voltic:
+					case EnchantType.Lightning:
 						return VolticStaff;
-					case EnchantType.Flame:
+					case EnchantType.Fire:
 						return FlameStaff;
 					case EnchantType.Frost:
 						return FrostStaff;
-					case EnchantType.Venom:
+					case EnchantType.Poison:
 						return VenomStaff;
-					case EnchantType.Ichor:
+					case EnchantType.Disease:
 						return IchorStaff;
 					case EnchantType.Holy:
 						return HolyStaff;
@@ -237,15 +237,15 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager>
 			{
 				switch (enchant)
 				{
-					case EnchantType.Voltic:
+					case EnchantType.Lightning:
 						return VolticFlask;
-					case EnchantType.Flame:
+					case EnchantType.Fire:
 						return FlameFlask;
 					case EnchantType.Frost:
 						return FrostFlask;
-					case EnchantType.Venom:
+					case EnchantType.Poison:
 						return VenomFlask;
-					case EnchantType.Ichor:
+					case EnchantType.Disease:
 						return IchorFlask;
 					case EnchantType.Holy:
 						return HolyFlask;
@@ -257,15 +257,15 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager>
 			{
 				switch (enchant)
 				{
-					case EnchantType.Voltic:
+					case EnchantType.Lightning:
 						return TalismanVoltic;
-					case EnchantType.Flame:
+					case EnchantType.Fire:
 						return TalismanFlame;
 					case EnchantType.Frost:
 						return TalismanFrost;
-					case EnchantType.Venom:
+					case EnchantType.Poison:
 						return TalismanVenom;
-					case EnchantType.Ichor:
+					case EnchantType.Disease:
 						return TalismanIchor;
 					case EnchantType.Holy:
 						return TalismanHoly;
@@ -277,15 +277,15 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager>
 			{
 				switch (enchant)
 				{
-					case EnchantType.Voltic:
+					case EnchantType.Lightning:
 						return FetishVoltic;
-					case EnchantType.Flame:
+					case EnchantType.Fire:
 						return FetishFlame;
 					case EnchantType.Frost:
 						return FetishFrost;
-					case EnchantType.Venom:
+					case EnchantType.Poison:
 						return FetishVenom;
-					case EnchantType.Ichor:
+					case EnchantType.Disease:
 						return FetishIchor;
 					case EnchantType.Holy:
 						return FetishHoly;
@@ -297,15 +297,15 @@ public class DireWeaponPrefabManager : SbManager<DireWeaponPrefabManager>
 			{
 				switch (enchant)
 				{
-					case EnchantType.Voltic:
+					case EnchantType.Lightning:
 						return BraratorVoltic;
-					case EnchantType.Flame:
+					case EnchantType.Fire:
 						return BraratorFlame;
 					case EnchantType.Frost:
 						return BraratorFrost;
-					case EnchantType.Venom:
+					case EnchantType.Poison:
 						return BraratorVenom;
-					case EnchantType.Ichor:
+					case EnchantType.Disease:
 						return BraratorIchor;
 					case EnchantType.Holy:
 						return BraratorHoly;

@@ -117,14 +117,14 @@ public class DungeonFloatingText : SbBehaviour
 				subtitle = squad.Guild == null ? string.Empty : "<" + squad.Guild.Name + ">";
 				break;
 			}
-			case FighterAiType.Raider:
+			case FighterAiType.Minion:
 			{
 				subtitle = squad.Faction.GetName();
 				break;
 			}
-			case FighterAiType.Monster:
-			case FighterAiType.Undead:
-			case FighterAiType.Automaton:
+			case FighterAiType.Officer:
+			case FighterAiType.Leader:
+			case FighterAiType.Deity:
 			{
 				subtitle = squad.AiType + " - " + squad.Faction.GetName();
 				break;

@@ -77,13 +77,13 @@ public static class DungeonMath
 	{
 		switch (dir)
 		{
-			case Direction.North:
+			case Direction.N:
 				return new Vector3(-nodeX * TILE_SIZE, yOffset, -nodeY * TILE_SIZE - TILE_SIZE_HALF);
-			case Direction.South:
+			case Direction.S:
 				return new Vector3(-nodeX * TILE_SIZE, yOffset, -nodeY * TILE_SIZE + TILE_SIZE_HALF);
-			case Direction.East:
+			case Direction.E:
 				return new Vector3(-nodeX * TILE_SIZE + -TILE_SIZE_HALF, yOffset, -nodeY * TILE_SIZE);
-			case Direction.West:
+			case Direction.W:
 				return new Vector3(-nodeX * TILE_SIZE + TILE_SIZE_HALF, yOffset, -nodeY * TILE_SIZE);
 			default:
 				throw new EnumValueException();
@@ -94,13 +94,13 @@ public static class DungeonMath
 	{
 		switch (dir)
 		{
-			case Direction.North:
+			case Direction.N:
 				return Y_OFFSET_PATH_IS_MOVING_N_ICON;
-			case Direction.South:
+			case Direction.S:
 				return Y_OFFSET_PATH_IS_MOVING_S_ICON;
-			case Direction.East:
+			case Direction.E:
 				return Y_OFFSET_PATH_IS_MOVING_E_ICON;
-			case Direction.West:
+			case Direction.W:
 				return Y_OFFSET_PATH_IS_MOVING_W_ICON;
 			default:
 				throw new EnumValueException();
@@ -111,21 +111,21 @@ public static class DungeonMath
 	{
 		switch (dir)
 		{
-			case Direction.NorthWest:
+			case Direction.NW:
 				return NodeEdgeNW;
-			case Direction.NorthEast:
+			case Direction.NE:
 				return NodeEdgeNE;
-			case Direction.SouthWest:
+			case Direction.SW:
 				return NodeEdgeSW;
-			case Direction.SouthEast:
+			case Direction.SE:
 				return NodeEdgeSE;
-			case Direction.North:
+			case Direction.N:
 				return NodeEdgeN;
-			case Direction.South:
+			case Direction.S:
 				return NodeEdgeS;
-			case Direction.East:
+			case Direction.E:
 				return NodeEdgeE;
-			case Direction.West:
+			case Direction.W:
 				return NodeEdgeW;
 			default:
 				throw new EnumValueException();

@@ -104,8 +104,8 @@ public class DireSceneManager : SbManager<DireSceneManager>
     public static void GetMapSceneByWeather(MapType map, MapWeather weather, out string sceneName, out string bundleSetName, out string bundleName)
     {
         if (Instance == null) throw new System.Exception("DireSceneManager.GetMapSceneByWeather: Instance is null");
-        if (Instance.OverrideMapType != MapType.Unknown) map = Instance.OverrideMapType;
-        if (Instance.OverrideMapWeather != MapWeather.Unknown) weather = Instance.OverrideMapWeather;
+        if (Instance.OverrideMapType != MapType.NULL) map = Instance.OverrideMapType;
+        if (Instance.OverrideMapWeather != MapWeather.NULL) weather = Instance.OverrideMapWeather;
 
         var scene = Instance.GetMapSceneByWeather(map);
 

@@ -654,17 +654,17 @@ public class UiManager : SbManager<UiManager>
 
         switch (value)
         {
-            case RarityType.Common:
+            case RarityType.R1:
                 return UiManager.Instance.ItemRarity1;
-            case RarityType.Uncommon:
+            case RarityType.R2:
                 return UiManager.Instance.ItemRarity2;
-            case RarityType.Scarce:
+            case RarityType.R3:
                 return UiManager.Instance.ItemRarity3;
-            case RarityType.Rare:
+            case RarityType.R4:
                 return UiManager.Instance.ItemRarity4;
-            case RarityType.Epic:
+            case RarityType.R5:
                 return UiManager.Instance.ItemRarity5;
-            case RarityType.Mythic:
+            case RarityType.R6:
                 return UiManager.Instance.ItemRarity6;
         }
 
@@ -708,9 +708,9 @@ public class UiManager : SbManager<UiManager>
                 return UiManager.Instance.ChatTypeDungeon;
             case ChatFilterType.Battle:
                 return UiManager.Instance.ChatTypeBattle;
-            case ChatFilterType.Squad:
+            case ChatFilterType.Team:
                 return UiManager.Instance.ChatTypeTeam;
-            case ChatFilterType.System:
+            case ChatFilterType.Server:
                 return UiManager.Instance.ChatTypeServer;
             case ChatFilterType.Guild:
                 return UiManager.Instance.ChatTypeGuild;
@@ -817,7 +817,7 @@ public class UiManager : SbManager<UiManager>
         if (value.AiType > FighterAiType.NULL)
             return UiManager.Instance.FighterEnemyTeam1;
 
-        if (value.Type == FighterType.MyHero)
+        if (value.Type == FighterType.Hero)
             return UiManager.Instance.FighterHero;
 
         return GetColor(value.Rarity);

@@ -83,7 +83,7 @@ public class DireChatManager : SbManager<DireChatManager>
 
     private void QueuePendingEvent(GameEventArgs e)
     {
-        if (e.Filter == ChatFilterType.None)
+        if (e.Filter == ChatFilterType.Debug)
             return; // Not actually worth printing
 
         _pendingEvents.Add(e);
@@ -130,7 +130,7 @@ public class DireChatManager : SbManager<DireChatManager>
 
     private void TryAddToReplyList(PitPlayer myPlayer, ShowChatEventArgs e)
     {
-        if (myPlayer == null || e == null || e.Channel != ChatFilterType.Whisper)
+        if (myPlayer == null || e == null || e.Channel != ChatFilterType.Private)
             return;
 
         PitPlayer playerFrom = e.Source;

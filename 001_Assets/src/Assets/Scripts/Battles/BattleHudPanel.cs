@@ -493,8 +493,8 @@ public class BattleHudPanel : DirePanelBase
 	{
 		if (RestDialog.activeSelf)
 		{
-			Rest5Text.text = fighter.GetRestHealingPercent(FighterAction.Rest) + "% Heal";
-			Rest10Text.text = fighter.GetRestHealingPercent(FighterAction.RestLong) + "% Heal";
+			Rest5Text.text = fighter.GetRestHealingPercent(FighterAction.Rest5) + "% Heal";
+			Rest10Text.text = fighter.GetRestHealingPercent(FighterAction.Rest10) + "% Heal";
 		}
 
 		var activeFighterLoc = fighter.MyLoc;
@@ -541,7 +541,7 @@ public class BattleHudPanel : DirePanelBase
 	public void OnBattleGridSelected(GameObject obj)
 	{
 		var action = GetMoveAction(obj);
-		if (action != FighterAction.None)
+		if (action != FighterAction.NULL)
 		{
 			DoAction(action);
 		}
@@ -561,7 +561,7 @@ public class BattleHudPanel : DirePanelBase
 	{
 		if (moveTarget == null)
 		{
-			return FighterAction.None;
+			return FighterAction.NULL;
 		}
 
 		for (var i = 0; i < _battleActionTargets.Length; i++)
@@ -572,7 +572,7 @@ public class BattleHudPanel : DirePanelBase
 			}
 		}
 
-		return FighterAction.None;
+		return FighterAction.NULL;
 	}
 
 	private GameObject GetBattleActionTarget(FighterAction action)
@@ -650,32 +650,32 @@ public class BattleHudPanel : DirePanelBase
 
 	public void OnClick_Rest5()
 	{
-		DoAction(FighterAction.Rest);
+		DoAction(FighterAction.Rest5);
 	}
 
 	public void OnClick_Rest10()
 	{
-		DoAction(FighterAction.RestLong);
+		DoAction(FighterAction.Rest10);
 	}
 
 	public void OnClick_Wait1()
 	{
-		DoAction(FighterAction.Wait);
+		DoAction(FighterAction.Wait1);
 	}
 
 	public void OnClick_Wait3()
 	{
-		DoAction(FighterAction.WaitLong);
+		DoAction(FighterAction.Wait3);
 	}
 	
 	public void OnClick_Guard5()
 	{
-		DoAction(FighterAction.Guard);
+		DoAction(FighterAction.Guard5);
 	}
 
 	public void OnClick_Guard10()
 	{
-		DoAction(FighterAction.GuardLong);
+		DoAction(FighterAction.Guard10);
 	}
 
 	public void OnClick_Left()
@@ -687,7 +687,7 @@ public class BattleHudPanel : DirePanelBase
 		}
 
 		var activeFighter = battle.ActiveFighter;
-		if (activeFighter == null || activeFighter.Facing == Direction.None)
+		if (activeFighter == null || activeFighter.Facing == Direction.NULL)
 		{
 			return;
 		}
@@ -704,7 +704,7 @@ public class BattleHudPanel : DirePanelBase
 		}
 
 		var activeFighter = battle.ActiveFighter;
-		if (activeFighter == null || activeFighter.Facing == Direction.None)
+		if (activeFighter == null || activeFighter.Facing == Direction.NULL)
 		{
 			return;
 		}
@@ -721,7 +721,7 @@ public class BattleHudPanel : DirePanelBase
 		}
 
 		var activeFighter = battle.ActiveFighter;
-		if (activeFighter == null || activeFighter.Facing == Direction.None)
+		if (activeFighter == null || activeFighter.Facing == Direction.NULL)
 		{
 			return;
 		}
@@ -738,7 +738,7 @@ public class BattleHudPanel : DirePanelBase
 		}
 
 		var activeFighter = battle.ActiveFighter;
-		if (activeFighter == null || activeFighter.Facing == Direction.None)
+		if (activeFighter == null || activeFighter.Facing == Direction.NULL)
 		{
 			return;
 		}
@@ -758,12 +758,12 @@ public class BattleHudPanel : DirePanelBase
 
 	public void OnClick_Weapon1()
 	{
-		DoAction(FighterAction.AttackMain);
+		DoAction(FighterAction.UseMainHand);
 	}
 
 	public void OnClick_Weapon2()
 	{
-		DoAction(FighterAction.AttackOff);
+		DoAction(FighterAction.UseOffhand);
 	}
 
 	private void DoAction(FighterAction action)
@@ -786,11 +786,11 @@ public class BattleHudPanel : DirePanelBase
 		              eventData.button == PointerEventData.InputButton.Middle;
 		if (buttonObj == Weapon1)
 		{
-			DoAction(isRight ? FighterAction.AttackMainDash : FighterAction.AttackMain);
+			DoAction(isRight ? FighterAction.UseMainHand_Alt : FighterAction.UseMainHand);
 		}
 		else if (buttonObj == Weapon2)
 		{
-			DoAction(isRight ? FighterAction.AttackOffDash : FighterAction.AttackOff);
+			DoAction(isRight ? FighterAction.UseOffhand_Alt : FighterAction.UseOffhand);
 		}
 	}
 
@@ -798,11 +798,11 @@ public class BattleHudPanel : DirePanelBase
 	{
 		if (buttonObj == Weapon1)
 		{
-			DoAction(FighterAction.AttackMainDash);
+			DoAction(FighterAction.UseMainHand_Alt);
 		}
 		else if (buttonObj == Weapon2)
 		{
-			DoAction(FighterAction.AttackOffDash);
+			DoAction(FighterAction.UseOffhand_Alt);
 		}
 	}
 
@@ -917,7 +917,7 @@ public class BattleHudPanel : DirePanelBase
 			return null;
 		}
 
-		if (!attacker.IsCombatActive || attacker.MyLoc == null || attacker.Facing == Direction.None)
+		if (!attacker.IsCombatActive || attacker.MyLoc == null || attacker.Facing == Direction.NULL)
 		{
 			return null;
 		}

@@ -134,7 +134,7 @@ public class FighterController : SbBehaviour
     {
         get
         {
-            return _myFighter.MyInstance == null ? Direction.Up : _myFighter.MyInstance.Facing;
+            return _myFighter.MyInstance == null ? Direction.NULL : _myFighter.MyInstance.Facing;
         }
     }
 
@@ -478,7 +478,7 @@ public class FighterController : SbBehaviour
 
             var quadDirection = theirNode.GetQuadDirection(myNode);
             var theirFacing = fighterController.MyFacing;
-            if (quadDirection == Direction.Up || theirFacing == Direction.Up)
+            if (quadDirection == Direction.NULL || theirFacing == Direction.NULL)
             {
                 fighterController._animator.DoDodgeBack();
                 continue;
@@ -640,7 +640,7 @@ public class FighterController : SbBehaviour
         _lastFighterChangeId = _myFighter.LastChangedId;
 
         _character.SetRace(_myFighter.Race, _myFighter.ShowVanity);
-        _character.SetArmor(_myFighter.Armor == null ? RarityType.Normal : _myFighter.Armor.Rarity);
+        _character.SetArmor(_myFighter.Armor == null ? RarityType.R1 : _myFighter.Armor.Rarity);
         _character.SetHair(_myFighter.ShowHelm, _myFighter.HairType, _myFighter.HairColor);
         _character.SetSkin(_myFighter.SkinColor);
 
@@ -1220,7 +1220,7 @@ public class FighterController : SbBehaviour
 
     private void SetLerpRotateEnd(Direction dir)
     {
-        if (dir == Direction.Up)
+        if (dir == Direction.NULL)
         {
             _rotateEnd = Quaternion.identity;
         }
@@ -1336,12 +1336,12 @@ public class FighterController : SbBehaviour
 
     private static Vector3 GetLocalScale(IPitFighter fighter)
     {
-        if (fighter.AiType == FighterAiType.DeityJudge)
+        if (fighter.AiType == FighterAiType.Deity)
         {
             return _deitySize;
         }
 
-        if (fighter.Type == FighterType.HeroTrappedSoul)
+        if (fighter.Type == FighterType.Hero)
         {
             return fighter.ShowVanity ? _heroVanitySize : _heroSize;
         }

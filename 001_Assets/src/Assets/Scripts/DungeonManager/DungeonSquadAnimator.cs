@@ -28,7 +28,7 @@ public class DungeonSquadAnimator : SbBehaviour
     private void Awake()
     {
         this._animator = base.GetComponent<Animator>();
-        this.Set(SquadAction.FreeRoam);
+        this.Set(SquadAction.IdleNotGuarding);
     }
     private void OnDisable()
     {
@@ -59,51 +59,50 @@ public class DungeonSquadAnimator : SbBehaviour
     {
         switch (action)
         {
-            case SquadAction.FreeRoam:
-            case SquadAction.EnterEncounter:
-            case SquadAction.CountdownJump:
+            case SquadAction.IdleNotGuarding:
+            case SquadAction.NULL:
                 return DungeonSquadAnimator.INT_IDLE;
 
 
-            case SquadAction.MovingUp:
-            case SquadAction.MovingDown:
-            case SquadAction.MovingLeft:
-            case SquadAction.MovingRight:
+            case SquadAction.MovingNorth:
+            case SquadAction.MovingSouth:
+            case SquadAction.MovingWest:
+            case SquadAction.MovingEast:
 
-            case SquadAction.MovingFast_Up:
-            case SquadAction.MovingFast_Down:
-            case SquadAction.MovingFast_Left:
-            case SquadAction.MovingFast_Right:
+            case SquadAction.MovingRelicNorth:
+            case SquadAction.MovingRelicSouth:
+            case SquadAction.MovingRelicWest:
+            case SquadAction.MovingRelicEast:
                 return DungeonSquadAnimator.INT_WALK;
 
 
-            case SquadAction.Fight:
-            case SquadAction.FightStart:
-            case SquadAction.FightVictory:
+            case SquadAction.FightingNotGuarding:
+            case SquadAction.Attacking:
+            case SquadAction.FightingAndGuarding:
                 return DungeonSquadAnimator.INT_FIGHT;
 
-            case SquadAction.Guard:
-            case SquadAction.GuardStart:
+            case SquadAction.IdleAndGuarding:
+            case SquadAction.StartingGuard:
                 return DungeonSquadAnimator.INT_GUARD;
 
-            case SquadAction.Harvest:
+            case SquadAction.Gathering:
                 return DungeonSquadAnimator.INT_HARVEST;
 
-            case SquadAction.Rest:
+            case SquadAction.Resting:
                 return DungeonSquadAnimator.INT_REST;
 
-            case SquadAction.SearchStart:
+            case SquadAction.Searching:
                 return DungeonSquadAnimator.INT_SEARCH;
 
-            case SquadAction.Terror:
+            case SquadAction.Terrified:
                 return DungeonSquadAnimator.INT_TERROR;
 
             case SquadAction.Confused:
-            case SquadAction.Stuck:
+            case SquadAction.Puzzled:
                 return DungeonSquadAnimator.INT_CONFUSED;
 
-            case SquadAction.Exit:
-            case SquadAction.Teleport:
+            case SquadAction.ExitWorldMap:
+            case SquadAction.LoggingOut:
                 return DungeonSquadAnimator.INT_EXIT;
 
             default:

@@ -59,7 +59,7 @@ public class DungeonSquadController : SbBehaviour {
     private void Clear() {
         this.StopMoving();
         this._lastNode = null;
-        this.LastMoveDirection = Direction.None;
+        this.LastMoveDirection = Direction.NULL;
         this.TryClearPositionTracker();
     }
     public void DestroyAll() {
@@ -212,7 +212,7 @@ public class DungeonSquadController : SbBehaviour {
         }
     }
     private void SetVehicle() {
-        this.SetVehicle(this._currentTravelType == MapTravelType.Boat, this._currentTravelType == MapTravelType.Horse);
+        this.SetVehicle(this._currentTravelType == MapTravelType.Water, this._currentTravelType == MapTravelType.Road);
     }
     private void SetVehicle(bool boat, bool horse) {
         DireDungeonPrefabManager dungeonPrefabManager = DireDungeonPrefabManager.Instance;
@@ -260,21 +260,21 @@ public class DungeonSquadController : SbBehaviour {
     private void StartMoving(DungeonNode lastNode, DungeonNode currentNode)
     {
         Direction neighborDirection;
-        if (lastNode == null && this.LastMoveDirection != Direction.None && currentNode != null) {
+        if (lastNode == null && this.LastMoveDirection != Direction.NULL && currentNode != null) {
             Direction inverseLastMoveDirection = this.LastMoveDirection.Inverse();
             lastNode = currentNode.GetGridNeighbor(inverseLastMoveDirection);
-            this.LastMoveDirection = Direction.None;
+            this.LastMoveDirection = Direction.NULL;
         }
         if (lastNode != null) {
-            if (currentNode == null  &&  this.LastMoveDirection != Direction.None) {
+            if (currentNode == null  &&  this.LastMoveDirection != Direction.NULL) {
                 currentNode = lastNode.GetGridNeighbor(this.LastMoveDirection);
-                this.LastMoveDirection = Direction.None;
+                this.LastMoveDirection = Direction.NULL;
             }
 
             this._currentNodeCenter = DungeonMath.GetNodePosition(lastNode, 0.08f);
             if (currentNode != null) {
                 neighborDirection = lastNode.GetNeighborDirection(currentNode);
-                if (neighborDirection != Direction.None) {
+                if (neighborDirection != Direction.NULL) {
                     this._useMoveHalfway = true;
                     this._moveHalfway = this._currentNodeCenter + DungeonMath.GetNodeEdge(neighborDirection);
                 }
@@ -358,7 +358,7 @@ public class DungeonSquadController : SbBehaviour {
         }
         else {
             base.transform.LookAt(this._currentNodeCenter + DungeonSquadController.IDLE_LOOK_AT_OFFSET);
-            this._squad.Client.LastMoveDirection = Direction.None;
+            this._squad.Client.LastMoveDirection = Direction.NULL;
         }
 
         this.Animator.Set(currentAction);
@@ -431,10 +431,10 @@ public class DungeonSquadController : SbBehaviour {
             case FighterAiType.Leader:
                 return LEADER_SCALE;
 
-            case FighterAiType.ELITE:
+            case FighterAiType.Deity:
                 return DEITY_SCALE;
 
-            case FighterAiType.NONE:
+            case FighterAiType.NULL:
                 return Vector3.one;
         }
         return Vector3.one;

@@ -95,11 +95,11 @@ public class FighterInspectPanel : DirePanelBase
 		FighterName.text = _fighter.LongName;
 		
 		string raceAndType = _fighter.Race.GetName() + " " + _fighter.Type.GetName(_fighter.Race);
-		if (_fighter.AiType != AiFighterType.None)
+		if (_fighter.AiType != FighterAiType.NULL)
 		{
 			ClassText.text = "Level " + _fighter.Level + " " + raceAndType + " " + _fighter.AiType;
 		}
-		else if (_fighter.Type == FighterType.Student)
+		else if (_fighter.Type == FighterType.Hero)
 		{
 			ClassText.text = "Level " + _fighter.Level + " " + raceAndType;
 		}
@@ -132,8 +132,8 @@ public class FighterInspectPanel : DirePanelBase
 		
 		StatsContainer.Set(_fighter);
 		
-		Weapon1.Set(_fighter.MainHand, false, o => OnClickEquipmentSlot(EquipmentSlot.Mainhand), true);
-		Weapon2.Set(_fighter.Offhand, false, o => OnClickEquipmentSlot(EquipmentSlot.Offhand), true);
+		Weapon1.Set(_fighter.MainHand, false, o => OnClickEquipmentSlot(EquipmentSlot.MainHandWeapon), true);
+		Weapon2.Set(_fighter.Offhand, false, o => OnClickEquipmentSlot(EquipmentSlot.OffhandWeapon), true);
 		Armor.Set(_fighter.Armor, false, o => OnClickEquipmentSlot(EquipmentSlot.Armor), true);
 		Trinket.Set(_fighter.Trinket, false, o => OnClickEquipmentSlot(EquipmentSlot.Trinket), true);
 
@@ -208,7 +208,7 @@ public class FighterInspectPanel : DirePanelBase
 
 		// Are we in battle?
 		FighterStatusType status = _fighter.Status;
-		bool inBattle = status != FighterStatusType.Resting;
+		bool inBattle = status != FighterStatusType.NULL;
 
 		if (squad != null && status == FighterStatusType.InBattle)
 		{
@@ -366,12 +366,12 @@ public class FighterInspectPanel : DirePanelBase
 
 	public void OnClick_SwapMainHand()
 	{
-		TryShowEquipItemSwap(EquipmentSlot.Mainhand);
+		TryShowEquipItemSwap(EquipmentSlot.MainHandWeapon);
 	}
 
 	public void OnClick_SwapOffhand()
 	{
-		TryShowEquipItemSwap(EquipmentSlot.Offhand);
+		TryShowEquipItemSwap(EquipmentSlot.OffhandWeapon);
 	}
 
 	public void OnClick_SwapArmor()
@@ -404,7 +404,7 @@ public class FighterInspectPanel : DirePanelBase
 		if (_fighter.Player == null || (_fighter.Player != me && !me.SuperUser))
 		{
 			PitItemQuery query = new PitItemQuery(() => _fighter.Equipment.GetAll().Cast<PitItem>());
-			panel.SetItems(_fighter.Name + " Equipment", query, false, PitItemType.Unset, FighterType.Undecided, null);
+			panel.SetItems(_fighter.Name + " Equipment", query, false, PitItemType.NULL, FighterType.NULL, null);
 			return;
 		}
 

@@ -31,7 +31,7 @@ public class FighterListPanel : DirePanelBase
 	
 	private PitFighterQuery _query;
 	private readonly List<FighterButton> _listElements = new List<FighterButton>();
-	private SearchSortOrder _sort = SearchSortOrder.FighterTypeAscending;
+	private SearchSortOrder _sort = SearchSortOrder.Type;
 	private int _page;
 
 	private Action<PitFighter, FighterListPanel> _onSelectCallback;

@@ -60,7 +60,7 @@ public class FighterStatsContainer : SbBehaviour
         _statTotalTexts[(int)StatType.Evasion] = this.EvasionTotal;
         _statTotalTexts[(int)StatType.Deflect] = this.DeflectTotal;
         _statTotalTexts[(int)StatType.Luck] = this.LuckTotal;
-        _statTotalTexts[(int)StatType.Health] = this.HealthTotal;
+        _statTotalTexts[(int)StatType.MaxHealth] = this.HealthTotal;
 
         _statLabelTexts[(int)StatType.Attack] = this.AttackLabel;
         _statLabelTexts[(int)StatType.Aim] = this.AimLabel;
@@ -69,7 +69,7 @@ public class FighterStatsContainer : SbBehaviour
         _statLabelTexts[(int)StatType.Evasion] = this.EvasionLabel;
         _statLabelTexts[(int)StatType.Deflect] = this.DeflectLabel;
         _statLabelTexts[(int)StatType.Luck] = this.LuckLabel;
-        _statLabelTexts[(int)StatType.Health] = this.HealthLabel;
+        _statLabelTexts[(int)StatType.MaxHealth] = this.HealthLabel;
 
         if (this.MoveSpeedTotal != null)
         { this.MoveSpeedTotal.text = " "; }
@@ -198,7 +198,7 @@ public class FighterStatsContainer : SbBehaviour
         var labelText = _statLabelTexts[(int)stat];
         if (!NFloat.IsNearZero(value))
         {
-            valueText.text = value.ToString(stat == StatType.Health ? "0" : "0.0");
+            valueText.text = value.ToString(stat == StatType.MaxHealth ? "0" : "0.0");
             valueText.color = value < 0f ? this.UiStatLabelNegative : this.UiStatLabelPositive;
             labelText.color = this.UiStatLabelOn;
         }

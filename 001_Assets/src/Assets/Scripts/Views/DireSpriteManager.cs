@@ -125,19 +125,19 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
 
 		switch (action)
 		{
-			case SquadAction.Guard:
-			case SquadAction.GuardIdle:
-			case SquadAction.Attack:
+			case SquadAction.IdleAndGuarding:
+			case SquadAction.StartingGuard:
+			case SquadAction.Attacking:
 				return SbManager<DireSpriteManager>.Instance.SquadGuarding;
 
-			case SquadAction.Search:
+			case SquadAction.Searching:
 				return SbManager<DireSpriteManager>.Instance.SquadSearching;
 
-			case SquadAction.Exit:
-			case SquadAction.ExitIdle:
+			case SquadAction.ExitWorldMap:
+			case SquadAction.LoggingOut:
 				return SbManager<DireSpriteManager>.Instance.SquadExiting;
 
-			case SquadAction.Rest:
+			case SquadAction.Resting:
 				return SbManager<DireSpriteManager>.Instance.SquadResting;
 
 			case SquadAction.Confused:
@@ -149,20 +149,20 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
 			case SquadAction.Puzzled:
 				return SbManager<DireSpriteManager>.Instance.SquadPuzzled;
 
-			case SquadAction.GoNorth:
-			case SquadAction.MoveNorth:
+			case SquadAction.MovingNorth:
+			case SquadAction.MovingRelicNorth:
 				return SbManager<DireSpriteManager>.Instance.SquadMovingNorth;
 
-			case SquadAction.GoSouth:
-			case SquadAction.MoveSouth:
+			case SquadAction.MovingSouth:
+			case SquadAction.MovingRelicSouth:
 				return SbManager<DireSpriteManager>.Instance.SquadMovingSouth;
 
-			case SquadAction.GoEast:
-			case SquadAction.MoveEast:
+			case SquadAction.MovingEast:
+			case SquadAction.MovingRelicEast:
 				return SbManager<DireSpriteManager>.Instance.SquadMovingEast;
 
-			case SquadAction.GoWest:
-			case SquadAction.MoveWest:
+			case SquadAction.MovingWest:
+			case SquadAction.MovingRelicWest:
 				return SbManager<DireSpriteManager>.Instance.SquadMovingWest;
 
 			default:
@@ -196,10 +196,10 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
 			case ChatFilterType.Team:
 				return SbManager<DireSpriteManager>.Instance.ChatTeam;
 
-			case ChatFilterType.GameHistory:
-			case ChatFilterType.Mystique:
-			case ChatFilterType.NewsAwaits:
-			case ChatFilterType.SystemAlert:
+			case ChatFilterType.MinorEvent:
+			case ChatFilterType.MajorEvent:
+			case ChatFilterType.BattleEvent:
+			case ChatFilterType.DungeonEvent:
 				return SbManager<DireSpriteManager>.Instance.ChatEvent;
 
 			default:
@@ -215,7 +215,7 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
 		}
 		switch (rank)
 		{
-			case GuildRankType.None: return SbManager<DireSpriteManager>.Instance.GuildRankNone;
+			case GuildRankType.NULL: return SbManager<DireSpriteManager>.Instance.GuildRankNone;
 			case GuildRankType.Recruit: return SbManager<DireSpriteManager>.Instance.GuildRankRecruit;
 			case GuildRankType.Member: return SbManager<DireSpriteManager>.Instance.GuildRankMember;
 			case GuildRankType.Officer: return SbManager<DireSpriteManager>.Instance.GuildRankOfficer;
@@ -272,11 +272,11 @@ public class DireSpriteManager : SbManager<DireSpriteManager>
 		}
 		switch (item.Category)
 		{
-			case ItemCategory.Experience:	return SbManager<DireSpriteManager>.Instance.XpPotion;
-			case ItemCategory.Gold:			return SbManager<DireSpriteManager>.Instance.TreasureChest;
-			case ItemCategory.Gems:			return SbManager<DireSpriteManager>.Instance.TreasureMap;
-			case ItemCategory.Repair:		return SbManager<DireSpriteManager>.Instance.RepairKit;
-			case ItemCategory.Gate:			return SbManager<DireSpriteManager>.Instance.GateKey;
+			case ItemCategory.XpPotion:	return SbManager<DireSpriteManager>.Instance.XpPotion;
+			case ItemCategory.TreasureChest:			return SbManager<DireSpriteManager>.Instance.TreasureChest;
+			case ItemCategory.TreasureMap:			return SbManager<DireSpriteManager>.Instance.TreasureMap;
+			case ItemCategory.RepairKit:		return SbManager<DireSpriteManager>.Instance.RepairKit;
+			case ItemCategory.GateKey:			return SbManager<DireSpriteManager>.Instance.GateKey;
 
 			default: throw new EnumValueException();
 		}

@@ -343,25 +343,25 @@ public class DungeonHudPanel : DirePanelBase
 	{
 		var squad = DireDungeonManager.SelectedSquad;
 
-		DireDungeonManager.DoSquadMove(squad, Direction.North);
+		DireDungeonManager.DoSquadMove(squad, Direction.N);
 	}
 	public void OnClick_South()
 	{
 		var squad = DireDungeonManager.SelectedSquad;
 
-		DireDungeonManager.DoSquadMove(squad, Direction.South);
+		DireDungeonManager.DoSquadMove(squad, Direction.S);
 	}
 	public void OnClick_East()
 	{
 		var squad = DireDungeonManager.SelectedSquad;
 
-		DireDungeonManager.DoSquadMove(squad, Direction.East);
+		DireDungeonManager.DoSquadMove(squad, Direction.E);
 	}
 	public void OnClick_West()
 	{
 		var squad = DireDungeonManager.SelectedSquad;
 
-		DireDungeonManager.DoSquadMove(squad, Direction.West);
+		DireDungeonManager.DoSquadMove(squad, Direction.W);
 	}
 
 	private static void OnMySquadSelected(PitSquad squad)

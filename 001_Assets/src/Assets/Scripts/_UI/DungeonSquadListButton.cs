@@ -1,6 +1,7 @@
 using System;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
+using ThePit.Logic.Players;
 using Brarator.Unity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -116,7 +117,7 @@ public class DungeonSquadListButton : SbBehaviour
 		{
 			var player = squad.Player;
 
-			if (squad.Faction == DireFaction.None)
+			if (squad.Faction == DireFaction.NULL)
 			{
 				TextFaction.text = player.Guild == null
 					? string.Empty
@@ -139,7 +140,7 @@ public class DungeonSquadListButton : SbBehaviour
 		}
 
 		// If no action
-		if(squadAction == SquadAction.None)
+		if(squadAction == SquadAction.NULL)
 		{
 			TextStatus.text = string.Empty;
 			ActionIconContainer.Disable();

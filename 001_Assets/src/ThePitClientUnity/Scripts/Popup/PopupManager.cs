@@ -114,7 +114,7 @@ public class ClientAcceptDeclineEventArgs : GameEventArgs
         _onAccept = onAccept;
         _onDecline = onDecline;
     }
-    public override ChatFilterType Filter => ChatFilterType.None;
+    public override ChatFilterType Filter => ChatFilterType.Debug;
 
     public override void GetLogMessage(IPitClient client, IGameEventStringBuilder sb)
     {

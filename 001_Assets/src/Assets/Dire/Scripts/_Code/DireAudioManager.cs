@@ -58,14 +58,14 @@ public class DireAudioManager : SbManager<DireAudioManager>
     {
         switch (type)
         {
-            case ChatFilterType.None:
-            case ChatFilterType.Global:
-            case ChatFilterType.Tell:
+            case ChatFilterType.Debug:
+            case ChatFilterType.World:
+            case ChatFilterType.Private:
             case ChatFilterType.Guild:
             case ChatFilterType.Battle:
-            case ChatFilterType.Zone:
-            case ChatFilterType.Request:
-            case ChatFilterType.Help:
+            case ChatFilterType.Dungeon:
+            case ChatFilterType.Market:
+            case ChatFilterType.Team:
                 {
                     var volume = SbConfigManager.GetChatVolume();
                     if (volume > 0f)

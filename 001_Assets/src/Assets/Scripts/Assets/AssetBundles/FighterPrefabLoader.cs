@@ -53,7 +53,7 @@ public class FighterPrefabLoader : AssetBundleAssetLoaderBase
 
     public bool TryLoadFighter(PitFighter fighter, out PitCharacter prefab)
     {
-        ArmorType armor = fighter.Armor == null ? ArmorType.None : fighter.Armor.Type;
+        ArmorType armor = fighter.Armor == null ? ArmorType.NULL : fighter.Armor.Type;
         return TryLoadFighter(fighter.Race, fighter.Sex, armor, out prefab);
     }
 

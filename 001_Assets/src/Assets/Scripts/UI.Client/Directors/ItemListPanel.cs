@@ -42,7 +42,7 @@ public class ItemListPanel : DirePanelBase
   private PitItemType _createBasicItemTypeFilter;
   private FighterType _createBasicItemFighterFilter;
 
-  private SearchSortOrder _sort = SearchSortOrder.ItemHighestLevel;
+  private SearchSortOrder _sort = SearchSortOrder.LevelHigh;
   private readonly List<ItemButton> _buttonPool = new List<ItemButton>();
 
   public bool HideStats { get; set; }
@@ -226,15 +226,15 @@ public class ItemListPanel : DirePanelBase
     {
       var options = new List<ISelectTextOption>
       {
-        CreateBasicItemCategoryOption(ItemCategory.FighterWeapon),
-        CreateBasicItemCategoryOption(ItemCategory.MageWeapon),
-        CreateBasicItemCategoryOption(ItemCategory.RogueWeapon),
-        CreateBasicItemCategoryOption(ItemCategory.PartyWeapon),
-        CreateBasicItemCategoryOption(ItemCategory.MiscWeapon),
-        CreateBasicItemCategoryOption(ItemCategory.LightArmor),
-        CreateBasicItemCategoryOption(ItemCategory.MediumArmor),
-        CreateBasicItemCategoryOption(ItemCategory.HeavyArmor),
-        CreateBasicItemCategoryOption(ItemCategory.PartyArmor)
+        CreateBasicItemCategoryOption(ItemCategory.MeleeWeapon),
+        CreateBasicItemCategoryOption(ItemCategory.MagicWeapon),
+        CreateBasicItemCategoryOption(ItemCategory.RangedWeapon),
+        CreateBasicItemCategoryOption(ItemCategory.HealingWeapon),
+        CreateBasicItemCategoryOption(ItemCategory.Shield),
+        CreateBasicItemCategoryOption(ItemCategory.ClothArmor),
+        CreateBasicItemCategoryOption(ItemCategory.LeatherArmor),
+        CreateBasicItemCategoryOption(ItemCategory.MailArmor),
+        CreateBasicItemCategoryOption(ItemCategory.PlateArmor)
       };
       var panel = PanelManager.ShowPanel<SelectTextListPanel>();
       panel.Set("Create Basic Item", options, OnSelectCreateBasicItem);
@@ -245,15 +245,15 @@ public class ItemListPanel : DirePanelBase
     }
     else if (_createBasicItemTypeFilter == PitItemType.Weapon)
     {
-      if (_createBasicItemFighterFilter == FighterType.Party)
+      if (_createBasicItemFighterFilter == FighterType.Hero)
       {
         var options = new List<ISelectTextOption>
         {
-          CreateBasicItemCategoryOption(ItemCategory.FighterWeapon),
-          CreateBasicItemCategoryOption(ItemCategory.MageWeapon),
-          CreateBasicItemCategoryOption(ItemCategory.RogueWeapon),
-          CreateBasicItemCategoryOption(ItemCategory.PartyWeapon),
-          CreateBasicItemCategoryOption(ItemCategory.MiscWeapon)
+          CreateBasicItemCategoryOption(ItemCategory.MeleeWeapon),
+          CreateBasicItemCategoryOption(ItemCategory.MagicWeapon),
+          CreateBasicItemCategoryOption(ItemCategory.RangedWeapon),
+          CreateBasicItemCategoryOption(ItemCategory.HealingWeapon),
+          CreateBasicItemCategoryOption(ItemCategory.Shield)
         };
         var panel = PanelManager.ShowPanel<SelectTextListPanel>();
         panel.Set("Create Basic Weapon", options, OnSelectCreateBasicItem);
@@ -265,14 +265,14 @@ public class ItemListPanel : DirePanelBase
     }
     else if (_createBasicItemTypeFilter == PitItemType.Armor)
     {
-      if (_createBasicItemFighterFilter == FighterType.Party)
+      if (_createBasicItemFighterFilter == FighterType.Hero)
       {
         var options = new List<ISelectTextOption>
         {
-          CreateBasicItemCategoryOption(ItemCategory.LightArmor),
-          CreateBasicItemCategoryOption(ItemCategory.MediumArmor),
-          CreateBasicItemCategoryOption(ItemCategory.HeavyArmor),
-          CreateBasicItemCategoryOption(ItemCategory.PartyArmor)
+          CreateBasicItemCategoryOption(ItemCategory.ClothArmor),
+          CreateBasicItemCategoryOption(ItemCategory.LeatherArmor),
+          CreateBasicItemCategoryOption(ItemCategory.MailArmor),
+          CreateBasicItemCategoryOption(ItemCategory.PlateArmor)
         };
 
         var panel = PanelManager.ShowPanel<SelectTextListPanel>();

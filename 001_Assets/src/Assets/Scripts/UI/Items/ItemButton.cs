@@ -147,7 +147,7 @@ public class ItemButton : SbBehaviour
             SetSummaryLabel(SummaryStat5, _item, StatType.Evasion);
             SetSummaryLabel(SummaryStat6, _item, StatType.Deflect);
             SetSummaryLabel(SummaryStat7, _item, StatType.Luck);
-            SetSummaryLabel(SummaryStat8, _item, StatType.Health);
+            SetSummaryLabel(SummaryStat8, _item, StatType.MaxHealth);
 
             var any = GetSummaryTexts().Any(o => o.gameObject.activeSelf);
             SummaryContainer.SetEnabled(any);
@@ -279,7 +279,7 @@ public class ItemButton : SbBehaviour
 
     private static void SetSummaryLabel(TextMeshProUGUI label, StatType stat, float value)
     {
-        if (stat == StatType.None || NFloat.IsNearZero(value))
+        if (stat == StatType.NULL || NFloat.IsNearZero(value))
         {
             label.gameObject.Disable();
         }
@@ -287,7 +287,7 @@ public class ItemButton : SbBehaviour
         {
             label.gameObject.Enable(false);
             label.color = UiStatLabelNegative;
-            if (stat == StatType.Health)
+            if (stat == StatType.MaxHealth)
             {
                 label.text = value.ToString("0") + " Health";
             }
@@ -300,7 +300,7 @@ public class ItemButton : SbBehaviour
         {
             label.gameObject.Enable(false);
             label.color = UiStatLabelPositive;
-            if (stat == StatType.Health)
+            if (stat == StatType.MaxHealth)
             {
                 label.text = "+" + value.ToString("0") + " Health";
             }

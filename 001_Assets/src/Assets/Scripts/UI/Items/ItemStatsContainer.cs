@@ -78,7 +78,7 @@ public class ItemStatsContainer : SbBehaviour
         SetStat(item, StatType.Defense, DefenseLabel, DefenseBase);
         SetStat(item, StatType.Deflect, DeflectLabel, DeflectBase);
         SetStat(item, StatType.Luck, LuckLabel, LuckBase);
-        SetStat(item, StatType.Health, HealthLabel, HealthBase);
+        SetStat(item, StatType.MaxHealth, HealthLabel, HealthBase);
         SetStat(item, StatType.Evasion, EvasionLabel, EvasionBase);
 
         BrokenIcon.SetEnabled(item.Condition <= 0);
@@ -137,7 +137,7 @@ public class ItemStatsContainer : SbBehaviour
         else
         {
             label.color = value < 0.0f || item.Condition > 0 ? UiStatLabelOn : UiStatLabelOff;
-            baseText.text = value.ToString(stat == StatType.Health ? "0" : "0.0"); //Health never has decimals, just round
+            baseText.text = value.ToString(stat == StatType.MaxHealth ? "0" : "0.0"); //Health never has decimals, just round
             baseText.color = value < 0.0f ? UiStatLabelNegative :
                 item.Condition > 0 ? UiStatLabelPositive : UiStatLabelOff;
         }

@@ -128,13 +128,13 @@ public class DireDungeonPrefabManager : SbManager<DireDungeonPrefabManager>
 	{
 		switch (dir)
 		{
-			case Direction.North:
+			case Direction.N:
 				return IconIsMovingNPrefab;
-			case Direction.South:
+			case Direction.S:
 				return IconIsMovingSPrefab;
-			case Direction.East:
+			case Direction.E:
 				return IconIsMovingEPrefab;
-			case Direction.West:
+			case Direction.W:
 				return IconIsMovingWPrefab;
 			default:
 				throw new EnumValueException();
@@ -152,7 +152,7 @@ public class DireDungeonPrefabManager : SbManager<DireDungeonPrefabManager>
 		{
 			return null;
 		}
-		if (node.Client.Status == DungeonNodeStatus.UnExplored)
+		if (node.Client.Status == DungeonNodeStatus.Encountered)
 		{
 			return UnexploredNode;
 		}

@@ -76,22 +76,22 @@ public class PitCharacterArmor
             default:
                 throw new EnumValueException();
 
-            case RarityType.Common:
+            case RarityType.R1:
                 return Rarity01;
 
-            case RarityType.Uncommon:
+            case RarityType.R2:
                 return Rarity02;
 
-            case RarityType.Rare:
+            case RarityType.R3:
                 return Rarity03;
 
-            case RarityType.Epic:
+            case RarityType.R4:
                 return Rarity04;
 
-            case RarityType.Legendary:
+            case RarityType.R5:
                 return Rarity05;
 
-            case RarityType.Mythic:
+            case RarityType.R6:
                 return Rarity06;
         }
     }

@@ -66,7 +66,7 @@ public class ItemActionsPanel : DirePanelBase
     
     protected override void OnPanelUpdate()
     {
-        if (_item == null || _item.Location.Value == ItemLocationType.None)
+        if (_item == null || _item.Location.Value == ItemLocationType.NULL)
         {
             Hide();
             return;
@@ -328,15 +328,15 @@ public class ItemActionsPanel : DirePanelBase
                 var weapon = (WeaponItem) item;
             {
                 if (weapon.IsOffhand)
-                    return EquipmentSlot.Offhand;
+                    return EquipmentSlot.OffhandWeapon;
                 if (weapon.IsTwoHanded)
-                    return EquipmentSlot.MainHand;
+                    return EquipmentSlot.MainHandWeapon;
                 if (fighter.MainHand == null)
-                    return EquipmentSlot.MainHand;
+                    return EquipmentSlot.MainHandWeapon;
                 if (fighter.Offhand == null)
-                    return EquipmentSlot.Offhand;
+                    return EquipmentSlot.OffhandWeapon;
             
-                return EquipmentSlot.MainHand;
+                return EquipmentSlot.MainHandWeapon;
             }
             
             case PitItemType.Trinket:
@@ -354,24 +354,24 @@ public class ItemActionsPanel : DirePanelBase
     {
         switch (item.Category)
         {
-            case ItemCategory.Armor:
-            case ItemCategory.Ability:
-            case ItemCategory.Mask:
+            case ItemCategory.PlateArmor:
+            case ItemCategory.HealingWeapon:
+            case ItemCategory.LeatherArmor:
             case ItemCategory.Shield:
-            case ItemCategory.Shirt:
-            case ItemCategory.Shoulders:
-            case ItemCategory.Sword:
+            case ItemCategory.ClothArmor:
+            case ItemCategory.MailArmor:
+            case ItemCategory.MeleeWeapon:
             case ItemCategory.Trinket:
-            case ItemCategory.Wand:
-            case ItemCategory.Boots:
-            case ItemCategory.Bracelet:
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.FighterPet:
                 return item.Location.Fighter == null ? "Equip to Fighter" : "Unequip Fighter";
             
-            case ItemCategory.XpScroll: return "Use on Fighter";
-            case ItemCategory.Chest: return "Open Treasure";
-            case ItemCategory.Map: return "Use Treasure Map";
+            case ItemCategory.XpPotion: return "Use on Fighter";
+            case ItemCategory.TreasureChest: return "Open Treasure";
+            case ItemCategory.TreasureMap: return "Use Treasure Map";
             case ItemCategory.RepairKit: return "Use Repair Kit";
-            case ItemCategory.Key: return "Add to Keychain";
+            case ItemCategory.GateKey: return "Add to Keychain";
 
             default:
                 throw new EnumValueException();
@@ -384,24 +384,24 @@ public class ItemActionsPanel : DirePanelBase
         
         switch (item.Category)
         {
-            case ItemCategory.Ability:
-            case ItemCategory.Armor:
-            case ItemCategory.Mask:
+            case ItemCategory.HealingWeapon:
+            case ItemCategory.PlateArmor:
+            case ItemCategory.LeatherArmor:
             case ItemCategory.Shield:
-            case ItemCategory.Shirt:
-            case ItemCategory.Shoulders:
-            case ItemCategory.Sword:
+            case ItemCategory.ClothArmor:
+            case ItemCategory.MailArmor:
+            case ItemCategory.MeleeWeapon:
             case ItemCategory.Trinket:
-            case ItemCategory.Wand:
-            case ItemCategory.Boots:
-            case ItemCategory.Bracelet:
+            case ItemCategory.MagicWeapon:
+            case ItemCategory.RangedWeapon:
+            case ItemCategory.FighterPet:
                 return item.Location.Fighter == null ? sprites.Equip : sprites.Unequip;
             
-            case ItemCategory.XpScroll: return sprites.XpPotion;
-            case ItemCategory.Chest: return sprites.TreasureChest;
-            case ItemCategory.Map: return sprites.TreasureMap;
+            case ItemCategory.XpPotion: return sprites.XpPotion;
+            case ItemCategory.TreasureChest: return sprites.TreasureChest;
+            case ItemCategory.TreasureMap: return sprites.TreasureMap;
             case ItemCategory.RepairKit: return sprites.RepairKit;
-            case ItemCategory.Key: return sprites.GateKey;
+            case ItemCategory.GateKey: return sprites.GateKey;
 
             default:
                 throw new EnumValueException();

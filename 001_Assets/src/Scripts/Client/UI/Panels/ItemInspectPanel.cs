@@ -110,7 +110,7 @@ public class ItemInspectPanel : DirePanelBase
         Icon.color = ItemName.color;
 
         NoDropLabel.SetEnabled(_item.NoDrop);
-        ButtonContainer.SetEnabled(_item.Location.Value != ItemLocationType.None);
+        ButtonContainer.SetEnabled(_item.Location.Value != ItemLocationType.NULL);
 
         if (_item is EquipmentItem equip)
         {
@@ -245,10 +245,10 @@ public class ItemInspectPanel : DirePanelBase
         StatsContainer.Set(_item);
 
         var equip = _item as EquipmentItem;
-        var enchant = equip?.Enchant ?? EnchantType.None;
+        var enchant = equip?.Enchant ?? EnchantType.NULL;
         var damage = enchant.GetDamage();
 
-        if (enchant != EnchantType.None)
+        if (enchant != EnchantType.NULL)
         {
             EnchantText.gameObject.Enable(false);
             EnchantText.text = enchant + " Enchantment";
@@ -334,7 +334,7 @@ public class ItemInspectPanel : DirePanelBase
             return;
         
         var slot = fighter.Equipment.GetSlot(_item as EquipmentItem);
-        if (slot == EquipmentSlot.None)
+        if (slot == EquipmentSlot.NULL)
             return;
         
         ClientManager.Client.DoItemUnequip(fighter, slot);

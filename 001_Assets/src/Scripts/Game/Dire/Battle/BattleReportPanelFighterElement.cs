@@ -102,7 +102,7 @@ public class BattleReportPanelFighterElement : SbBehaviour
 
         LevelText.text = $"Lvl {_fighter.Level} {_fighter.Race.GetName()} {_fighter.Type.GetName(_fighter.Race)}";
 
-        AiTypeText.text = _fighter.AiType == FighterAiType.Normal ? (_fighter.IsHardcore ? "Hardcore" : string.Empty) : _fighter.AiType.ToString();
+        AiTypeText.text = _fighter.AiType == FighterAiType.NULL ? (_fighter.IsHardcore ? "Hardcore" : string.Empty) : _fighter.AiType.ToString();
 
         OwnerText.text = _fighter.Player == null ? "- No Owner -" : _fighter.Player.Name;
         OwnerText.color = _fighter.Player == null ? UiManager.Instance.UiButtonTextOff : UiManager.GetColor(_fighter.Player);

@@ -106,16 +106,16 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
     {
         switch (dir)
         {
-            case Direction.North:
+            case Direction.N:
                 if (_iconCanMoveN == null) _iconCanMoveN = Instantiate(prefabs.IconCanMoveNPrefab);
                 return _iconCanMoveN;
-            case Direction.South:
+            case Direction.S:
                 if (_iconCanMoveS == null) _iconCanMoveS = Instantiate(prefabs.IconCanMoveSPrefab);
                 return _iconCanMoveS;
-            case Direction.East:
+            case Direction.E:
                 if (_iconCanMoveE == null) _iconCanMoveE = Instantiate(prefabs.IconCanMoveEPrefab);
                 return _iconCanMoveE;
-            case Direction.West:
+            case Direction.W:
                 if (_iconCanMoveW == null) _iconCanMoveW = Instantiate(prefabs.IconCanMoveWPrefab);
                 return _iconCanMoveW;
             default:
@@ -125,10 +125,10 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
 
     private void HideIsMovingIcons(int indexN, int indexS, int indexE, int indexW)
     {
-        HideIsMovingIcons(Direction.North, indexN);
-        HideIsMovingIcons(Direction.South, indexS);
-        HideIsMovingIcons(Direction.East, indexE);
-        HideIsMovingIcons(Direction.West, indexW);
+        HideIsMovingIcons(Direction.N, indexN);
+        HideIsMovingIcons(Direction.S, indexS);
+        HideIsMovingIcons(Direction.E, indexE);
+        HideIsMovingIcons(Direction.W, indexW);
     }
 
     private void HideIsMovingIcons(Direction dir, int index)
@@ -274,7 +274,7 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
             foreach (var neighbor in selectedClientComponent.DisplayPath)
             {
                 var dir = curNode.GetNeighborDirection(neighbor);
-                if (dir != Direction.None) curNode.Client.SetMySquadIsMoving(dir);
+                if (dir != Direction.NULL) curNode.Client.SetMySquadIsMoving(dir);
                 curNode = neighbor;
             }
         }
@@ -287,7 +287,7 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
         var indexMovingW = 0;
         foreach (var curNode in dungeon.Nodes)
         {
-            if (curNode.Client.Status == DungeonNodeStatus.Hidden)
+            if (curNode.Client.Status == DungeonNodeStatus.Unexplored)
             {
                 DungeonNodeDisplay curDisplay;
                 if (_displayByNode.TryGetValue(curNode, out curDisplay))
@@ -375,7 +375,7 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
                 relic.transform.position = pos;
                 display.Relic = relic;
             }
-            if (curNode.Client.Status == DungeonNodeStatus.Unknown || curNode.IsScenery || curNode.IsDisabled)
+            if (curNode.Client.Status == DungeonNodeStatus.Encountered || curNode.IsScenery || curNode.IsDisabled)
             {
                 display.IsFogOfWarVisible = false;
             }
@@ -396,46 +396,46 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
             GameObject icon;
             switch (nodeClient.PathStatusSouth)
             {
-                case DungeonNodePathStatus.Guarded:
+                case DungeonNodePathStatus.AllyGuard:
                     icon = GetPooledObject(prefabs.IconGuardAllyPrefab, _iconGuardAllyPool, indexAlly++);
-                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.South);
+                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.S);
                     break;
-                case DungeonNodePathStatus.GuardedByEnemy:
+                case DungeonNodePathStatus.EnemyGuard:
                     icon = GetPooledObject(prefabs.IconGuardEnemyPrefab, _iconGuardEnemyPool, indexEnemy++);
-                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.South);
+                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.S);
                     break;
             }
             switch (nodeClient.PathStatusEast)
             {
-                case DungeonNodePathStatus.Guarded:
+                case DungeonNodePathStatus.AllyGuard:
                     icon = GetPooledObject(prefabs.IconGuardAllyPrefab, _iconGuardAllyPool, indexAlly++);
-                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.East);
+                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.E);
                     break;
-                case DungeonNodePathStatus.GuardedByEnemy:
+                case DungeonNodePathStatus.EnemyGuard:
                     icon = GetPooledObject(prefabs.IconGuardEnemyPrefab, _iconGuardEnemyPool, indexEnemy++);
-                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.East);
+                    icon.transform.position = DungeonMath.GetPathPosition(curNode.X, curNode.Y, GUARD_ICON_Y_OFFSET, Direction.E);
                     break;
             }
             if (hasDisplayPath)
             {
                 if (nodeClient.IsMySquadMovingNorth)
                 {
-                    EnableIsMovingIcon(prefabs, curNode, indexMovingN, Direction.North);
+                    EnableIsMovingIcon(prefabs, curNode, indexMovingN, Direction.N);
                     indexMovingN++;
                 }
                 if (nodeClient.IsMySquadMovingSouth)
                 {
-                    EnableIsMovingIcon(prefabs, curNode, indexMovingS, Direction.South);
+                    EnableIsMovingIcon(prefabs, curNode, indexMovingS, Direction.S);
                     indexMovingS++;
                 }
                 if (nodeClient.IsMySquadMovingEast)
                 {
-                    EnableIsMovingIcon(prefabs, curNode, indexMovingE, Direction.East);
+                    EnableIsMovingIcon(prefabs, curNode, indexMovingE, Direction.E);
                     indexMovingE++;
                 }
                 if (nodeClient.IsMySquadMovingWest)
                 {
-                    EnableIsMovingIcon(prefabs, curNode, indexMovingW, Direction.West);
+                    EnableIsMovingIcon(prefabs, curNode, indexMovingW, Direction.W);
                     indexMovingW++;
                 }
             }
@@ -443,10 +443,10 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
         if (!hasDisplayPath && node != null)
         {
             var nodeClient = node.Client;
-            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusNorth, Direction.North);
-            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusSouth, Direction.South);
-            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusEast, Direction.East);
-            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusWest, Direction.West);
+            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusNorth, Direction.N);
+            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusSouth, Direction.S);
+            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusEast, Direction.E);
+            SetCanMoveIcons(prefabs, node, nodeClient.PathStatusWest, Direction.W);
         }
         else
         {
@@ -630,22 +630,22 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
 
     public static void DoSquadAttack(PitSquad mySquad, PitSquad enemy)
     {
-        TryAction(mySquad, SquadAction.Attack, enemy);
+        TryAction(mySquad, SquadAction.Attacking, enemy);
     }
 
     public static void DoSquadSearch(PitSquad mySquad)
     {
-        TryAction(mySquad, SquadAction.Search);
+        TryAction(mySquad, SquadAction.Searching);
     }
 
     public static void DoSquadExit(PitSquad mySquad)
     {
-        TryAction(mySquad, SquadAction.Exit);
+        TryAction(mySquad, SquadAction.ExitWorldMap);
     }
 
     public static void DoSquadGuard(PitSquad mySquad)
     {
-        TryAction(mySquad, SquadAction.Guard);
+        TryAction(mySquad, SquadAction.StartingGuard);
     }
 
     public static void DoSquadCancelActions(PitSquad mySquad)
@@ -664,16 +664,16 @@ public class DireDungeonManager : SbManager<DireDungeonManager>
         if (squad.State.CanCancelAction) manager.DoSquadCancelAction(squad);
         switch (action)
         {
-            case SquadAction.Attack:
+            case SquadAction.Attacking:
                 manager.DoSquadAttack(squad, state as PitSquad);
                 break;
-            case SquadAction.Search:
+            case SquadAction.Searching:
                 manager.DoSquadSearch(squad);
                 break;
-            case SquadAction.Exit:
+            case SquadAction.ExitWorldMap:
                 manager.DoSquadExit(squad);
                 break;
-            case SquadAction.Guard:
+            case SquadAction.StartingGuard:
                 manager.DoSquadGuard(squad);
                 break;
             default:

@@ -74,7 +74,7 @@ public class GuildActionsPanel : DirePanelBase {
         GuildStats stats = _guild.Stats;
 
         bool isMyGuild = me.Guild == _guild;
-        bool isLeader = isMyGuild && me.GuildRank >= GuildMemberRank.Administrator;
+        bool isLeader = isMyGuild && me.GuildRank >= GuildRankType.Commander;
 
         var myGuildObjects = MyGuildObjects;
         for (var i = 0; i < myGuildObjects.Length; i++) {
@@ -132,7 +132,7 @@ public class GuildActionsPanel : DirePanelBase {
                 if (val > 0)
                     statModStr.Append("+");
 
-                statModStr.Append(val.ToString(stat == StatType.Health ? "#,0" : "0.0"));
+                statModStr.Append(val.ToString(stat == StatType.MaxHealth ? "#,0" : "0.0"));
                 statModStr.Append(" ");
                 statModStr.Append(stat.GetName());
                 statModStr.AppendLine();
@@ -226,7 +226,7 @@ public class GuildActionsPanel : DirePanelBase {
     public void OnClick_PurgeInactive() {
         var client = ClientManager.Client;
         foreach (var member in _guild.Members.Values) {
-            if (member.GuildRank <= GuildMemberRank.Member && member.Stats.LastOnlineDays >= 7)
+            if (member.GuildRank <= GuildRankType.Member && member.Stats.LastOnlineDays >= 7)
                 client.DoGuildKick(member);
         }
     }

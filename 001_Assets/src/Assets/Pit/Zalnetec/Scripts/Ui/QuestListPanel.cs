@@ -180,7 +180,7 @@ public class QuestListPanel : DirePanelBase
 			// filter by quest type
 			switch (quest.QuestType)
 			{
-				case PitQuestType.Daily:
+				case PitQuestType.Solo:
 				{
 					if (_showSolo)
 					{
@@ -190,7 +190,7 @@ public class QuestListPanel : DirePanelBase
 					break;
 				}
 				
-				case PitQuestType.Repeatable:
+				case PitQuestType.Community:
 				{
 					if (_showCommunity)
 					{
@@ -200,7 +200,7 @@ public class QuestListPanel : DirePanelBase
 					break;
 				}
 				
-				case PitQuestType.Weekly:
+				case PitQuestType.Guild:
 				{
 					if (_showGuild)
 					{

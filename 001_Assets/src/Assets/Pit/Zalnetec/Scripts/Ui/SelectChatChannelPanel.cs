@@ -73,7 +73,7 @@ public class SelectChatChannelPanel : DirePanelBase
 	
 	public void OnClick_Events()
 	{
-		Select(ChatFilterType.Announcement);
+		Select(ChatFilterType.MajorEvent);
 	}
 
 	private void Select(ChatFilterType value)

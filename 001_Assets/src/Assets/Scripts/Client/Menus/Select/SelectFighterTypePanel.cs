@@ -56,7 +56,7 @@ public class SelectFighterTypePanel : DirePanelBase
 
     public void OnClick_ToggleHardcore() => _hardcoreFilter = !_hardcoreFilter;
 
-    public void OnClick_None() => Select(FighterType.None);
+    public void OnClick_None() => Select(FighterType.NULL);
 
     public void OnClick_Hero() => Select(FighterType.Hero);
 

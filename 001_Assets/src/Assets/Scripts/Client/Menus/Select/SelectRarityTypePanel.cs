@@ -18,12 +18,12 @@ public class SelectRarityTypePanel : DirePanelBase
     {
         _callback = callback;
         NullButton.SetEnabled(allowNull);
-        R1.text = useFighterNames ? RarityType.Common.GetFighterName() : RarityType.Common.GetItemName();
-        R2.text = useFighterNames ? RarityType.Uncommon.GetFighterName() : RarityType.Uncommon.GetItemName();
-        R3.text = useFighterNames ? RarityType.Rare.GetFighterName() : RarityType.Rare.GetItemName();
-        R4.text = useFighterNames ? RarityType.Mega_Rare.GetFighterName() : RarityType.Mega_Rare.GetItemName();
-        R5.text = useFighterNames ? RarityType.Set.GetFighterName() : RarityType.Set.GetItemName();
-        R6.text = useFighterNames ? RarityType.God.GetFighterName() : RarityType.God.GetItemName();
+        R1.text = useFighterNames ? RarityType.R1.GetFighterName() : RarityType.R1.GetItemName();
+        R2.text = useFighterNames ? RarityType.R2.GetFighterName() : RarityType.R2.GetItemName();
+        R3.text = useFighterNames ? RarityType.R3.GetFighterName() : RarityType.R3.GetItemName();
+        R4.text = useFighterNames ? RarityType.R4.GetFighterName() : RarityType.R4.GetItemName();
+        R5.text = useFighterNames ? RarityType.R5.GetFighterName() : RarityType.R5.GetItemName();
+        R6.text = useFighterNames ? RarityType.R6.GetFighterName() : RarityType.R6.GetItemName();
     }
 
     protected override void OnPanelAwake()
@@ -51,19 +51,19 @@ public class SelectRarityTypePanel : DirePanelBase
     {
     }
 
-    public void OnClick_Null() => Select(RarityType.None);
+    public void OnClick_Null() => Select(RarityType.NULL);
 
-    public void OnClick_R1() => Select(RarityType.Common);
+    public void OnClick_R1() => Select(RarityType.R1);
 
-    public void OnClick_R2() => Select(RarityType.Uncommon);
+    public void OnClick_R2() => Select(RarityType.R2);
 
-    public void OnClick_R3() => Select(RarityType.Rare);
+    public void OnClick_R3() => Select(RarityType.R3);
 
-    public void OnClick_R4() => Select(RarityType.Mega_Rare);
+    public void OnClick_R4() => Select(RarityType.R4);
 
-    public void OnClick_R5() => Select(RarityType.Set);
+    public void OnClick_R5() => Select(RarityType.R5);
 
-    public void OnClick_R6() => Select(RarityType.God);
+    public void OnClick_R6() => Select(RarityType.R6);
 
     private void Select(RarityType type)
     {

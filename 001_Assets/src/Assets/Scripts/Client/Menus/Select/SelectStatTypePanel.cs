@@ -67,7 +67,7 @@ public class SelectStatTypePanel : DirePanelBase
 
     public void OnClick_HolyResist() => Select(StatType.HolyResist);
 
-    public void OnClick_None() => Select(StatType.None);
+    public void OnClick_None() => Select(StatType.NULL);
 
     private void Select(StatType stat)
     {

@@ -163,7 +163,7 @@ public class ChatFilters
         {
             default:
                 throw new EnumValueException();
-            case ChatFilterType.None:
+            case ChatFilterType.Debug:
                 return false;
 
             case ChatFilterType.Server:
@@ -210,7 +210,7 @@ public class ChatFilters
         {
             default:
                 throw new EnumValueException();
-            case ChatFilterType.None:
+            case ChatFilterType.Debug:
                 return;
 
             case ChatFilterType.Server:

@@ -100,7 +100,7 @@ public class FighterButton : SbBehaviour
 
         Title.text = _fighter.LongName;
         var sub = _fighter.Race.GetName() + " " + _fighter.Type.GetName(_fighter.Race);
-        if (_fighter.Type != FighterType.Creeper && (int)_fighter.AiType < 1)
+        if (_fighter.Type != FighterType.Hero && (int)_fighter.AiType < 1)
         {
             sub = _fighter.Rarity.GetFighterName() + " " + sub;
         }

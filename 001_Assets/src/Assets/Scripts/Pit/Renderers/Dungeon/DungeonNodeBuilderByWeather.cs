@@ -14,7 +14,7 @@ public class DungeonNodeBuilderByWeather
         switch (weather)
         {
             case MapWeather.Cold: return Cold;
-            case MapWeather.Rain: return Wet;
+            case MapWeather.Wet: return Wet;
             case MapWeather.Battle: return Battle;
             default: return Default;
         }

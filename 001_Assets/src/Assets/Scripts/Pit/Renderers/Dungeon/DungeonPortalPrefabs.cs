@@ -32,7 +32,7 @@ public class DungeonPortalPrefabs
     
     public GameObject Get(DungeonPortalType type)
     {
-        if (type == DungeonPortalType.None) return null;
+        if (type == DungeonPortalType.NULL) return null;
         var result = GetInternal(type);
         return result != null ? result : Default;
     }

@@ -100,7 +100,7 @@ public class DungeonSquadsByRace
         {
             case RaceType.Reaper: return Reaper.Get(female);
             case RaceType.Imp: return Imp.Get(female);
-            case RaceType.Bot: return Homunculus.Get(female);
+            case RaceType.Homunculus: return Homunculus.Get(female);
             case RaceType.Gargoyle: return Gargoyle.Get(female);
             case RaceType.Demon: return Demon.Get(female);
             case RaceType.Succubus: return Succubus.Get(female);
@@ -156,7 +156,7 @@ public class DungeonSquadsByRace
             case RaceType.GolemFire: return GolemFire.Get(female);
             case RaceType.GolemStorm: return GolemStorm.Get(female);
             case RaceType.GolemIce: return GolemIce.Get(female);
-            case RaceType.Huppo: return Huppo.Get(female);
+            case RaceType.Huppopotamus: return Huppo.Get(female);
             default: throw new EnumValueException();
         }
     }

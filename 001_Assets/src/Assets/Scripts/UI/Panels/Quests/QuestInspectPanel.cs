@@ -129,7 +129,7 @@ public class QuestInspectPanel : DirePanelBase
 			case PitQuestType.Guild:
 				SilversRewardSubtitleText.text = "Added to Guild Bank";
 				break;
-			case PitQuestType.Event:
+			case PitQuestType.Community:
 				SilversRewardSubtitleText.text = "Split Between Participants";
 				break;
 		}

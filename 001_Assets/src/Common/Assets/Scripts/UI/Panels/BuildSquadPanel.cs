@@ -198,13 +198,13 @@ public class BuildSquadPanel : DirePanelBase
         {
             // NOTICE: Hero always goes first
             var fighter = fighters.MyHero;
-            if (!IsSelected(fighter) && fighter.Status == FighterStatusType.Active) yield return fighter;
+            if (!IsSelected(fighter) && fighter.Status == FighterStatusType.NULL) yield return fighter;
         }
 
         var select = fighters.Values.OrderByDescending(o => o.Xp).ThenBy(o => o.Squad != null);
         foreach (var fighter in select)
         {
-            if (fighter.Status != FighterStatusType.Active) continue;
+            if (fighter.Status != FighterStatusType.NULL) continue;
             if (fighter == fighters.MyHero) continue;
             if (IsSelected(fighter)) continue;
             if (fighter.SalePrice != 0) continue;

@@ -21,8 +21,8 @@ public class ChatInputBar : Brarator.Unity.SbBehaviour
             {
                 case ChatFilterType.BattleEvent:
                 case ChatFilterType.DungeonEvent:
-                case ChatFilterType.GuildEvent:
-                case ChatFilterType.PrivateEvent:
+                case ChatFilterType.MinorEvent:
+                case ChatFilterType.MajorEvent:
                     return "Events";
                 default:
                     return _channel + " Chat";

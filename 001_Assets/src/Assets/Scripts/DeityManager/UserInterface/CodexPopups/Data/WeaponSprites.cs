@@ -40,83 +40,83 @@ public class WeaponSprites {
     }
     private Sprite InternalGet(WeaponType weapon, EnchantType enchant) {
         switch (weapon) {
-            case WeaponType.FIST: return Fist;
-            case WeaponType.CLAWFIST: return Clawfist;
+            case WeaponType.Fist: return Fist;
+            case WeaponType.Clawfist: return Clawfist;
 
-            case WeaponType.DAGGER: return Dagger;
-            case WeaponType.KNUCKLEDUSTER: return Knuckleduster;
-            case WeaponType.CLUB: return Club;
-            case WeaponType.RAPIER: return Rapier;
-            case WeaponType.QUARTERSTAFF: return Quarterstaff;
-            case WeaponType.SHORTSWORD: return Shortsword;
-            case WeaponType.SPEAR: return Spear;
-            case WeaponType.MACE: return Mace;
-            case WeaponType.BLACKJACK: return Blackjack;
-            case WeaponType.MORNINGSTAR: return Morningstar;
-            case WeaponType.HANDAXE: return Handaxe;
-            case WeaponType.HALBERD: return Halberd;
-            case WeaponType.KATANA: return Katana;
-            case WeaponType.LONGSWORD: return Longsword;
-            case WeaponType.HAMMER: return Hammer;
-            case WeaponType.BATTLEAXE: return Battleaxe;
-            case WeaponType.LANCE: return Lance;
-            case WeaponType.GREATSWORD: return Greatsword;
-            case WeaponType.MAUL: return Maul;
+            case WeaponType.Dagger: return Dagger;
+            case WeaponType.Knuckleduster: return Knuckleduster;
+            case WeaponType.Club: return Club;
+            case WeaponType.Rapier: return Rapier;
+            case WeaponType.Quarterstaff: return Quarterstaff;
+            case WeaponType.Shortsword: return Shortsword;
+            case WeaponType.Spear: return Spear;
+            case WeaponType.Mace: return Mace;
+            case WeaponType.Blackjack: return Blackjack;
+            case WeaponType.Morningstar: return Morningstar;
+            case WeaponType.Handaxe: return Handaxe;
+            case WeaponType.Halberd: return Halberd;
+            case WeaponType.Katana: return Katana;
+            case WeaponType.Longsword: return Longsword;
+            case WeaponType.Hammer: return Hammer;
+            case WeaponType.Battleaxe: return Battleaxe;
+            case WeaponType.Lance: return Lance;
+            case WeaponType.Greatsword: return Greatsword;
+            case WeaponType.Maul: return Maul;
             
-            case WeaponType.THROWINGKNIFE: return ThrowingKnife;
-            case WeaponType.DART: return Dart;
-            case WeaponType.SHORTBOW: return Shortbow;
-            case WeaponType.SLING: return Sling;
-            case WeaponType.JAVELIN: return Javelin;
-            case WeaponType.CROSSBOW: return Crossbow;
-            case WeaponType.THROWINGAXE: return ThrowingAxe;
-            case WeaponType.LONGBOW: return Longbow;
-            case WeaponType.ARBALEST: return Arbalest;
-            case WeaponType.GREATBOW: return Greatbow;
+            case WeaponType.ThrowingKnife: return ThrowingKnife;
+            case WeaponType.Dart: return Dart;
+            case WeaponType.Shortbow: return Shortbow;
+            case WeaponType.Sling: return Sling;
+            case WeaponType.Javelin: return Javelin;
+            case WeaponType.Crossbow: return Crossbow;
+            case WeaponType.ThrowingAxe: return ThrowingAxe;
+            case WeaponType.Longbow: return Longbow;
+            case WeaponType.Arbalest: return Arbalest;
+            case WeaponType.Greatbow: return Greatbow;
 
-            case WeaponType.WAND: {
+            case WeaponType.Wand: {
                 switch (enchant) {
-                    case EnchantType.Flames: return FlameWand;
-                    case EnchantType.Voltic: return VolticWand;
+                    case EnchantType.Fire: return FlameWand;
+                    case EnchantType.Lightning: return VolticWand;
                     case EnchantType.Frost: return FrostWand;
-                    case EnchantType.Venom: return VenomWand;
-                    case EnchantType.Ichor: return IchorWand;
+                    case EnchantType.Poison: return VenomWand;
+                    case EnchantType.Disease: return IchorWand;
                     case EnchantType.Holy: return HolyWand;
                 }
                 return null;
             }
-            case WeaponType.STAFF: {
+            case WeaponType.Staff: {
                 switch (enchant) {
-                    case EnchantType.Flames: return FlameStaff;
-                    case EnchantType.Voltic: return VolticStaff;
+                    case EnchantType.Fire: return FlameStaff;
+                    case EnchantType.Lightning: return VolticStaff;
                     case EnchantType.Frost: return FrostStaff;
-                    case EnchantType.Venom: return VenomStaff;
-                    case EnchantType.Ichor: return IchorStaff;
+                    case EnchantType.Poison: return VenomStaff;
+                    case EnchantType.Disease: return IchorStaff;
                     case EnchantType.Holy: return HolyStaff;
                 }
                 return null;
             }
-            case WeaponType.FLASK: {
+            case WeaponType.Flask: {
                 switch (enchant) {
-                    case EnchantType.Flames: return FlameFlask;
-                    case EnchantType.Voltic: return VolticFlask;
+                    case EnchantType.Fire: return FlameFlask;
+                    case EnchantType.Lightning: return VolticFlask;
                     case EnchantType.Frost: return FrostFlask;
-                    case EnchantType.Venom: return VenomFlask;
-                    case EnchantType.Ichor: return IchorFlask;
+                    case EnchantType.Poison: return VenomFlask;
+                    case EnchantType.Disease: return IchorFlask;
                     case EnchantType.Holy: return HolyFlask;
                 }
                 return null;
             }
-            case WeaponType.TALISMAN: return Talisman;
-            case WeaponType.BUCKLER: return Buckler;
-            case WeaponType.KITESHIELD: return KiteShield;
-            case WeaponType.WALLSHIELD: return WallShield;
+            case WeaponType.Talisman: return Talisman;
+            case WeaponType.Buckler: return Buckler;
+            case WeaponType.KiteShield: return KiteShield;
+            case WeaponType.WallShield: return WallShield;
 
-            case WeaponType.BRARATOR: return Brarator;
+            case WeaponType.Brarator: return Brarator;
 
-            case WeaponType.FETISH: return Fetish;
-            case WeaponType.PARRYDAGGER: return ParryDagger;
-            case WeaponType.BRACER: return Bracer;
+            case WeaponType.Fetish: return Fetish;
+            case WeaponType.ParryDagger: return ParryDagger;
+            case WeaponType.Bracer: return Bracer;
 
             default:
                 throw new EnumValueException();

@@ -33,7 +33,7 @@ public abstract class MarketPanelBase : DirePanelBase
     protected virtual void Reset()
     {
         this._hideSubmitButtonTime = 0.0F;
-        this._sort = SearchSortOrder.NameThenLevel;
+        this._sort = SearchSortOrder.AlphaA;
         this._minLevel = 1;
         this._maxLevel = MarketPanelBase.LEVEL_MAX;
         this._minPrice = 1;

@@ -66,10 +66,10 @@ public class MarketPanelFighters : MarketPanelBase
     protected override void Reset()
     {
         base.Reset();
-        this._class = FighterType.None;
+        this._class = FighterType.NULL;
         this._nonHumansFilter = false;
         this._hardcoreFilter = false;
-        this._rarityRequirement = RarityType.None;
+        this._rarityRequirement = RarityType.NULL;
     }
 
     protected override void OnPanelUpdate()
@@ -81,7 +81,7 @@ public class MarketPanelFighters : MarketPanelBase
     {
         base.Refresh();
 
-        this.RarityText.text = this._rarityRequirement == RarityType.None ? "Any Rarity" : this._rarityRequirement.GetFighterName() + "+";
+        this.RarityText.text = this._rarityRequirement == RarityType.NULL ? "Any Rarity" : this._rarityRequirement.GetFighterName() + "+";
         this.RarityText.color = UiManager.GetColor(this._rarityRequirement);
 
         UiManager.SetUiToggleButton(this.ClassMageForeground, this.ClassMageText, this._class == FighterType.Mage, false);
@@ -90,7 +90,7 @@ public class MarketPanelFighters : MarketPanelBase
         UiManager.SetUiToggleButton(this.ClassArcherForeground, this.ClassArcherText, this._class == FighterType.Archer, false);
         UiManager.SetUiToggleButton(this.ClassWarriorForeground, this.ClassWarriorText, this._class == FighterType.Warrior, false);
         UiManager.SetUiToggleButton(this.ClassHealerForeground, this.ClassHealerText, this._class == FighterType.Healer, false);
-        UiManager.SetUiToggleButton(this.ClassAllForeground, this.ClassAllText, this._class == FighterType.None, false);
+        UiManager.SetUiToggleButton(this.ClassAllForeground, this.ClassAllText, this._class == FighterType.NULL, false);
         UiManager.SetUiToggleButton(this.ToggleNonHumansForeground, this.ToggleNonHumansText, this._nonHumansFilter, false);
         UiManager.SetUiToggleButton(this.ToggleHardcoreForeground, this.ToggleHardcoreText, this._hardcoreFilter, true);
     }
@@ -122,7 +122,7 @@ public class MarketPanelFighters : MarketPanelBase
 
     public void OnClick_All()
     {
-        this._class = FighterType.None;
+        this._class = FighterType.NULL;
     }
 
     public void OnClick_Mage()

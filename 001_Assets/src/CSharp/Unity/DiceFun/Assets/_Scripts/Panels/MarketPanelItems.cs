@@ -50,10 +50,10 @@ public class MarketPanelItems : MarketPanelBase
     protected override void Reset()
     {
         base.Reset();
-        this._requiredFighter = FighterType.None;
-        this._requiredStat = StatType.None;
-        this._rarityRequirement = RarityType.None;
-        this._category = ItemCategory.NONE;
+        this._requiredFighter = FighterType.NULL;
+        this._requiredStat = StatType.NULL;
+        this._rarityRequirement = RarityType.NULL;
+        this._category = ItemCategory.NULL;
         this.Refresh();
     }
 
@@ -66,22 +66,22 @@ public class MarketPanelItems : MarketPanelBase
     {
         base.Refresh();
 
-        this.RarityText.text = this._rarityRequirement == RarityType.None ? "Any Rarity" : this._rarityRequirement.GetItemName() + "+";
+        this.RarityText.text = this._rarityRequirement == RarityType.NULL ? "Any Rarity" : this._rarityRequirement.GetItemName() + "+";
         this.RarityText.color = UiManager.GetColor(this._rarityRequirement);
 
-        this.FighterText.text = this._requiredFighter == FighterType.None ? "Any Fighter Type" : this._requiredFighter + " Only";
-        this.CategoryText.text = this._category == ItemCategory.NONE ? "Select Item Type" : this._category.GetName();
-        this.CategoryForeground.color = this._category == ItemCategory.NONE ? SbManager<UiManager>.Instance.UiButtonForegroundRed : SbManager<UiManager>.Instance.UiButtonForegroundGreen;
+        this.FighterText.text = this._requiredFighter == FighterType.NULL ? "Any Fighter Type" : this._requiredFighter + " Only";
+        this.CategoryText.text = this._category == ItemCategory.NULL ? "Select Item Type" : this._category.GetName();
+        this.CategoryForeground.color = this._category == ItemCategory.NULL ? SbManager<UiManager>.Instance.UiButtonForegroundRed : SbManager<UiManager>.Instance.UiButtonForegroundGreen;
 
         switch (this._category)
         {
             default:
-                this.StatText.text = this._requiredStat == StatType.None ? "All Stats" : this._requiredStat.GetName(); break;
-            case ItemCategory.RELIC_RESISTANCE:
-            case ItemCategory.HELMET_RESISTANCE:
-            case ItemCategory.CHESTPLATE_RESISTANCE:
-            case ItemCategory.BOOTS_RESISTANCE:
-                this.StatText.text = this._requiredStat == StatType.None ? "All Stats" : this._requiredStat.IsResist() ? this._requiredStat.GetDamage() + " Damage" : this._requiredStat.GetName();
+                this.StatText.text = this._requiredStat == StatType.NULL ? "All Stats" : this._requiredStat.GetName(); break;
+            case ItemCategory.ClothArmor:
+            case ItemCategory.LeatherArmor:
+            case ItemCategory.MailArmor:
+            case ItemCategory.PlateArmor:
+                this.StatText.text = this._requiredStat == StatType.NULL ? "All Stats" : this._requiredStat.IsResist() ? this._requiredStat.GetDamage() + " Damage" : this._requiredStat.GetName();
                     break;
         }
     }
@@ -135,7 +135,7 @@ public class MarketPanelItems : MarketPanelBase
 
     protected override bool OnSubmit(SearchSortOrder sort, int minLevel, int maxLevel, int minPrice, int maxPrice)
     {
-        if (this._category != ItemCategory.NONE)
+        if (this._category != ItemCategory.NULL)
         {
             var client = ClientManager.Client;
 

@@ -40,34 +40,34 @@ public class SortOptionsPanel : DirePanelBase
     // Events
     //-----------------------------------------------------------------------------------------------------------------
     public void OnClick_AlphaA()
-        => Select(SearchSortOrder.AlphaAZ);
+        => Select(SearchSortOrder.AlphaA);
     
     public void OnClick_AlphaZ()
-        => Select(SearchSortOrder.AlphaZA);
+        => Select(SearchSortOrder.AlphaZ);
     
     public void OnClick_LevelLow()
-        => Select(SearchSortOrder.MinGearLevel);
+        => Select(SearchSortOrder.LevelLow);
     
     public void OnClick_LevelHigh()
-        => Select(SearchSortOrder.MaxGearLevel);
+        => Select(SearchSortOrder.LevelHigh);
     
     public void OnClick_PriceLow()
-        => Select(SearchSortOrder.MinPrice);
+        => Select(SearchSortOrder.PriceLow);
     
     public void OnClick_PriceHigh()
-        => Select(SearchSortOrder.MaxPrice);
+        => Select(SearchSortOrder.PriceHigh);
     
     public void OnClick_RarityLow()
-        => Select(SearchSortOrder.Common);
+        => Select(SearchSortOrder.RarityLow);
     
     public void OnClick_RarityHigh()
-        => Select(SearchSortOrder.Mythic);
+        => Select(SearchSortOrder.RarityHigh);
     
     public void OnClick_ValueLow()
-        => Select(SearchSortOrder.MinStat);
+        => Select(SearchSortOrder.ValueLow);
     
     public void OnClick_ValueHigh()
-        => Select(SearchSortOrder.MaxStat);
+        => Select(SearchSortOrder.ValueHigh);
     
     public void OnClick_Type()
         => Select(SearchSortOrder.Type);

@@ -119,7 +119,7 @@ public class SquadActionsPanel : DirePanelBase
         
         PlayerLeaderButtonNameText.text = squadPlayer.Name + ", " + squadPlayer.MyTitle;
         
-        if (_squad.AiType == FighterAiType.None)
+        if (_squad.AiType == FighterAiType.NULL)
         {
             TextSubtitle.text = "- " + squadPlayer.Name + " -";
             TextFaction.text = squadGuild == null ? string.Empty : "<" + squadGuild.Name + ">";
@@ -132,7 +132,7 @@ public class SquadActionsPanel : DirePanelBase
 
         var squadFollowTarget = squadState.FollowTarget;
         var squadAction = squadState.Action;
-        if (squadAction == SquadAction.Idle)
+        if (squadAction == SquadAction.IdleNotGuarding)
         {
             TextStatus.text = string.Empty;
             ActionIconContainer.Disable();
@@ -230,7 +230,7 @@ public class SquadActionsPanel : DirePanelBase
             LeaderButton.Disable();
             var inDungeon = squadDungeon != null && squadDungeon.Guild != null;
             BuildGuildRoomButton.SetEnabled(inDungeon);
-            DeployGuildHallButton.SetEnabled(!inDungeon && myPlayer.GuildRank >= Brarator.GuildRank.Major); // In a guild and is major
+            DeployGuildHallButton.SetEnabled(!inDungeon && myPlayer.GuildRank >= GuildRankType.Officer); // In a guild and is major
         }
         else
         {

@@ -75,91 +75,91 @@ public class DirePetPrefabManager : SbManager<DirePetPrefabManager>
 
     switch (GetBaseType(trinket))
     {
-      case TrinketType.BabyWisp:
+      case TrinketType.Wisp:
         return SbManager<DirePetPrefabManager>.Instance.Wisp;
 
-      case TrinketType.BabyDog:
+      case TrinketType.Dog:
         return SbManager<DirePetPrefabManager>.Instance.Dog;
 
-      case TrinketType.BabyCat:
+      case TrinketType.Cat:
         return SbManager<DirePetPrefabManager>.Instance.Cat;
 
-      case TrinketType.BabyKitten:
+      case TrinketType.Kitten:
         return SbManager<DirePetPrefabManager>.Instance.Kitten;
 
-      case TrinketType.BabyPuppy:
+      case TrinketType.Puppy:
         return SbManager<DirePetPrefabManager>.Instance.Puppy;
 
-      case TrinketType.BabyChicken:
+      case TrinketType.Chicken:
         return SbManager<DirePetPrefabManager>.Instance.Chicken;
 
-      case TrinketType.BabyCow:
+      case TrinketType.Cow:
         return SbManager<DirePetPrefabManager>.Instance.Cow;
 
-      case TrinketType.BabyPig:
+      case TrinketType.Pig:
         return SbManager<DirePetPrefabManager>.Instance.Pig;
 
-      case TrinketType.BabySheep:
+      case TrinketType.Sheep:
         return SbManager<DirePetPrefabManager>.Instance.Sheep;
 
-      case TrinketType.BabyGoat:
+      case TrinketType.Goat:
         return SbManager<DirePetPrefabManager>.Instance.Goat;
 
-      case TrinketType.BabyBear:
+      case TrinketType.Bear:
         return SbManager<DirePetPrefabManager>.Instance.Bear;
 
-      case TrinketType.BabyBoar:
+      case TrinketType.Boar:
         return SbManager<DirePetPrefabManager>.Instance.Boar;
 
-      case TrinketType.BabyRabbit:
+      case TrinketType.Rabbit:
         return SbManager<DirePetPrefabManager>.Instance.Rabbit;
 
-      case TrinketType.BabyFox:
+      case TrinketType.Fox:
         return SbManager<DirePetPrefabManager>.Instance.Fox;
 
-      case TrinketType.BabyStag:
+      case TrinketType.Stag:
         return SbManager<DirePetPrefabManager>.Instance.Stag;
 
-      case TrinketType.BabyWolf:
+      case TrinketType.Wolf:
         return SbManager<DirePetPrefabManager>.Instance.Wolf;
 
-      case TrinketType.BabyElephant:
+      case TrinketType.Elephant:
         return SbManager<DirePetPrefabManager>.Instance.Elephant;
 
-      case TrinketType.BabyLion:
+      case TrinketType.Lion:
         return SbManager<DirePetPrefabManager>.Instance.Lion;
 
-      case TrinketType.BabyRhino:
+      case TrinketType.Rhino:
         return SbManager<DirePetPrefabManager>.Instance.Rhino;
 
-      case TrinketType.BabyZebra:
+      case TrinketType.Zebra:
         return SbManager<DirePetPrefabManager>.Instance.Zebra;
 
-      case TrinketType.BabyHippo:
+      case TrinketType.Hippo:
         return SbManager<DirePetPrefabManager>.Instance.Hippo;
 
-      case TrinketType.BabyCrocodile:
+      case TrinketType.Crocodile:
         return SbManager<DirePetPrefabManager>.Instance.Crocodile;
 
-      case TrinketType.BabyCrow:
+      case TrinketType.Crow:
         return SbManager<DirePetPrefabManager>.Instance.Crow;
 
-      case TrinketType.BabyDuck:
+      case TrinketType.Duck:
         return SbManager<DirePetPrefabManager>.Instance.Duck;
 
-      case TrinketType.BabyEagle:
+      case TrinketType.Eagle:
         return SbManager<DirePetPrefabManager>.Instance.Eagle;
 
-      case TrinketType.BabyOwl:
+      case TrinketType.Owl:
         return SbManager<DirePetPrefabManager>.Instance.Owl;
 
-      case TrinketType.BabyPigeon:
+      case TrinketType.Pigeon:
         return SbManager<DirePetPrefabManager>.Instance.Pigeon;
 
-      case TrinketType.BabySeagull:
+      case TrinketType.Seagull:
         return SbManager<DirePetPrefabManager>.Instance.Seagull;
 
-      case TrinketType.BabySparrow:
+      case TrinketType.Sparrow:
         return SbManager<DirePetPrefabManager>.Instance.Sparrow;
     }
 
@@ -171,69 +171,69 @@ public class DirePetPrefabManager : SbManager<DirePetPrefabManager>
     switch (trinket)
     {
       // Single
-      case TrinketType.BabyWisp:
-      case TrinketType.BabyDog:
-      case TrinketType.BabyCat:
-      case TrinketType.BabyKitten:
-      case TrinketType.BabyPuppy:
-      case TrinketType.BabyChicken:
-      case TrinketType.BabyCow:
-      case TrinketType.BabyPig:
-      case TrinketType.BabySheep:
-      case TrinketType.BabyGoat:
-      case TrinketType.BabyBear:
-      case TrinketType.BabyBoar:
-      case TrinketType.BabyRabbit:
-      case TrinketType.BabyFox:
-      case TrinketType.BabyStag:
-      case TrinketType.BabyWolf:
-      case TrinketType.BabyElephant:
-      case TrinketType.BabyLion:
-      case TrinketType.BabyRhino:
-      case TrinketType.BabyZebra:
-      case TrinketType.BabyHippo:
-      case TrinketType.BabyCrocodile:
-      case TrinketType.BabyCrow:
-      case TrinketType.BabyDuck:
-      case TrinketType.BabyEagle:
-      case TrinketType.BabyOwl:
-      case TrinketType.BabyPigeon:
-      case TrinketType.BabySeagull:
-      case TrinketType.BabySparrow:
+      case TrinketType.Wisp:
+      case TrinketType.Dog:
+      case TrinketType.Cat:
+      case TrinketType.Kitten:
+      case TrinketType.Puppy:
+      case TrinketType.Chicken:
+      case TrinketType.Cow:
+      case TrinketType.Pig:
+      case TrinketType.Sheep:
+      case TrinketType.Goat:
+      case TrinketType.Bear:
+      case TrinketType.Boar:
+      case TrinketType.Rabbit:
+      case TrinketType.Fox:
+      case TrinketType.Stag:
+      case TrinketType.Wolf:
+      case TrinketType.Elephant:
+      case TrinketType.Lion:
+      case TrinketType.Rhino:
+      case TrinketType.Zebra:
+      case TrinketType.Hippo:
+      case TrinketType.Crocodile:
+      case TrinketType.Crow:
+      case TrinketType.Duck:
+      case TrinketType.Eagle:
+      case TrinketType.Owl:
+      case TrinketType.Pigeon:
+      case TrinketType.Seagull:
+      case TrinketType.Sparrow:
         return 1;
 
       // Two
-      case TrinketType.BabyWisp2:
-      case TrinketType.BabyDog2:
-      case TrinketType.BabyCat2:
-      case TrinketType.BabyKitten2:
-      case TrinketType.BabyPuppy2:
-      case TrinketType.BabyChicken2:
-      case TrinketType.BabyPig2:
-      case TrinketType.BabySheep2:
-      case TrinketType.BabyGoat2:
-      case TrinketType.BabyRabbit2:
-      case TrinketType.BabyFox2:
-      case TrinketType.BabyWolf2:
-      case TrinketType.BabyCrocodile2:
-      case TrinketType.BabyCrow2:
-      case TrinketType.BabyDuck2:
-      case TrinketType.BabyEagle2:
-      case TrinketType.BabyOwl2:
-      case TrinketType.BabyPigeon2:
-      case TrinketType.BabySeagull2:
-      case TrinketType.BabySparrow2:
+      case TrinketType.Wisp_X2:
+      case TrinketType.Dog_X2:
+      case TrinketType.Cat_X2:
+      case TrinketType.Kitten_X2:
+      case TrinketType.Puppy_X2:
+      case TrinketType.Chicken_X2:
+      case TrinketType.Pig_X2:
+      case TrinketType.Sheep_X2:
+      case TrinketType.Goat_X2:
+      case TrinketType.Rabbit_X2:
+      case TrinketType.Fox_X2:
+      case TrinketType.Wolf_X2:
+      case TrinketType.Crocodile_X2:
+      case TrinketType.Crow_X2:
+      case TrinketType.Duck_X2:
+      case TrinketType.Eagle_X2:
+      case TrinketType.Owl_X2:
+      case TrinketType.Pigeon_X2:
+      case TrinketType.Seagull_X2:
+      case TrinketType.Sparrow_X2:
         return 2;
 
       // Three
-      case TrinketType.Wisp4:
-      case TrinketType.BabyChicken3:
-      case TrinketType.Rabbit4:
-      case TrinketType.Crow5:
-      case TrinketType.Crow6:
-      case TrinketType.Pigeon7:
-      case TrinketType.Pigeon8:
-      case TrinketType.Crow7:
+      case TrinketType.Wisp_X3:
+      case TrinketType.Chicken_X3:
+      case TrinketType.Rabbit_X3:
+      case TrinketType.Crow_X3:
+      case TrinketType.Duck_X3:
+      case TrinketType.Pigeon_X3:
+      case TrinketType.Seagull_X3:
+      case TrinketType.Sparrow_X3:
         return 3;
     }
 
@@ -244,73 +244,73 @@ public class DirePetPrefabManager : SbManager<DirePetPrefabManager>
   {
     switch (trinket)
     {
-      case TrinketType.BabyWisp2:
-      case TrinketType.Wisp4:
-        return TrinketType.BabyWisp;
+      case TrinketType.Wisp_X2:
+      case TrinketType.Wisp_X3:
+        return TrinketType.Wisp;
 
-      case TrinketType.BabyDog2:
-        return TrinketType.BabyDog;
+      case TrinketType.Dog_X2:
+        return TrinketType.Dog;
 
-      case TrinketType.BabyCat2:
-        return TrinketType.BabyCat;
+      case TrinketType.Cat_X2:
+        return TrinketType.Cat;
 
-      case TrinketType.BabyKitten2:
-        return TrinketType.BabyKitten;
+      case TrinketType.Kitten_X2:
+        return TrinketType.Kitten;
 
-      case TrinketType.BabyPuppy2:
-        return TrinketType.BabyPuppy;
+      case TrinketType.Puppy_X2:
+        return TrinketType.Puppy;
 
-      case TrinketType.BabyChicken2:
-      case TrinketType.BabyChicken3:
-        return TrinketType.BabyChicken;
+      case TrinketType.Chicken_X2:
+      case TrinketType.Chicken_X3:
+        return TrinketType.Chicken;
 
-      case TrinketType.BabyPig2:
-        return TrinketType.BabyPig;
+      case TrinketType.Pig_X2:
+        return TrinketType.Pig;
 
-      case TrinketType.BabySheep2:
-        return TrinketType.BabySheep;
+      case TrinketType.Sheep_X2:
+        return TrinketType.Sheep;
 
-      case TrinketType.BabyGoat2:
-        return TrinketType.BabyGoat;
+      case TrinketType.Goat_X2:
+        return TrinketType.Goat;
 
-      case TrinketType.BabyRabbit2:
-      case TrinketType.Rabbit4:
-        return TrinketType.BabyRabbit;
+      case TrinketType.Rabbit_X2:
+      case TrinketType.Rabbit_X3:
+        return TrinketType.Rabbit;
 
-      case TrinketType.BabyFox2:
-        return TrinketType.BabyFox;
+      case TrinketType.Fox_X2:
+        return TrinketType.Fox;
 
-      case TrinketType.BabyWolf2:
-        return TrinketType.BabyWolf;
+      case TrinketType.Wolf_X2:
+        return TrinketType.Wolf;
 
-      case TrinketType.BabyCrocodile2:
-        return TrinketType.BabyCrocodile;
+      case TrinketType.Crocodile_X2:
+        return TrinketType.Crocodile;
 
-      case TrinketType.BabyCrow2:
-      case TrinketType.Crow5:
-        return TrinketType.BabyCrow;
+      case TrinketType.Crow_X2:
+      case TrinketType.Crow_X3:
+        return TrinketType.Crow;
 
-      case TrinketType.BabyDuck2:
-      case TrinketType.Crow6:
-        return TrinketType.BabyDuck;
+      case TrinketType.Duck_X2:
+      case TrinketType.Duck_X3:
+        return TrinketType.Duck;
 
-      case TrinketType.BabyEagle2:
-        return TrinketType.BabyEagle;
+      case TrinketType.Eagle_X2:
+        return TrinketType.Eagle;
 
-      case TrinketType.BabyOwl2:
-        return TrinketType.BabyOwl;
+      case TrinketType.Owl_X2:
+        return TrinketType.Owl;
 
-      case TrinketType.BabyPigeon2:
-      case TrinketType.Pigeon7:
-        return TrinketType.BabyPigeon;
+      case TrinketType.Pigeon_X2:
+      case TrinketType.Pigeon_X3:
+        return TrinketType.Pigeon;
 
-      case TrinketType.BabySeagull2:
-      case TrinketType.Pigeon8:
-        return TrinketType.BabySeagull;
+      case TrinketType.Seagull_X2:
+      case TrinketType.Seagull_X3:
+        return TrinketType.Seagull;
 
-      case TrinketType.BabySparrow2:
-      case TrinketType.Crow7:
-        return TrinketType.BabySparrow;
+      case TrinketType.Sparrow_X2:
+      case TrinketType.Sparrow_X3:
+        return TrinketType.Sparrow;
     }
 
     return trinket;

@@ -166,13 +166,13 @@ public class DireEffectsPrefabManager : SbManager<DireEffectsPrefabManager>
 			case EnchantType.Lightning:
 				return this.WeaponEnchantLightning;
 				
-			case EnchantType.Corrosion:
+			case EnchantType.Poison:
 				return this.WeaponEnchantPoison;
 				
-			case EnchantType.Death:
+			case EnchantType.Disease:
 				return this.WeaponEnchantDisease;
 				
-			case EnchantType.Radiance:
+			case EnchantType.Holy:
 				return this.WeaponEnchantHoly;
 		}
 	}

@@ -188,7 +188,7 @@ public class DireGameObjectByRace
 				return this.GolemStorm;
 			case RaceType.GolemIce:
 				return this.GolemIce;
-			case RaceType.Huppo:
+			case RaceType.Huppopotamus:
 				return this.Huppo;
 		}
 	}

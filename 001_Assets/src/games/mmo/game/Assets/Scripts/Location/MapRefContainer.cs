@@ -49,16 +49,16 @@ public class MapRefContainer
 			case MapType.Arena:
 				return this.Arena;
 			case MapType.Forest:
-			case MapType.SphereA3:
-			case MapType.Eliman:
+			case MapType.Jungle:
+			case MapType.Garden:
 				return this.Forest;
 			case MapType.Graveyard:
 				return this.Graveyard;
 			case MapType.Dungeon:
-			case MapType.Wreck:
-			case MapType.SphereA4:
-			case MapType.Ashtanar:
-			case MapType.Spellrot:
+			case MapType.Cellar:
+			case MapType.Crypt:
+			case MapType.Prison:
+			case MapType.Labyrinth:
 				return this.Dungeon;
 			case MapType.CityMarket:
 				return this.CityMarket;
@@ -69,20 +69,20 @@ public class MapRefContainer
 			case MapType.CityGates:
 				return this.CityGates;
 			case MapType.Island:
-			case MapType.SphereA1:
-			case MapType.SphereB1:
-			case MapType.Roddingale:
+			case MapType.Shoal:
+			case MapType.Shoreline:
+			case MapType.Ocean:
 				return this.Island;
 			case MapType.Village:
 				return this.Village;
 			case MapType.Road:
-			case MapType.SphereA6:
-			case MapType.Augrim:
-			case MapType.Farhaul:
+			case MapType.DirtRoad:
+			case MapType.CobblestoneRoad:
+			case MapType.Bridge:
 				return this.Road;
 			case MapType.Tavern:
-			case MapType.SphereA5:
-			case MapType.Ephigas:
+			case MapType.Theater:
+			case MapType.Farm:
 				return this.Tavern;
 			case MapType.Castle:
 				return this.Castle;
@@ -90,25 +90,25 @@ public class MapRefContainer
 			   return this.Sewer;
          case MapType.Swamp:
 			   return this.Swamp;
-			case MapType.Mountains:
-			case MapType.SphereA2:
-			case MapType.Winterton:
+			case MapType.Mountain:
+			case MapType.MountainPass:
+			case MapType.Hills:
 				return this.Mountain;
 			case MapType.Cave:
-			case MapType.Pyramid:
+			case MapType.Mines:
 				return this.Cave;
 			case MapType.Battleground:
-			case MapType.SphereB2:
-			case MapType.Regenfeld:
+			case MapType.Grassland:
+			case MapType.Underworld:
 				return this.Battleground;
 			case MapType.Desert:
 				return this.Desert;
 			case MapType.Church:
-			case MapType.SphereB3:
+			case MapType.Heaven:
 				return this.Church;
 			case MapType.Boat:
-			case MapType.Pirates:
-			case MapType.Zellrand:
+			case MapType.Barge:
+			case MapType.River:
 				return this.Boat;
 			case MapType.GuildHallBarracks: return this.GuildHallBarracks;
 			case MapType.GuildHallCorridor: return this.GuildHallCorridor;

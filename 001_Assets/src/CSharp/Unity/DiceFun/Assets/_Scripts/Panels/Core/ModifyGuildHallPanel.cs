@@ -54,7 +54,7 @@ public class ModifyGuildHallPanel : DirePanelBase
     public void OnClick_DestroyRoom()
     {
         var panel = PanelManager.ShowPanel<SelectDirectionPanel>();
-        panel.SetOpenPaths("Destroy Room Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.Destroy, o, MapType.Default));
+        panel.SetOpenPaths("Destroy Room Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.DestroyRoom, o, MapType.NULL));
     }
 
     public void OnClick_BuildRoom()
@@ -66,24 +66,24 @@ public class ModifyGuildHallPanel : DirePanelBase
     private void OnBuildRoomSelectDirection(Direction dir)
     {
         var panel = PanelManager.ShowPanel<SelectGuildHallRoomPanel>();
-        panel.Set(map => { ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.Open, dir, map); });
+        panel.Set(map => { ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.BuildRoom, dir, map); });
     }
 
     public void OnClick_SwapRoom()
     {
         var panel = PanelManager.ShowPanel<SelectDirectionPanel>();
-        panel.SetOpenPaths("Swap Room Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.Swap, o, MapType.Default));
+        panel.SetOpenPaths("Swap Room Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.SwapRoom, o, MapType.NULL));
     }
 
     public void OnClick_OpenPath()
     {
         var panel = PanelManager.ShowPanel<SelectDirectionPanel>();
-        panel.SetClosedPaths("Open Path Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.OpenPath, o, MapType.Default));
+        panel.SetClosedPaths("Open Path Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.TogglePath, o, MapType.NULL));
     }
 
     public void OnClick_ClosePath()
     {
         var panel = PanelManager.ShowPanel<SelectDirectionPanel>();
-        panel.SetOpenPaths("Close Path Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.OpenPath, o, MapType.Default));
+        panel.SetOpenPaths("Close Path Direction", this._node, o => ClientManager.Client.DoGuildHallEdit(this._node, GuildHallEdit.TogglePath, o, MapType.NULL));
     }
 }

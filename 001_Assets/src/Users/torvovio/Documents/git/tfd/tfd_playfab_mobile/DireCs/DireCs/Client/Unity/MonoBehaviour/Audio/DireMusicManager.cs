@@ -4,6 +4,7 @@ using Brarator.Unity.AssetBundles;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;
 using UnityEngine;
@@ -350,7 +351,7 @@ public class DireMusicManager : SbManager<DireMusicManager>
     }
 
     IEnumerable<FighterInstance> fighters = battle.Fighters.Values;
-    return fighters.Any(o => o.AiType >= TeamAiType.BossNormal) ? DireSongMode.BossBattle : DireSongMode.BattleLoop;
+    return fighters.Any(o => o.AiType >= FighterAiType.Leader) ? DireSongMode.BossBattle : DireSongMode.BattleLoop;
   }
 
   private static bool IsPlaying(AudioSource source)
