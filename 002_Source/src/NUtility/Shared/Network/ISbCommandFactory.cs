@@ -1,0 +1,7 @@
+namespace NUtility.Shared.Network
+{
+    public interface ISbCommandFactory
+    {
+        SbNetCommand Create(byte typeByte);
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+
+namespace NUtility.Shared.Network
+{
+    /// <summary>
+    /// A message is [TypeIdentityByte][fields as Serialize writes them]. The bytes are built once into
+    /// <see cref="Cache"/>; whoever changes a field sets Cache to null.
+    /// </summary>
+    public abstract class SbNetCommand : ISbNetCommand
+    {
+        public abstract byte TypeIdentityByte { get; }
+
+        public byte[] Cache { get; set; }
+
+        public virtual HashSet<ISbNetSendable> ContextObjects
+        {
+            get { return null; }
+        }
+
+        /// <summary>Payload size in bytes, without the type byte; the initial capacity of the buffer.</summary>
+        protected abstract int GetCacheBufferSize();
+
+        public abstract void Serialize(IBinaryBuffer data);
+
+        public abstract void Deserialize(IBinaryBuffer data);
+
+        public virtual void Recycle()
+        {
+            Cache = null;
+        }
+
+        public static SbNetCommand Create(ISbCommandFactory factory, IBinaryBuffer buffer)
+        {
+            byte typeByte = buffer.GetByte();
+            SbNetCommand command = factory.Create(typeByte);
+            command.Deserialize(buffer);
+            return command;
+        }
+
+        /// <summary>The whole message of any command: the Cache of an SbNetCommand (built if null), else freshly written.</summary>
+        internal static byte[] GetMessage(ISbNetCommand command)
+        {
+            var netCommand = command as SbNetCommand;
+            if (netCommand == null)
+            {
+                return Write(command, 64);
+            }
+            byte[] cache = netCommand.Cache;
+            if (cache == null)
+            {
+                cache = Write(command, netCommand.GetCacheBufferSize() + 1);
+                netCommand.Cache = cache;
+            }
+            return cache;
+        }
+
+        private static byte[] Write(ISbNetCommand command, int capacity)
+        {
+            var buffer = new BinaryBuffer(capacity);
+            buffer.Write(command.TypeIdentityByte);
+            command.Serialize(buffer);
+            return buffer.ToArray();
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace NUtility.Shared.Network
+{
+    public delegate void TcpConnectFailed(out bool retry);
+}
