@@ -72,9 +72,9 @@ namespace NUtility.Shared.Network
         public void Start(bool connected)
         {
             _isConnected = connected;
+            _pingTimer = new Timer(SendPing, null, 0, PING_INTERVAL_MS);
             var thread = new Thread(ReadLoop) { IsBackground = true, Name = "SbNet " + _remoteIdentity };
             thread.Start();
-            _pingTimer = new Timer(SendPing, null, 0, PING_INTERVAL_MS);
         }
 
         public void SendIv()
