@@ -23,33 +23,34 @@ namespace Brarator.Cloud.Example
             using (var alice = new SbCloudClient(new NDeflateCompression(), GAME_NAME, logger))
             using (var bob = new SbCloudClient(new NDeflateCompression(), GAME_NAME, logger))
             {
-                var aliceInit = Print("Init alice", alice.Init(host, port, "alice-device", "Alice", "alice-secret"));
-                var bobInit = Print("Init bob", bob.Init(host, port, "bob-device", "Bob", "bob-secret"));
+                var aliceInit = Print(alice, "Init alice", alice.Init(host, port, "alice-device", "Alice", "alice-secret"));
+                var bobInit = Print(bob, "Init bob", bob.Init(host, port, "bob-device", "Bob", "bob-secret"));
                 if (aliceInit.Status != SbCloudRequestStatus.Success || bobInit.Status != SbCloudRequestStatus.Success)
                     return 1;
                 Console.WriteLine("MyPlayer alice: " + alice.MyPlayer + ", bob: " + bob.MyPlayer);
 
-                Print("SetScore alice", alice.SetScore("Kills", 42));
-                Print("SetScore bob", bob.SetScore("Kills", 57));
+                Print(alice, "SetScore alice", alice.SetScore("Kills", 42));
+                Print(bob, "SetScore bob", bob.SetScore("Kills", 57));
 
-                var board = Print("GetScoreboard", alice.GetScoreboard("Kills", 0, 10, CloudTimeFilter.All));
+                var board = Print(alice, "GetScoreboard", alice.GetScoreboard("Kills", 0, 10, CloudTimeFilter.All));
                 if (board.Result != null)
                     foreach (var score in board.Result.Scores)
                         Console.WriteLine("  " + score);
 
-                var setBlob = Print("SetBlob", alice.SetBlob(0, Encoding.UTF8.GetBytes("level=7;gold=1200")));
-                var getBlob = Print("TryGetBlob", alice.TryGetBlob(0, 0));
+                Print(alice, "SetBlob", alice.SetBlob(0, Encoding.UTF8.GetBytes("level=7;gold=1200")));
+                var getBlob = Print(alice, "TryGetBlob", alice.TryGetBlob(0, 0));
                 if (getBlob.Result != null && getBlob.Result.Blob != null)
                     Console.WriteLine("  blob #" + getBlob.Result.Blob.LastId + ": " + Encoding.UTF8.GetString(getBlob.Result.Blob.Data));
             }
             return 0;
         }
 
-        private static T Print<T>(string what, T request) where T : SbCloudRequest
+        private static T Print<T>(SbCloudClient client, string what, T request) where T : SbCloudRequest
         {
             var watch = Stopwatch.StartNew();
             while (request.Status == SbCloudRequestStatus.Pending && watch.ElapsedMilliseconds < 5000)
                 Thread.Sleep(10);
+            var synced = client.IsConnected; // the client sets Status, then Result, under this lock
 
             var result = request.GetType().GetProperty("Result");
             Console.WriteLine(">> " + what + ": " + request.Status
