@@ -155,7 +155,7 @@ namespace ThePit.Logic
         private static int GetItemValue(ArmorItem item)
         {
             var i = GetArmorValue(item.Rarity, item.Level);
-            if (item.Enchant != EnchantType.None)
+            if (item.Enchant != EnchantType.NULL)
                 i += i / 4;
                 return i;
         }
@@ -163,7 +163,7 @@ namespace ThePit.Logic
         private static int GetItemValue(TrinketItem item)
         {
             var i = GetTrinketValue(item.Type, item.Rarity, item.Level);
-            if (item.Enchant != EnchantType.None)
+            if (item.Enchant != EnchantType.NULL)
                 i += i / 4;
             return i;
         }

@@ -40,11 +40,11 @@ namespace ThePit.Logic.Dungeons
                 MaxWanderDistance = 16;
             }
 
-            if (Faction == DireFaction.Unknown)
+            if (Faction == DireFaction.NULL)
             {
                 throw new Exception("Invalid spawn point (Bad Faction) at " + myNodeName);
             }
-            if (AiType == FighterAiType.None)
+            if (AiType == FighterAiType.NULL)
             {
                 throw new Exception("Invalid spawn point (Bad AI Type) at " + myNodeName);
             }
@@ -78,7 +78,7 @@ namespace ThePit.Logic.Dungeons
                     throw new Exception("Invalid OnKillGateKey (Too Long) on " + myNodeName + " (" + OnKillGateKey + ")");
                 }
 
-                if (AiType < FighterAiType.Lieutenant)
+                if (AiType < FighterAiType.Officer)
                 {
                     throw new Exception("Invalid OnKillGateKey (Officer+ Required) on " + myNodeName + "(" + OnKillGateKey + ")");
                 }
@@ -111,18 +111,18 @@ namespace ThePit.Logic.Dungeons
             }
 
             // Sex overrides
-            if ((LeaderRaceOverride != RaceType.Unknown) && (LeaderSexOverride != SexType.Unknown))
+            if ((LeaderRaceOverride != RaceType.NULL) && (LeaderSexOverride != SexType.NULL))
             {
                 SexType requiredSex = LeaderRaceOverride.GetRequiredSex();
-                if (requiredSex != SexType.Unknown && requiredSex != LeaderSexOverride)
+                if (requiredSex != SexType.NULL && requiredSex != LeaderSexOverride)
                 {
                     throw new Exception("Invalid LeaderSexOverride (" + LeaderRaceOverride + " cannot be " + LeaderSexOverride + ") on " + myNodeName);
                 }
             }
-            if ((MinionRaceOverride != RaceType.Unknown) && (MinionSexOverride != SexType.Unknown))
+            if ((MinionRaceOverride != RaceType.NULL) && (MinionSexOverride != SexType.NULL))
             {
                 SexType requiredSex = MinionRaceOverride.GetRequiredSex();
-                if (requiredSex != SexType.Unknown && requiredSex != MinionSexOverride)
+                if (requiredSex != SexType.NULL && requiredSex != MinionSexOverride)
                 {
                     throw new Exception("Invalid MinionSexOverride (" + MinionRaceOverride + " cannot be " + MinionSexOverride + ") on " + myNodeName);
                 }

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using NUtility.Client;
 using NUtility.Shared;
-using NUtility.Shared.Collections;
-using NUtility.Shared.DataStructures;
-using NUtility.Shared.Math;
 using NUtility.Shared.Network;
-using NUtility.Shared.Pooling;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Client;
-using ThePit.Logic.Data.Dungeons;
 using ThePit.Logic.Events;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;

@@ -542,7 +542,7 @@ namespace ThePit.Logic.Client
             }
 
             string text;
-            if (minRank > GuildRankType.None)
+            if (minRank > GuildRankType.NULL)
             {
                 text = "Send message to <" + guild.Name + ">" + "\n" + "Minimum Guild Rank: " + minRank;
             }
@@ -1105,7 +1105,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            string text = "Common Level " + level + " [" + (weapon != WeaponType.None ? weapon.GetName(enchant) : armor.GetName()) + "]";
+            string text = "Common Level " + level + " [" + (weapon != WeaponType.NULL ? weapon.GetName(enchant) : armor.GetName()) + "]";
 
             var request = CreateBasicItemRequest.Get(level, weapon, armor, enchant);
 
@@ -1429,7 +1429,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (fighter.Status != FighterStatus.Idle)
+            if (fighter.Status != FighterStatusType.NULL)
             {
                 ShowPopup("Hire Fighter Failed", "Fighter is busy! (" + fighter.Status.GetName() + ")");
                 return;
@@ -1485,7 +1485,7 @@ namespace ThePit.Logic.Client
 
         public void DoFighterToggleSex(PitFighter fighter)
         {
-            if (fighter.Race.GetRequiredSex() != SexType.None)
+            if (fighter.Race.GetRequiredSex() != SexType.NULL)
             {
                 ShowPopup("Sex Change Failed", "" + fighter.Race.GetName() + " fighters cannot change sex!");
                 return;
@@ -1735,7 +1735,7 @@ namespace ThePit.Logic.Client
 
         public void DoGuildPromote(PitPlayer player)
         {
-            if (player.GuildRank >= GuildRankType.MAX)
+            if (player.GuildRank >= GuildRankType.Leader)
             {
                 ShowPopup("Promote Failed", player.Name + " is already the highest rank!");
                 return;
@@ -1748,7 +1748,7 @@ namespace ThePit.Logic.Client
             }
             var request = GuildPromoteRequest.Get(player);
             GuildRankType newRank = (GuildRankType)((int)player.GuildRank + 1);
-            if (newRank >= GuildRankType.MAX)
+            if (newRank >= GuildRankType.Leader)
             {
                 string text = "!!!" + "  " + "WARNING" + "  " + "!!!" + "\n\n" + "You are about to abandon guild ownership!" + "\n\n" + "Really make " + player.Name + " the new Leader?";
                 ShowAcceptDecline(0, "Promote Leader", text, request);
@@ -1767,13 +1767,13 @@ namespace ThePit.Logic.Client
 
         public void DoGuildDemote(PitPlayer player)
         {
-            if (player.GuildRank <= GuildRankType.New)
+            if (player.GuildRank <= GuildRankType.Recruit)
             {
                 ShowPopup("Demote Failed", player.Name + " is already the lowest rank!");
                 return;
             }
 
-            if (player.GuildRank >= GuildRankType.MAX)
+            if (player.GuildRank >= GuildRankType.Leader)
             {
                 ShowPopup("Demote Failed", "Leaders cannot be demoted!\nThey must promote someone else to leader!");
                 return;
@@ -2186,7 +2186,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (fighter.Status == FighterStatus.Idle)
+            if (fighter.Status == FighterStatusType.NULL)
             {
                 var request = SuperFighterMoveRequest.Get(fighter, playerName);
                 _net.Send(request);
@@ -2407,7 +2407,7 @@ namespace ThePit.Logic.Client
             {
                 raceClass += " (Hardcore)";
             }
-            return fighter.AiType > AiType.Normal
+            return fighter.AiType > FighterAiType.NULL
                 ? fighter.Name + "\nLevel " + fighter.Level + " " + raceClass + " " + fighter.AiType
                 : fighter.Name + "\n" + fighter.Rarity.GetFighterName() + " Level " + fighter.Level + " " + raceClass;
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NUtility.Shared.Events;
 using NUtility.Shared.Network;
 using ThePit.Logic.Events;
 using ThePit.Logic.Items;

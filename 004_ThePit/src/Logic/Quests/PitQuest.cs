@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NUtility.Shared;
-using NUtility.Shared.Events;
-using NUtility.Shared.Globals;
 using NUtility.Shared.Network;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Events;

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.ClearMailbox; }
+            get { return (byte) PitCommandType.CommandClearMailbox; }
         }
 
         protected override int GetCacheBufferSize()

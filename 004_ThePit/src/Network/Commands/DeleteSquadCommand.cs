@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.DeleteSquad; }
+            get { return (byte) PitCommandType.CommandDeleteSquad; }
         }
 
         protected override int GetCacheBufferSize()

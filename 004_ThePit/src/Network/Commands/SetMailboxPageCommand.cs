@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.SetMailboxPage; }
+            get { return (byte) PitCommandType.CommandSetMailboxPage; }
         }
 
         protected override int GetCacheBufferSize()

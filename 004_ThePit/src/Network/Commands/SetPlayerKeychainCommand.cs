@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.SetPlayerKeychain; }
+            get { return (byte) PitCommandType.CommandSetPlayerKeychain; }
         }
 
         protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.ShowBattleReport; }
+            get { return (byte) PitCommandType.CommandShowBattleReport; }
         }
 
         protected override int GetCacheBufferSize()

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.ShowJimmy; }
+            get { return (byte) PitCommandType.CommandShowJimmy; }
         }
 
         protected override int GetCacheBufferSize()

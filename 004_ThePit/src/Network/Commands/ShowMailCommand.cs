@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.ShowMail; }
+            get { return (byte) PitCommandType.CommandShowMail; }
         }
 
         protected override int GetCacheBufferSize()

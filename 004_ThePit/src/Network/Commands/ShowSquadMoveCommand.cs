@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) NetCommand.ShowSquadMove; }
+            get { return (byte) PitCommandType.CommandShowSquadMove; }
         }
 
         protected override int GetCacheBufferSize()

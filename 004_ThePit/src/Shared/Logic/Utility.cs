@@ -65,7 +65,7 @@ namespace ThePit.Logic
         public static bool ValidateFighterForSquad(PitPlayer leader, PitFighter fighter, bool testStatus, out string errorMsg)
         {
             //--- Test to see if the fighter is available for battle
-            if (testStatus && fighter.Status != FighterStatusType.None)
+            if (testStatus && fighter.Status != FighterStatusType.NULL)
             {
                 errorMsg = fighter.Name + " is busy! (" + fighter.Status.GetName() + ")";
                 return false;
@@ -269,7 +269,7 @@ namespace ThePit.Logic
         }
 
         //--- Names
-        public static string PrepareName(string name, bool upperCaseFirstLetter)
+        public static string PrepareName(string name, bool upperCaseFirstLetter = true)
         {
             if (string.IsNullOrEmpty(name))
                 return string.Empty;

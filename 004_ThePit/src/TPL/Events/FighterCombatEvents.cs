@@ -41,7 +41,7 @@ namespace ThePit.Logic.Events
       if( Damage > 0 )
       {
         sb.Append( Damage );
-        if( Weapon.Enchant != ItemEnchant.Normal )
+        if( Weapon.Enchant != EnchantType.NULL )
         {
           sb.Append( " " );
           sb.Append( Weapon.Enchant.ToString().ToLower() );

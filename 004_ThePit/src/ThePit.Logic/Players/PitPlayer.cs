@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ThePit.Logic.Battles;
-using ThePit.Logic.Chat;
 using ThePit.Logic.Client;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Events;
@@ -490,7 +489,7 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            if( target.AiType != AiType.Squad && target.AiType != AiType.Gate )
+            if( target.AiType != FighterAiType.NULL && target.AiType != FighterAiType.Minion )
             {
                 foreach( PitSquad o in node.Squads.Values )
                 {
@@ -602,7 +601,7 @@ namespace ThePit.Logic.Players
                 errorMsg = "Price is already set to that!";
                 return false;
             }
-            if( fighter.Status != FighterStatusType.Available )
+            if( fighter.Status != FighterStatusType.NULL )
             {
                 errorMsg = "Fighter is busy! (" + fighter.Status.GetName() + ")";
                 return false;
@@ -640,7 +639,7 @@ namespace ThePit.Logic.Players
                 }
                 if( fighter.Level < 5 &&
                     fighter.Race == RaceType.Human &&
-                    fighter.Rarity <= RarityType.Uncommon )
+                    fighter.Rarity <= RarityType.R2 )
                 {
                     errorMsg = "Low-level Common Human fighters cannot be sold!";
                     return false;
@@ -1118,7 +1117,7 @@ namespace ThePit.Logic.Players
                 errorMsg = "Cannot dismiss non-human fighters!";
                 return false;
             }
-            if( fighter.Level >= 8 && fighter.Rarity > RarityType.Uncommon )
+            if( fighter.Level >= 8 && fighter.Rarity > RarityType.R2 )
             {
                 errorMsg = "Cannot dismiss fighters Level 8 and above!";
                 return false;
@@ -1133,7 +1132,7 @@ namespace ThePit.Logic.Players
                 errorMsg = "Heroes cannot be dismissed!";
                 return false;
             }
-            if( fighter.Status != FighterStatusType.Available )
+            if( fighter.Status != FighterStatusType.NULL )
             {
                 errorMsg = "Fighter is busy! (" + fighter.Status.GetName() + ")";
                 return false;
@@ -1453,7 +1452,7 @@ namespace ThePit.Logic.Players
                 errorMsg = "Node is null!";
                 return false;
             }
-            if( _guild == null || _guildRank < GuildRankType.Executive )
+            if( _guild == null || _guildRank < GuildRankType.Commander )
             {
                 errorMsg = "You are not a guild leader!";
                 return false;
@@ -1475,7 +1474,7 @@ namespace ThePit.Logic.Players
 
         public bool CanSetGuildMotd( out string errorMsg )
         {
-            if( _guild == null || _guildRank < GuildRankType.Executive )
+            if( _guild == null || _guildRank < GuildRankType.Commander )
             {
                 errorMsg = "You are not a guild leader!";
                 return false;
@@ -1493,7 +1492,7 @@ namespace ThePit.Logic.Players
         {
             entrancePortalDestinationNode = guildExitPortalNode = guildExitDestinationNode = null;
 
-            if( _guild == null || _guildRank < GuildRankType.Executive )
+            if( _guild == null || _guildRank < GuildRankType.Commander )
             {
                 errorMsg = "You are not a guild leader!";
                 return false;
@@ -1516,7 +1515,7 @@ namespace ThePit.Logic.Players
 
         public bool CanRecallGuildHall( out string errorMsg )
         {
-            if( _guild == null || _guildRank < GuildRankType.Executive )
+            if( _guild == null || _guildRank < GuildRankType.Commander )
             {
                 errorMsg = "You are not a guild leader!";
                 return false;
@@ -1533,7 +1532,7 @@ namespace ThePit.Logic.Players
                 errorMsg = dir.GetName() + " is not a valid direction!";
                 return false;
             }
-            if( _guild == null || _guildRank < GuildRankType.Executive )
+            if( _guild == null || _guildRank < GuildRankType.Commander )
             {
                 errorMsg = "You are not a guild leader!";
                 return false;
@@ -1597,6 +1596,17 @@ namespace ThePit.Logic.Players
             if( other.IsAI )
                 return false;
             return Social.IsFriend( other );
+        }
+
+        private CreatePlayerCommand _command;
+
+        protected override ISbNetCommand GetNetCommand()
+        {
+            if( _command == null )
+                _command = new CreatePlayerCommand();
+
+            _command.Set( this );
+            return _command;
         }
 
         protected override void PreSendTo( ISbServerSession session, HashSet<ISbNetSendable> tested )

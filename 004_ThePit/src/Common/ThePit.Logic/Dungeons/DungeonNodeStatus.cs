@@ -4,6 +4,8 @@ namespace ThePit.Logic.Dungeons
     {
         Unexplored,
         Encountered,
-        Explored
+        Explored,
+        BlockedNoExit,
+        BlockedWithExit
     }
 }

@@ -1,4 +1,3 @@
-using NUtility.Client;
 using NUtility.Shared.Network;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Client;

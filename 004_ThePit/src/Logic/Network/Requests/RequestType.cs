@@ -1,6 +1,5 @@
 using System;
 using NUtility.Shared.Network;
-using NUtility.Shared.Globals;
 using ThePit.Logic;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;
@@ -9,9 +8,7 @@ using ThePit.Logic.Guilds;
 using ThePit.Logic.Quests;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Events;
-using NUtility.Shared.Events;
 using ThePit.Logic.Battles;
-using NUtility.Shared.StreamUtility;
 
 namespace ThePit.Logic.Network.Requests
 {

@@ -1,6 +1,6 @@
 using System;
 using NUtility.Shared.Network;
-using NUtility.Shared.RNG;
+using static NUtility.Shared.RNG;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
 

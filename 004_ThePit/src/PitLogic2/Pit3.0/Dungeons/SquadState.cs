@@ -66,7 +66,7 @@ namespace ThePit.Logic.Dungeons
             Squad = squad;
         }
 
-        public bool SetMoveTarget(DungeonNode node, bool moveRelic, bool refreshToClient)
+        public bool SetMoveTarget(DungeonNode node, bool moveRelic, bool refreshToClient = false)
         {
             if (_moveTarget == node && _moveRelic == moveRelic)
                 return false;
@@ -110,7 +110,7 @@ namespace ThePit.Logic.Dungeons
             return true;
         }
 
-        public bool SetFollowTarget(PitSquad target, bool refreshToClient)
+        public bool SetFollowTarget(PitSquad target, bool refreshToClient = false)
         {
             if (_followTarget == target || target == Squad)
                 return false;

@@ -395,7 +395,7 @@ namespace ThePit.Logic.Battles
         {
             get
             {
-                if (AiType > FighterAiType.Intelligent) return 0; // AI mode
+                if (AiType > FighterAiType.NULL) return 0; // AI mode
                 if (Type == FighterType.Warrior || Type == FighterType.Rogue) return 15;
                 return 25;
             }
@@ -404,7 +404,7 @@ namespace ThePit.Logic.Battles
         /// <summary>
         /// Extra penalty applied when using volley attacks
         /// </summary>
-        public int VolleyPenalty { get { return AiType <= FighterAiType.Intelligent ? 35 : 0; } }
+        public int VolleyPenalty { get { return AiType <= FighterAiType.NULL ? 35 : 0; } }
 
         /// <summary>
         /// Attack range used by the AI, in nodes
@@ -418,7 +418,7 @@ namespace ThePit.Logic.Battles
         {
             get
             {
-                if (AiType > FighterAiType.Intelligent) return 0; // AI mode
+                if (AiType > FighterAiType.NULL) return 0; // AI mode
                 if (Type == FighterType.Archer) return 15;
                 return 25;
             }
@@ -552,7 +552,7 @@ namespace ThePit.Logic.Battles
             CanKnockbackOffhand = Offhand != null && Offhand.CanKnockback;
 
             IsMeleeHealer = !MainWeaponRangedHeal && !OffhandRangedHeal && (OffhandMeleeHeal || MainWeaponMeleeHeal);
-            CanVolleyDamage = (MainWeaponRangedDamage || OffhandRangedDamage) && (Type == FighterType.Archer || AiType > FighterAiType.Intelligent);
+            CanVolleyDamage = (MainWeaponRangedDamage || OffhandRangedDamage) && (Type == FighterType.Archer || AiType > FighterAiType.NULL);
 
             if (MainWeaponRangedDamage || OffhandRangedDamage)
             {

@@ -279,6 +279,16 @@ namespace ThePit.Logic.Dungeons
             return GetNode(8, 8);
         }
 
+        public void SendToWatchers(DungeonNode node, ISbNetCommand command)
+        {
+            foreach (var player in Squads.Players)
+            {
+                var session = player.MySession;
+                if (session != null && session.MyVisibleNodes.Contains(node))
+                    session.Send(command);
+            }
+        }
+
         protected override void PreSendTo(ISbServerSession session, HashSet<ISbNetSendable> tested)
         {
             //do nothing

@@ -170,7 +170,7 @@ public class PitGuild : PitObject
 
 	public PitPlayer GetLeader()
 	{
-		return Members.Values.FirstOrDefault(o => o.GuildRank >= GuildRankType.GuildLeader);
+		return Members.Values.FirstOrDefault(o => o.GuildRank >= GuildRankType.Leader);
 	}
 
 	public void Send(string text, ISbNetSendable contextA, ISbNetSendable contextB = null, ISbNetSendable contextC = null)

@@ -117,8 +117,8 @@ namespace ThePit.Logic.Network.Commands
 
             // If the action hasn't actually changed or anything is missing to print it, then
             // don't print anything
-            if (this.Action == SquadAction.Unknown
-                || oldAction == SquadAction.Unknown
+            if (this.Action == SquadAction.NULL
+                || oldAction == SquadAction.NULL
                 || oldAction == this.Action)
                 return;
 

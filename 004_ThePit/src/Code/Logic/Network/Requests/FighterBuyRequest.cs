@@ -1,7 +1,6 @@
 namespace ThePit.Logic.Network.Requests
 {
     using Fighters;
-    using Server;
     using NUtility.Shared.Network;
 
     public class FighterBuyRequest : ClientRequest

@@ -1,7 +1,6 @@
 namespace ThePit.Logic.Network.Requests
 {
     using Items;
-    using Server;
     using NUtility.Shared.Network;
 
     public class ItemSetSalePriceRequest : ClientRequest

@@ -2,7 +2,6 @@ namespace ThePit.Logic.Network.Requests
 {
     using Fighters;
     using Items;
-    using Server;
     using NUtility.Shared.Network;
 
     public class ItemUnequipRequest : ClientRequest

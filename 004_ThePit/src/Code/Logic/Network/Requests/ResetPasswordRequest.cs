@@ -1,6 +1,5 @@
 namespace ThePit.Logic.Network.Requests
 {
-    using Server;
     using NUtility.Shared.Network;
 
     public class AccountResetPasswordRequest : ClientRequest

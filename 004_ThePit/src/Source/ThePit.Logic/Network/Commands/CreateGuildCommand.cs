@@ -79,7 +79,7 @@ namespace ThePit.Logic.Network.Commands
             PitDungeon dungeon;
             if (!client.Dungeons.TryGetValue(GuildHallDungeonId, out dungeon))
             {
-                dungeon = new PitDungeon(alwaysExists: false)
+                dungeon = new PitDungeon(isServer: false)
                 {
                     Id = GuildHallDungeonId,
                     Name = "Hall of " + Name,

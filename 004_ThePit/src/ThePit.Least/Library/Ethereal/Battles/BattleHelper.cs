@@ -56,7 +56,7 @@ namespace ThePit.Logic.Battles
                 }
             }
 
-            if (attacker.Type == FighterType.Archer || attacker.AiType >= FighterAiType.FireMage)
+            if (attacker.Type == FighterType.Archer || attacker.AiType >= FighterAiType.Minion)
             {
                 if (weapon.CanHeal)
                 {

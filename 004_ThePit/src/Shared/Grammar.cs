@@ -1,0 +1,13 @@
+namespace ThePit.Logic
+{
+    public static class Grammar
+    {
+        public static string GetIndefinateArticle(string word)
+        {
+            if (string.IsNullOrEmpty(word))
+                return "a";
+
+            return "aeiouAEIOU".IndexOf(word[0]) >= 0 ? "an" : "a";
+        }
+    }
+}
