@@ -732,6 +732,7 @@ namespace ThePit.Logic.Fighters
 
         private static void SetName(FighterType fighter, RaceType race, string name) => _raceFighterNames[(int)fighter, (int)race] = name;
         public static string GetName(this FighterType fighter, RaceType race) => _raceFighterNames[(int)fighter, (int)race];
+        public static string GetName(this FighterType fighter) => fighter.GetName(RaceType.Human);
 
         public static bool CanShadowStep(this FighterType fighter) => fighter == FighterType.Rogue;
         public static bool CanCombatEvade(this FighterType fighter) => fighter == FighterType.Archer || fighter == FighterType.Rogue || fighter == FighterType.Healer;
