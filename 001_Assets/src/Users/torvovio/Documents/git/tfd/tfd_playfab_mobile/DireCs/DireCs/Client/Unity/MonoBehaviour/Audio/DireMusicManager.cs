@@ -89,7 +89,7 @@ public class DireMusicManager : SbManager<DireMusicManager>
     while (true)
     {
       // This gets set to null in certain cases...not sure why
-      while (null == SbManager<AssetBundleManager>.Instance || SbManager<AssetBundleManager>.Instance.status == AssetBundleManagerStatus.Initializing)
+      while (null == SbManager<AssetBundleManager>.Instance || SbManager<AssetBundleManager>.Instance.status == AssetBundleManager.AssetBundleManagerStatus.NotInitialized)
       {
         yield return new WaitForEndOfFrame();
       }
@@ -184,7 +184,7 @@ public class DireMusicManager : SbManager<DireMusicManager>
     while (true)
     {
       // This gets set to null in certain cases...not sure why
-      while (null == SbManager<AssetBundleManager>.Instance || SbManager<AssetBundleManager>.Instance.status == AssetBundleManagerStatus.Initializing)
+      while (null == SbManager<AssetBundleManager>.Instance || SbManager<AssetBundleManager>.Instance.status == AssetBundleManager.AssetBundleManagerStatus.NotInitialized)
       {
         yield return new WaitForEndOfFrame();
       }
