@@ -1,5 +1,4 @@
 using System;
-using NUtility;
 using NUtility.Shared.Logging;
 using NUtility.Shared;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common;
 using Brarator.Unity;
 using TMPro;
 using ThePit.Logic;

@@ -1,9 +1,7 @@
-using NUtility;
 using Brarator.Unity;
 using System;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
-using ThePit.Logic.Breakables;
 using ThePit.Logic.Fighters;
 using TMPro;
 using UnityEngine;

@@ -6,7 +6,6 @@ using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Guilds;
 using ThePit.Logic.Players;
-using ThePit.Logic.Stores;
 using Brarator.Unity;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using NUtility;
 using Brarator;
 using Brarator.Unity;
-using Brarator.Unity.Fx;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Items;

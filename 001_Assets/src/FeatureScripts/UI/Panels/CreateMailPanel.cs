@@ -1,8 +1,6 @@
 using System;
-using NUtility;
 using Brarator;
 using Brarator.Unity;
-using Brarator.Unity.Fx;
 using ThePit.Logic;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Guilds;

@@ -1,9 +1,7 @@
-using NUtility;
 using NUtility.Shared;
 using NUtility.Shared.Network;
 using Brarator;
 using Brarator.Unity;
-using Brarator.Unity.Fx;
 using Brarator.Unity.Purchasing;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Fighters;

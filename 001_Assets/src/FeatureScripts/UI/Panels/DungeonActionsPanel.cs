@@ -1,7 +1,5 @@
-using NUtility;
 using Brarator;
 using Brarator.Unity;
-using Brarator.Unity.Fx;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Players;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using NUtility;
 using UnityEngine.Purchasing;
 
 namespace Brarator.Unity.Purchasing

@@ -1,4 +1,3 @@
-using NUtility;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Debug = UnityEngine.Debug;

@@ -9,7 +9,6 @@ using ThePit.Logic.Dungeons;
 using ThePit.Logic.Events;
 using ThePit.Logic.Guilds;
 using ThePit.Logic.Players;
-using NUtility;
 using NUtility.Shared;
 using NUtility.Shared.Network;
 using UnityEngine;

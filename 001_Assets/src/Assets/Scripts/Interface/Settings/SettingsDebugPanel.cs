@@ -1,10 +1,8 @@
 using Brarator;
 using System.Linq;
-using NUtility;
 using NUtility.Shared;
 using Brarator.Unity.AssetBundles;
 using TMPro;
-using ThePit;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Client;

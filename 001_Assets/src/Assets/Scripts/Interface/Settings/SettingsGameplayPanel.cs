@@ -1,6 +1,5 @@
 using Brarator;
 using TMPro;
-using ThePit;
 using ThePit.Logic;
 using ThePit.Logic.Client;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System.Linq;
 using Brarator;
-using NUtility;
 using TMPro;
-using ThePit;
 using UnityEngine;
 using UnityEngine.UI;
 using Brarator.Unity;

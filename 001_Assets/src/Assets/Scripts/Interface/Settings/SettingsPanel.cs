@@ -1,7 +1,5 @@
 using Brarator;
-using NUtility;
 using TMPro;
-using ThePit;
 using ThePit.Logic;
 using ThePit.Logic.Client;
 using UnityEngine;

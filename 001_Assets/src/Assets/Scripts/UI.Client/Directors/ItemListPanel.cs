@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using NUtility;
-using Brarator.DataBinding;
 using TMPro;
 using ThePit.Logic;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 using Brarator.Unity;

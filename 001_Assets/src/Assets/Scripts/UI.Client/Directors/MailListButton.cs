@@ -1,5 +1,4 @@
 using System;
-using NUtility;
 using NUtility.Shared;
 using TMPro;
 using ThePit.Logic.Players;

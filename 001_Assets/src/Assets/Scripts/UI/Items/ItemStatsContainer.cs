@@ -2,7 +2,6 @@ using UnityEngine;
 using ThePit.Logic;
 using ThePit.Logic.Items;
 using TMPro;
-using NUtility;
 using NUtility.Shared;
 using Brarator.Unity;
 

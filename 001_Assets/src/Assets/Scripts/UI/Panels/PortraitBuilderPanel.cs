@@ -1,6 +1,5 @@
 using Brarator.Unity;
 using ThePit.Logic;
-using ThePit.Logic.Calculations;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;

@@ -1,6 +1,5 @@
 using ThePit.Logic;
 using ThePit.Logic.Client;
-using ThePit.Logic.Grammar;
 using ThePit.Logic.Players;
 using ThePit.Logic.Quests;
 using TMPro;

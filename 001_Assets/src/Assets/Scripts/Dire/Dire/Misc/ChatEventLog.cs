@@ -1,4 +1,3 @@
-using Brarator.Enums;
 using Brarator.Unity;
 using ThePit.Logic;
 

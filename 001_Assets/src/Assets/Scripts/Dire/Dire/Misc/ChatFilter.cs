@@ -1,5 +1,4 @@
 using UnityEngine;
-using Brarator.Enums;
 using ThePit.Logic;
 using NUtility.Shared;
 

@@ -1,13 +1,9 @@
 using Brarator.Unity;
 using System;
 using ThePit.Logic;
-using ThePit.Logic.Browsing;
-using ThePit.Logic.Drops;
 using ThePit.Logic.Items;
-using ThePit.Logic.Missions;
 using ThePit.Logic.Players;
 using ThePit.Logic.Quests;
-using ThePit.Logic.Types;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,6 +1,5 @@
 using System;
 using NUtility.Shared;
-using Brarator.Common.Characters;
 using Brarator.Unity;
 using UnityEngine;
 
