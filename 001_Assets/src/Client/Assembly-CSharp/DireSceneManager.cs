@@ -138,7 +138,7 @@ public class DireSceneManager : SbManager<DireSceneManager>
         if (Instance != null) Instance._sceneLoadRequestQueue.Enqueue(new LoadBattleRequest(battle, true));
     }
 
-    public static void Load(string sceneName, object state, bool requireAssetBundles, System.Action<object> onLoadComplete)
+    public static void Load(string sceneName, object state = null, bool requireAssetBundles = false, System.Action<object> onLoadComplete = null)
     {
         if (Instance != null) Instance._sceneLoadRequestQueue.Enqueue(new LoadSceneRequest(sceneName, state, requireAssetBundles, onLoadComplete));
     }

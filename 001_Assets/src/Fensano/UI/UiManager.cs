@@ -1097,7 +1097,7 @@ public class UiManager : SbManager<UiManager>
 
     public static void PromptExitGame()
     {
-        PopupManager.ShowAcceptDecline(PopupIconType.NULL, "Heroes of Dire", "Log out and exit the game?", () => Application.Quit(), null);
+        PopupManager.ShowAcceptDecline(0, "Heroes of Dire", "Log out and exit the game?", () => Application.Quit(), null);
     }
 
     public static void ShowMustLogin()

@@ -148,8 +148,8 @@ public class DireCameraManager : SbManager<DireCameraManager>
     public static void SetBattleModeFocus(
         GameObject orbitTarget, 
         GameObject lookAtTarget, 
-        bool forceForwardRotation,
-        bool zoomFOV,
+        bool forceForwardRotation = false,
+        bool zoomFOV = false,
         bool isPriority = false)
     {
         if (Instance == null)

@@ -23,7 +23,7 @@ public class GuildButton : SbBehaviour
         _guild = null;
     }
 
-    public void Set(PitGuild guild, Action<PitGuild> onClickCallback, bool showInspectButton)
+    public void Set(PitGuild guild, Action<PitGuild> onClickCallback, bool showInspectButton = false)
     {
         Enable();
         _guild = guild;

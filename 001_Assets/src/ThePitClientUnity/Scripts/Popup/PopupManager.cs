@@ -60,7 +60,7 @@ public class PopupManager : SbManager<PopupManager>
         MessageManager.Publish(e);
     }
 
-    public static void BlockUi(string text, string tip, string progressBarText, float progressPercent)
+    public static void BlockUi(string text, string tip = null, string progressBarText = null, float progressPercent = -1)
     {
         if (Instance == null)
         {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NUtility;
 using NUtility.Shared;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
@@ -128,7 +127,7 @@ public class ItemSuperUserPanel : DirePanelBase
   public void OnClick_SetRarity()
   {
     var panel = PanelManager.ShowPanel<SelectRarityTypePanel>();
-    panel.Set(rarity => ClientManager.Client.DoSuperModRarity(_item, rarity));
+    panel.Set(rarity => ClientManager.Client.DoSuperModRarity(_item, rarity), false, false);
   }
   public void OnClick_SetEnchant()
   {

@@ -1,4 +1,3 @@
-using NUtility;
 using NUtility.Shared;
 using Brarator.Unity;
 using System;
@@ -83,7 +82,7 @@ public class ItemButton : SbBehaviour
 
     #endregion
 
-    public void Set(PitItem item, bool showStats, Action<PitItem> onClickCallback, bool isUpdateThread)
+    public void Set(PitItem item, bool showStats, Action<PitItem> onClickCallback = null, bool isUpdateThread = false)
     {
         this.Enable();
         _item = item;

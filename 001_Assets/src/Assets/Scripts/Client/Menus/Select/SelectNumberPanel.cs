@@ -9,7 +9,7 @@ public class SelectNumberPanel : DirePanelBase
     private Action<int, object> _callback;
     private object _state;
 
-    public void Set(string title, Action<int, object> callback, object state)
+    public void Set(string title, Action<int, object> callback, object state = null)
     {
         TitleText.text = title;
         _callback = callback;

@@ -1,6 +1,6 @@
 public class SelectTextOption : ISelectTextOption
 {
-    public SelectTextOption(string text, string subtitle, object state, bool isSelected)
+    public SelectTextOption(string text, string subtitle, object state, bool isSelected = false)
     {
         Text       = text;
         Subtitle   = subtitle;
