@@ -1,0 +1,51 @@
+// Stand-in for the game server's configuration (stubs/PitServer): the port, the staff account
+// and the accounts that exist at start, read from PitServer.settings ("Key = Value" a line).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace ThePit.Stubs.Server
+{
+    public class PitServerSettings
+    {
+        public const int DEFAULT_PORT = 22665;
+
+        public int Port = DEFAULT_PORT;
+        public string StaffAccount = string.Empty;
+        public readonly List<string[]> Accounts = new List<string[]>();
+
+        public static PitServerSettings Load(string path)
+        {
+            var settings = new PitServerSettings();
+            if (!File.Exists(path))
+            {
+                return settings;
+            }
+
+            foreach (string line in File.ReadAllLines(path))
+            {
+                int split = line.IndexOf('=');
+                if (line.StartsWith("#") || split < 0)
+                {
+                    continue;
+                }
+                string key = line.Substring(0, split).Trim();
+                string value = line.Substring(split + 1).Trim();
+
+                switch (key)
+                {
+                    case "Port":
+                        settings.Port = int.Parse(value);
+                        break;
+                    case "StaffAccount":
+                        settings.StaffAccount = value;
+                        break;
+                    case "Account":
+                        settings.Accounts.Add(Array.ConvertAll(value.Split(','), o => o.Trim()));
+                        break;
+                }
+            }
+            return settings;
+        }
+    }
+}
