@@ -178,6 +178,9 @@ namespace ThePit.Stubs.Server
         {
             var guild = new PitGuild { Id = NextId(), Name = name };
             guild.Money.Value = money;
+            var hall = new PitDungeon(true) { Id = NextId(), Name = "Hall of " + name, Level = 1, Region = "Guild Hall" };
+            hall.GetCenterNode().SetAsGuildHall(MapType.GuildHallEntrance);
+            guild.GuildHallDungeon = hall;
             Guilds[guild.Id] = guild;
             return guild;
         }
