@@ -36,7 +36,7 @@ namespace ThePit.Logic
                 var remainingSeconds = this.RemainingSeconds;
                 if (remainingSeconds <= 0.000001f) return 1.0f;
 
-                return (remainingSeconds / totalSeconds);
+                return 1.0f - (remainingSeconds / totalSeconds);
             }
         }
 
