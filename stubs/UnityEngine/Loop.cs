@@ -1,0 +1,249 @@
+// Stand-in for Unity's player loop and Time (Unity engine). The engine does not run by itself: the
+// player (or a test) calls EngineLoop.RunFrame() once per frame. A frame runs Start for new scripts,
+// FixedUpdate, Update, the coroutines, LateUpdate, OnGUI, the end-of-frame coroutines, then the
+// destroys that are due; Application.Quit ends the loop at the end of that frame.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static partial class EngineLoop
+    {
+        private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
+        private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        private static readonly List<(Object Target, float At)> _destroys = new List<(Object, float)>();
+        private static readonly List<Action> _posted = new List<Action>();
+        private static string _persistentDataPath;
+
+        /// <summary>Seconds of game time that RunFrame() advances per frame.</summary>
+        public static float FrameDeltaTime { get; set; } = 1f / 60f;
+
+        /// <summary>Set once Application.Quit has ended the loop.</summary>
+        public static bool HasQuit { get; private set; }
+
+        /// <summary>The folder that Application.persistentDataPath returns (created on first use).</summary>
+        public static string PersistentDataPath
+        {
+            get { return _persistentDataPath ?? Path.Combine(Path.GetTempPath(), "ThePit", "persistent"); }
+            set { _persistentDataPath = value; }
+        }
+
+        internal static bool QuitRequested { get; set; }
+
+        public static void RunFrame()
+        {
+            RunFrame(FrameDeltaTime);
+        }
+
+        public static void RunFrame(float deltaTime)
+        {
+            if (HasQuit)
+            {
+                return;
+            }
+            Time.Advance(deltaTime);
+            BeginInputFrame();
+            RunPosted();
+
+            foreach (var mb in Live())
+            {
+                if (!mb._started && mb.isActiveAndEnabled)
+                {
+                    mb._started = true;
+                    if (mb.SendMessageNow("Start") is System.Collections.IEnumerator routine)
+                    {
+                        mb.StartCoroutine(routine);
+                    }
+                }
+            }
+            Send("FixedUpdate");
+            Send("Update");
+            ResumeCoroutines(false);
+            Send("LateUpdate");
+            Send("OnGUI");
+            ResumeCoroutines(true);
+            RunDueDestroys();
+            EndInputFrame();
+
+            if (QuitRequested)
+            {
+                Shutdown();
+            }
+        }
+
+        /// <summary>Sends OnApplicationPause(paused) to every active script, as when the app goes to or leaves the background.</summary>
+        public static void SendApplicationPause(bool paused)
+        {
+            foreach (var mb in Live())
+            {
+                mb.SendMessageNow("OnApplicationPause", paused);
+            }
+        }
+
+        /// <summary>Ends the loop as quitting the app does: OnApplicationQuit to every script, then every object is destroyed.</summary>
+        public static void Shutdown()
+        {
+            foreach (var mb in Live())
+            {
+                mb.SendMessageNow("OnApplicationQuit");
+            }
+            foreach (var go in GameObject.AllLive.Where(g => g.transform.parent == null).ToArray())
+            {
+                go.DestroyNow();
+            }
+            HasQuit = true;
+        }
+
+        /// <summary>Clears everything (objects, clock, input, quit flag) so a new run can start in the same process.</summary>
+        public static void Reset()
+        {
+            foreach (var go in GameObject.AllLive.Where(g => g.transform.parent == null).ToArray())
+            {
+                go.DestroyNow();
+            }
+            GameObject.AllLive.Clear();
+            _behaviours.Clear();
+            _coroutines.Clear();
+            _destroys.Clear();
+            lock (_posted)
+            {
+                _posted.Clear();
+            }
+            Time.ResetClock();
+            ResetInput();
+            QuitRequested = false;
+            HasQuit = false;
+        }
+
+        #region Internal
+
+        internal static void Register(MonoBehaviour mb)
+        {
+            _behaviours.Add(mb);
+        }
+
+        internal static void Unregister(MonoBehaviour mb)
+        {
+            _behaviours.Remove(mb);
+        }
+
+        internal static void AddCoroutine(Coroutine coroutine)
+        {
+            _coroutines.Add(coroutine);
+        }
+
+        internal static void QueueDestroy(Object target, float at)
+        {
+            _destroys.Add((target, at));
+        }
+
+        /// <summary>Runs the action at the start of the next frame, on the loop's thread.</summary>
+        internal static void Post(Action action)
+        {
+            lock (_posted)
+            {
+                _posted.Add(action);
+            }
+        }
+
+        private static void RunPosted()
+        {
+            Action[] actions;
+            lock (_posted)
+            {
+                actions = _posted.ToArray();
+                _posted.Clear();
+            }
+            foreach (var action in actions)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    Debug.LogException(ex);
+                }
+            }
+        }
+
+        private static IEnumerable<MonoBehaviour> Live()
+        {
+            return _behaviours.ToArray().Where(mb => !mb._isDestroyed);
+        }
+
+        private static void Send(string message)
+        {
+            foreach (var mb in Live())
+            {
+                if (mb._started && mb.isActiveAndEnabled)
+                {
+                    mb.SendMessageNow(message);
+                }
+            }
+        }
+
+        private static void ResumeCoroutines(bool endOfFrame)
+        {
+            _coroutines.RemoveAll(c => c.IsDone);
+            foreach (var c in _coroutines.ToArray())
+            {
+                c.ResumeIfReady(endOfFrame);
+            }
+        }
+
+        private static void RunDueDestroys()
+        {
+            var due = _destroys.Where(d => d.At <= Time.time).ToArray();
+            _destroys.RemoveAll(d => d.At <= Time.time);
+            foreach (var d in due)
+            {
+                if (d.Target)
+                {
+                    d.Target.DestroyNow();
+                }
+            }
+        }
+
+        #endregion
+    }
+
+    public static class Time
+    {
+
+        public static float time { get; private set; }
+
+        public static float deltaTime { get; private set; }
+
+        public static float unscaledTime { get; private set; }
+
+        public static float unscaledDeltaTime { get; private set; }
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        public static int frameCount { get; private set; }
+
+        /// <summary>The loop's unscaled clock (frames advance it), so waits are the same in a slow test run.</summary>
+        public static float realtimeSinceStartup => unscaledTime;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+        }
+
+        internal static void ResetClock()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for UnityEngine.SceneManagement (Unity engine). Scenes are not written here, so every scene
+// loads empty: a Single load destroys the root objects not kept by DontDestroyOnLoad; the load happens
+// on the next frame and completes the AsyncOperation then.
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public struct Scene
+    {
+        public string name { get; internal set; }
+
+        public bool isLoaded => name != null;
+    }
+
+    public static class SceneManager
+    {
+        private static Scene _active = new Scene { name = string.Empty };
+
+        public static Scene GetActiveScene()
+        {
+            return _active;
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var operation = new AsyncOperation();
+            EngineLoop.Post(() => Load(sceneName, mode, operation));
+            return operation;
+        }
+
+        private static void Load(string sceneName, LoadSceneMode mode, AsyncOperation operation)
+        {
+            if (!operation.allowSceneActivation)
+            {
+                operation.progress = 0.9f;
+                EngineLoop.Post(() => Load(sceneName, mode, operation));
+                return;
+            }
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (var go in GameObject.AllLive.ToArray())
+                {
+                    if (go && go.transform.parent == null && !go._keepOnLoad && !go._isAsset)
+                    {
+                        go.DestroyNow();
+                    }
+                }
+                _active = new Scene { name = sceneName };
+            }
+            operation.Complete();
+        }
+    }
+}
