@@ -82,10 +82,7 @@ namespace UnityEngine
             {
                 if (IsLive)
                 {
-                    foreach (var go in TreeActive(this))
-                    {
-                        go.SendDisable();
-                    }
+                    DisableTree();
                 }
                 _activeSelf = false;
             }
@@ -108,6 +105,15 @@ namespace UnityEngine
             foreach (var child in transform.Children.ToArray())
             {
                 child.gameObject.AwakeTree();
+            }
+        }
+
+        // OnDisable for every object of this tree that is about to leave the active hierarchy.
+        internal void DisableTree()
+        {
+            foreach (var go in TreeActive(this))
+            {
+                go.SendDisable();
             }
         }
 

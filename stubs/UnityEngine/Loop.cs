@@ -78,7 +78,10 @@ namespace UnityEngine
         {
             foreach (var mb in Live())
             {
-                mb.SendMessageNow("OnApplicationPause", paused);
+                if (mb.gameObject.IsLive)
+                {
+                    mb.SendMessageNow("OnApplicationPause", paused);
+                }
             }
         }
 
@@ -87,7 +90,10 @@ namespace UnityEngine
         {
             foreach (var mb in Live())
             {
-                mb.SendMessageNow("OnApplicationQuit");
+                if (mb.gameObject.IsLive)
+                {
+                    mb.SendMessageNow("OnApplicationQuit");
+                }
             }
             foreach (var go in GameObject.AllLive.Where(g => g.transform.parent == null).ToArray())
             {
@@ -96,7 +102,7 @@ namespace UnityEngine
             HasQuit = true;
         }
 
-        /// <summary>Clears everything (objects, clock, input, quit flag) so a new run can start in the same process.</summary>
+        /// <summary>Clears everything (objects, clock, input, log handler, quit flag) so a new run can start in the same process.</summary>
         public static void Reset()
         {
             foreach (var go in GameObject.AllLive.Where(g => g.transform.parent == null).ToArray())
@@ -113,6 +119,8 @@ namespace UnityEngine
             }
             Time.ResetClock();
             ResetInput();
+            Debug.logger.logHandler = new ConsoleLogHandler();
+            UnityEngine.EventSystems.EventSystem.current = null;
             QuitRequested = false;
             HasQuit = false;
         }

@@ -23,17 +23,19 @@ namespace UnityEngine
 
         #region Messages
 
-        internal static MethodInfo FindMessage(Type type, string message)
+        // The most derived method of that name taking the given argument types (none for most messages).
+        internal static MethodInfo FindMessage(Type type, string message, params Type[] argTypes)
         {
             lock (_messageCache)
             {
-                if (!_messageCache.TryGetValue((type, message), out var method))
+                var key = (type, message + "/" + argTypes.Length);
+                if (!_messageCache.TryGetValue(key, out var method))
                 {
                     for (var t = type; method == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                     {
-                        method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                        method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, argTypes, null);
                     }
-                    _messageCache[(type, message)] = method;
+                    _messageCache[key] = method;
                 }
                 return method;
             }
@@ -42,8 +44,8 @@ namespace UnityEngine
         // Calls the message if the script has it; an exception is logged and the loop goes on, as in Unity.
         internal object SendMessageNow(string message, params object[] args)
         {
-            var method = FindMessage(GetType(), message);
-            if (method == null || method.GetParameters().Length != args.Length)
+            var method = FindMessage(GetType(), message, Array.ConvertAll(args, a => a.GetType()));
+            if (method == null)
             {
                 return null;
             }
@@ -124,13 +126,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var method = FindMessage(GetType(), methodName);
-            if (method == null)
+            var method = value == null ? FindMessage(GetType(), methodName) : FindMessage(GetType(), methodName, value.GetType());
+            if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!", this);
                 return null;
             }
-            var routine = (IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? new object[0] : new[] { value });
+            var routine = (IEnumerator)method.Invoke(this, value == null ? new object[0] : new[] { value });
             return StartCoroutine(routine, methodName);
         }
 

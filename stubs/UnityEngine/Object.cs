@@ -110,10 +110,16 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
+            if (go == null)
             {
-                go.transform.root.gameObject._keepOnLoad = true;
+                return;
             }
+            if (go.transform.parent != null)
+            {
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                return;
+            }
+            go._keepOnLoad = true;
         }
 
         #endregion
@@ -233,31 +239,54 @@ namespace UnityEngine
             }
         }
 
-        // Unity copies the serialised fields: public ones of the game's scripts, and the state the engine's own components keep.
+        // Unity copies the serialised fields: the public fields of a serialisable type in the game's scripts,
+        // and the state the engine's own components keep. The clone's other fields keep their initial values.
         private static void CopySerializedFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             if (from is Behaviour fromBehaviour)
             {
                 ((Behaviour)to).enabled = fromBehaviour.enabled;
             }
-            var engine = typeof(Object).Assembly;
             foreach (var f in InstanceFields(from.GetType(), typeof(MonoBehaviour)))
             {
-                if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(Component) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
+                if (f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(Component) || f.IsInitOnly)
                 {
                     continue;
                 }
-                bool engineState = f.DeclaringType.Assembly == engine;
-                if (engineState || f.IsPublic)
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly)
                 {
-                    f.SetValue(to, CloneValue(f.GetValue(from), map, engineState, 0));
+                    f.SetValue(to, CloneValue(f.GetValue(from), map, true));
+                }
+                else if (IsSerializedField(f))
+                {
+                    f.SetValue(to, CloneValue(f.GetValue(from), map, false));
                 }
             }
         }
 
-        private static object CloneValue(object value, Dictionary<Object, Object> map, bool engineState, int depth)
+        private static bool IsSerializedField(FieldInfo f)
         {
-            if (value == null || value is string || value.GetType().IsValueType || depth > 8)
+            return f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && IsSerializableType(f.FieldType);
+        }
+
+        private static bool IsSerializableType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return type.GetArrayRank() == 1 && IsSerializableType(type.GetElementType());
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return IsSerializableType(type.GetGenericArguments()[0]);
+            }
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+                   || (type.Assembly == typeof(Object).Assembly && type.IsValueType)
+                   || (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly && !type.IsGenericType);
+        }
+
+        private static object CloneValue(object value, Dictionary<Object, Object> map, bool engineState)
+        {
+            if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum)
             {
                 return value;
             }
@@ -270,7 +299,7 @@ namespace UnityEngine
                 var copy = (Array)array.Clone();
                 for (int i = 0; i < copy.Length; i++)
                 {
-                    copy.SetValue(CloneValue(array.GetValue(i), map, engineState, depth + 1), i);
+                    copy.SetValue(CloneValue(array.GetValue(i), map, engineState), i);
                 }
                 return copy;
             }
@@ -280,25 +309,26 @@ namespace UnityEngine
                 var copy = (IList)Activator.CreateInstance(type);
                 foreach (var item in list)
                 {
-                    copy.Add(CloneValue(item, map, engineState, depth + 1));
+                    copy.Add(CloneValue(item, map, engineState));
                 }
                 return copy;
             }
-            if (!engineState && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+            if (engineState || type.Assembly == typeof(Object).Assembly)
             {
-                var copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(type, true)
-                    : RuntimeHelpers.GetUninitializedObject(type);
-                foreach (var f in InstanceFields(type, null))
-                {
-                    if (f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)))
-                    {
-                        f.SetValue(copy, CloneValue(f.GetValue(value), map, false, depth + 1));
-                    }
-                }
-                return copy;
+                return value;
             }
-            return value;
+            // A [Serializable] class or struct of the game: a new value with its serialised fields copied.
+            var clone = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                ? RuntimeHelpers.GetUninitializedObject(type)
+                : Activator.CreateInstance(type, true);
+            foreach (var f in InstanceFields(type, null))
+            {
+                if (IsSerializedField(f))
+                {
+                    f.SetValue(clone, CloneValue(f.GetValue(value), map, false));
+                }
+            }
+            return clone;
         }
 
         #endregion

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using UnityEngine.Purchasing.Extension;
 
@@ -258,6 +259,8 @@ namespace UnityEngine.Purchasing
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
 
+            private static readonly JsonSerializerOptions _json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
             private static string GooglePlayReceipt(Product product, string payload)
             {
                 var purchase = JsonSerializer.Serialize(new Dictionary<string, object>
@@ -269,14 +272,14 @@ namespace UnityEngine.Purchasing
                     ["purchaseState"] = 0,
                     ["developerPayload"] = payload ?? string.Empty,
                     ["purchaseToken"] = Guid.NewGuid().ToString("N")
-                });
-                var googlePayload = JsonSerializer.Serialize(new Dictionary<string, string> { ["json"] = purchase, ["signature"] = string.Empty });
+                }, _json);
+                var googlePayload = JsonSerializer.Serialize(new Dictionary<string, string> { ["json"] = purchase, ["signature"] = string.Empty }, _json);
                 return JsonSerializer.Serialize(new Dictionary<string, string>
                 {
                     ["Store"] = "GooglePlay",
                     ["TransactionID"] = product.transactionID,
                     ["Payload"] = googlePayload
-                });
+                }, _json);
             }
         }
     }

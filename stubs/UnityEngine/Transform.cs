@@ -48,6 +48,10 @@ namespace UnityEngine
             var worldRotation = rotation;
             var worldScale = lossyScale;
             bool wasActive = gameObject.IsLive;
+            if (wasActive && newParent != null && !newParent.gameObject.IsLive)
+            {
+                gameObject.DisableTree();
+            }
             _parent?.Children.Remove(this);
             _parent = newParent;
             _parent?.Children.Add(this);
