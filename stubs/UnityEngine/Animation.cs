@@ -27,13 +27,7 @@ namespace UnityEngine
 
         public void SetFloat(int id, float value) => _parameters[id] = value;
 
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
-
-        public bool GetBool(int id) => _parameters.TryGetValue(id, out var v) && (bool)v;
-
         public void SetBool(int id, bool value) => _parameters[id] = value;
-
-        public int GetInteger(int id) => _parameters.TryGetValue(id, out var v) ? (int)v : 0;
 
         public void SetInteger(int id, int value) => _parameters[id] = value;
 
@@ -44,19 +38,17 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        public string playing { get; private set; }
-
-        public bool isPlaying => playing != null;
+        private string _playing;
 
         public bool Play(string animation)
         {
-            playing = animation;
+            _playing = animation;
             return true;
         }
 
         public void CrossFade(string animation)
         {
-            playing = animation;
+            _playing = animation;
         }
     }
 

@@ -84,9 +84,7 @@ namespace UnityEngine
 
         public int height { get; set; }
 
-        public int refreshRate { get; set; }
-
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+        public override string ToString() => width + " x " + height;
     }
 
     public static class Screen
@@ -103,8 +101,8 @@ namespace UnityEngine
 
         public static Resolution[] resolutions => new[]
         {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1920, height = 1080 }
         };
 
         public static void SetResolution(int newWidth, int newHeight, bool full)
@@ -147,14 +145,12 @@ namespace UnityEngine
     {
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
 
-        public static int GetQualityLevel() => _level;
+        private static int _qualityLevel;
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            _level = index;
+            _qualityLevel = index;
         }
-
-        private static int _level;
     }
 
     public static class Resources

@@ -10,12 +10,6 @@ namespace UnityEngine
 
         public Transform transform => _gameObject.transform;
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public override string name
         {
             get { return _gameObject == null ? base.name : _gameObject.name; }
@@ -35,16 +29,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(System.Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>()

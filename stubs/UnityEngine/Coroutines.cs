@@ -59,17 +59,10 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
-
         internal void Complete()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 
@@ -94,12 +87,9 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             _owner = owner;
-            Root = routine;
             MethodName = methodName;
             _stack.Push(routine);
         }
-
-        internal IEnumerator Root { get; }
 
         internal string MethodName { get; }
 

@@ -91,8 +91,6 @@ namespace UnityEngine
     {
         public static ILogger logger { get; } = new Logger(new ConsoleLogHandler());
 
-        public static ILogger unityLogger => logger;
-
         public static void Log(object message)
         {
             logger.Log(LogType.Log, message);

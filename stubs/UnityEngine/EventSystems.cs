@@ -52,10 +52,7 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem)
         {
-            currentInputModule = eventSystem == null ? null : eventSystem.GetComponent<BaseInputModule>();
         }
-
-        public BaseInputModule currentInputModule { get; }
     }
 
     public class PointerEventData : BaseEventData
@@ -72,8 +69,6 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; }
-
-        public Vector2 position { get; set; }
 
         public Vector2 delta { get; set; }
 

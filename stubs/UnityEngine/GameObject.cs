@@ -23,14 +23,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         private GameObject(string name, bool withTransform)
         {
             this.name = name;
@@ -56,6 +48,7 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
+        /// <summary>The tag; Camera.main is the camera tagged "MainCamera".</summary>
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
@@ -203,7 +196,7 @@ namespace UnityEngine
             return Components.FirstOrDefault(c => type.IsInstanceOfType(c) && c);
         }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             return Components.Where(c => c is T && c).Cast<T>().ToArray();
         }
@@ -320,10 +313,5 @@ namespace UnityEngine
         }
 
         #endregion
-
-        public static GameObject Find(string name)
-        {
-            return AllLive.FirstOrDefault(go => go.activeInHierarchy && go.name == name);
-        }
     }
 }

@@ -17,27 +17,15 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0f, 0f);
 
-        public static Vector2 one => new Vector2(1f, 1f);
-
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
         public float sqrMagnitude => x * x + y * y;
-
-        public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
-
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
 
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 
@@ -366,8 +354,6 @@ namespace UnityEngine
 
         public static Color green => new Color(0f, 1f, 0f, 1f);
 
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
 
         public static Color clear => new Color(0f, 0f, 0f, 0f);
@@ -380,8 +366,6 @@ namespace UnityEngine
 
         public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
 
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-
         public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
 
         public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
@@ -393,8 +377,6 @@ namespace UnityEngine
         public static bool operator !=(Color a, Color b) => !(a == b);
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
 
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
 
@@ -456,10 +438,6 @@ namespace UnityEngine
 
         public float yMax => y + height;
 
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-        public Vector2 size => new Vector2(width, height);
-
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 
         public bool Contains(Vector3 point) => Contains((Vector2)point);
@@ -482,42 +460,16 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => Math.Abs(f);
 
-        public static int Abs(int i) => Math.Abs(i);
-
         public static float Sin(float f) => (float)Math.Sin(f);
 
-        public static float Cos(float f) => (float)Math.Cos(f);
-
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-
-        public static float Min(float a, float b) => a < b ? a : b;
-
-        public static float Max(float a, float b) => a > b ? a : b;
-
-        public static int Min(int a, int b) => a < b ? a : b;
-
-        public static int Max(int a, int b) => a > b ? a : b;
-
         public static float Floor(float f) => (float)Math.Floor(f);
-
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-
-        public static float Round(float f) => (float)Math.Round(f);
 
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 
@@ -527,24 +479,12 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 
         public static float PingPong(float t, float length)
         {
             t = Repeat(t, length * 2f);
             return length - Abs(t - length);
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
         }
 
         // Ken Perlin's improved noise in two dimensions, scaled to 0..1 as Unity returns it.
@@ -585,12 +525,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
+        private static readonly System.Random _random = new System.Random();
 
         public static float value => (float)_random.NextDouble();
 

@@ -16,11 +16,6 @@ namespace UnityEngine
         internal bool _awoken;
         internal bool _started;
 
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         #region Messages
 
         // The most derived method of that name taking the given argument types (none for most messages).
@@ -121,19 +116,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var method = value == null ? FindMessage(GetType(), methodName) : FindMessage(GetType(), methodName, value.GetType());
+            var method = FindMessage(GetType(), methodName);
             if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!", this);
                 return null;
             }
-            var routine = (IEnumerator)method.Invoke(this, value == null ? new object[0] : new[] { value });
-            return StartCoroutine(routine, methodName);
+            return StartCoroutine((IEnumerator)method.Invoke(this, new object[0]), methodName);
         }
 
         private Coroutine StartCoroutine(IEnumerator routine, string methodName)
@@ -157,17 +146,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             routine?.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in _coroutines.ToArray())
-            {
-                if (c.Root == routine)
-                {
-                    c.Stop();
-                }
-            }
         }
 
         public void StopCoroutine(string methodName)

@@ -20,8 +20,6 @@ namespace UnityEngine
             _hex = hex;
         }
 
-        public bool isValid => !string.IsNullOrEmpty(_hex) && _hex.Any(c => c != '0');
-
         public static Hash128 Parse(string hashString)
         {
             var hex = new string((hashString ?? string.Empty).ToLowerInvariant().Where(Uri.IsHexDigit).Take(32).ToArray());
@@ -46,10 +44,10 @@ namespace UnityEngine
     {
         private static readonly HttpClient _http = new HttpClient();
 
-        private WebFetch(string url, byte[] postData, int timeoutSeconds)
+        private WebFetch(string url, byte[] postData, int timeoutSeconds, string cachePath)
         {
             Url = url;
-            Task = System.Threading.Tasks.Task.Run(() => Run(postData, timeoutSeconds));
+            Task = System.Threading.Tasks.Task.Run(() => Run(postData, timeoutSeconds, cachePath));
         }
 
         public string Url { get; }
@@ -64,12 +62,35 @@ namespace UnityEngine
 
         public bool IsDone => Task.IsCompleted;
 
-        public static WebFetch Start(string url, byte[] postData, int timeoutSeconds)
+        /// <summary>Starts the transfer; with a cache path (a versioned bundle) the cached copy is read, or the download is stored there.</summary>
+        public static WebFetch Start(string url, byte[] postData, int timeoutSeconds, string cachePath = null)
         {
-            return new WebFetch(url, postData, timeoutSeconds);
+            return new WebFetch(url, postData, timeoutSeconds, Caching.enabled ? cachePath : null);
         }
 
-        private async Task Run(byte[] postData, int timeoutSeconds)
+        private async Task Run(byte[] postData, int timeoutSeconds, string cachePath)
+        {
+            try
+            {
+                if (cachePath != null && File.Exists(cachePath))
+                {
+                    Data = File.ReadAllBytes(cachePath);
+                    ResponseCode = 200;
+                    return;
+                }
+                await Fetch(postData, timeoutSeconds);
+                if (cachePath != null && Error == null)
+                {
+                    Caching.Store(cachePath, Data);
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                Error = ex.Message;
+            }
+        }
+
+        private async Task Fetch(byte[] postData, int timeoutSeconds)
         {
             try
             {
@@ -117,9 +138,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly WebFetch _fetch;
-        private readonly Func<byte[], byte[]> _onDone;
         private AssetBundle _assetBundle;
-        private byte[] _bytes;
 
         public WWW(string url) : this(url, null, null)
         {
@@ -129,11 +148,10 @@ namespace UnityEngine
         {
         }
 
-        private WWW(string url, byte[] postData, Func<byte[], byte[]> onDone)
+        private WWW(string url, byte[] postData, string cachePath)
         {
             this.url = url;
-            _onDone = onDone;
-            _fetch = WebFetch.Start(url, postData, 0);
+            _fetch = WebFetch.Start(url, postData, 0, cachePath);
         }
 
         /// <summary>Reads the bundle from the cache when this version is there; else downloads it and caches it.</summary>
@@ -144,19 +162,7 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
         {
-            var cached = Caching.PathOf(url, hash);
-            if (Caching.enabled && File.Exists(cached))
-            {
-                return new WWW(new Uri(cached).AbsoluteUri, null, null);
-            }
-            return new WWW(url, null, bytes =>
-            {
-                if (Caching.enabled && bytes != null)
-                {
-                    Caching.Store(cached, bytes);
-                }
-                return bytes;
-            });
+            return new WWW(url, null, Caching.PathOf(url, hash));
         }
 
         public string url { get; }
@@ -169,25 +175,7 @@ namespace UnityEngine
 
         public string error => isDone ? _fetch.Error : null;
 
-        public byte[] bytes
-        {
-            get
-            {
-                if (!isDone)
-                {
-                    return new byte[0];
-                }
-                if (_bytes == null)
-                {
-                    _bytes = _fetch.Data ?? new byte[0];
-                    if (_onDone != null && _fetch.Error == null)
-                    {
-                        _onDone(_bytes);
-                    }
-                }
-                return _bytes;
-            }
-        }
+        public byte[] bytes => isDone && _fetch.Data != null ? _fetch.Data : new byte[0];
 
         public string text => Encoding.UTF8.GetString(bytes);
 
@@ -286,10 +274,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public string[] GetAllAssetNames() => _assets.ToArray();
-
-        public bool Contains(string name) => Find(name) != null;
-
         /// <summary>The asset as a blank placeholder of type T, or null when the bundle has no asset of that name.</summary>
         public T LoadAsset<T>(string name) where T : Object
         {
@@ -382,8 +366,6 @@ namespace UnityEngine.Networking
 
         public byte[] data => Fetch != null && Fetch.IsDone ? Fetch.Data : null;
 
-        public string text => data == null ? null : Encoding.UTF8.GetString(data);
-
         public void Dispose()
         {
         }
@@ -405,6 +387,7 @@ namespace UnityEngine.Networking
     {
         private WebFetch _fetch;
         private readonly byte[] _postData;
+        private string _cachePath;
 
         private UnityWebRequest(string url, DownloadHandler handler, byte[] postData)
         {
@@ -415,13 +398,15 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, new DownloadHandler(), null);
 
-        public static UnityWebRequest Post(string uri, string postData) => new UnityWebRequest(uri, new DownloadHandler(), Encoding.UTF8.GetBytes(postData));
-
         public static UnityWebRequest GetAssetBundle(string uri) => new UnityWebRequest(uri, new DownloadHandlerAssetBundle(), null);
 
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) => GetAssetBundle(uri);
-
-        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc) => GetAssetBundle(uri);
+        /// <summary>A versioned bundle: read from the cache when this version is there, else downloaded into it.</summary>
+        public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc)
+        {
+            var request = GetAssetBundle(uri);
+            request._cachePath = Caching.PathOf(uri, hash);
+            return request;
+        }
 
         public string url { get; }
 
@@ -435,14 +420,10 @@ namespace UnityEngine.Networking
 
         public string error => isDone ? _fetch.Error : null;
 
-        public long responseCode => isDone ? _fetch.ResponseCode : 0;
-
-        public float downloadProgress => isDone ? 1f : 0f;
-
         /// <summary>Starts the transfer; the operation is done on the first frame after the transfer ends.</summary>
         public AsyncOperation Send()
         {
-            _fetch = WebFetch.Start(url, _postData, timeout);
+            _fetch = WebFetch.Start(url, _postData, timeout, _cachePath);
             downloadHandler.Fetch = _fetch;
             var operation = new AsyncOperation();
             _fetch.Task.ContinueWith(_ => EngineLoop.Post(operation.Complete));

@@ -4,21 +4,15 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
     }
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-
-        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public sealed class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-
-        public Vector3 velocity { get; set; }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position)
         {
@@ -28,10 +22,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform { get; internal set; }
-
-        public Vector3 point { get; internal set; }
-
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -59,7 +49,7 @@ namespace UnityEngine
             shape = new ShapeModule();
         }
 
-        public bool isPlaying { get; private set; }
+        private bool _isPlaying;
 
         public ShapeModule shape { get; }
 
@@ -77,7 +67,7 @@ namespace UnityEngine
         {
             foreach (var ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
             {
-                ps.isPlaying = value;
+                ps._isPlaying = value;
             }
         }
 

@@ -50,11 +50,8 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            this.format = format;
             Allocate(width, height);
         }
-
-        public TextureFormat format { get; private set; }
 
         private void Allocate(int w, int h)
         {
@@ -272,13 +269,9 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
 
-        public Rect rect { get; private set; }
-
-        public Vector2 pivot { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? string.Empty : texture.name };
+            return new Sprite { texture = texture, name = texture == null ? string.Empty : texture.name };
         }
     }
 
@@ -311,32 +304,14 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         /// <summary>A property exists once it has been set (no shader source here says which it declares).</summary>
         public bool HasProperty(string propertyName) => _properties.ContainsKey(propertyName);
 
         public void SetColor(string propertyName, Color value) => _properties[propertyName] = value;
 
-        public Color GetColor(string propertyName) => _properties.TryGetValue(propertyName, out var v) ? (Color)v : Color.white;
-
         public void SetFloat(string propertyName, float value) => _properties[propertyName] = value;
 
-        public float GetFloat(string propertyName) => _properties.TryGetValue(propertyName, out var v) ? (float)v : 0f;
-
         public void SetTexture(string propertyName, Texture value) => _properties[propertyName] = value;
-
-        public Texture GetTexture(string propertyName) => _properties.TryGetValue(propertyName, out var v) ? (Texture)v : null;
     }
 
     public class Renderer : Component
@@ -388,17 +363,9 @@ namespace UnityEngine
 
         public float orthographicSize { get; set; } = 5f;
 
-        public bool orthographic { get; set; }
+        private static int pixelWidth => Screen.width;
 
-        public float nearClipPlane { get; set; } = 0.3f;
-
-        public float farClipPlane { get; set; } = 1000f;
-
-        public RenderTexture targetTexture { get; set; }
-
-        public int pixelWidth => targetTexture == null ? Screen.width : targetTexture.width;
-
-        public int pixelHeight => targetTexture == null ? Screen.height : targetTexture.height;
+        private static int pixelHeight => Screen.height;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -407,7 +374,7 @@ namespace UnityEngine
             {
                 foreach (var c in FindObjectsOfType<Camera>())
                 {
-                    if (c.tag == "MainCamera")
+                    if (c.gameObject.tag == "MainCamera")
                     {
                         return c;
                     }
@@ -416,14 +383,10 @@ namespace UnityEngine
             }
         }
 
+        // A perspective camera looking along its forward axis over the whole screen.
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            if (orthographic)
-            {
-                float aspect = (float)pixelWidth / pixelHeight;
-                return new Vector3(0.5f + local.x / (2f * orthographicSize * aspect), 0.5f + local.y / (2f * orthographicSize), local.z);
-            }
             float tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
             float aspectRatio = (float)pixelWidth / pixelHeight;
             float z = local.z == 0f ? 1e-5f : local.z;
@@ -440,12 +403,6 @@ namespace UnityEngine
         {
             float vx = position.x / pixelWidth * 2f - 1f;
             float vy = position.y / pixelHeight * 2f - 1f;
-            if (orthographic)
-            {
-                float aspect = (float)pixelWidth / pixelHeight;
-                var origin = transform.TransformPoint(new Vector3(vx * orthographicSize * aspect, vy * orthographicSize, 0f));
-                return new Ray(origin, transform.forward);
-            }
             float tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
             var direction = transform.rotation * new Vector3(vx * tan * pixelWidth / pixelHeight, vy * tan, 1f);
             return new Ray(transform.position, direction);
@@ -489,21 +446,10 @@ namespace UnityEngine
         public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public float scaleFactor { get; set; } = 1f;
-
-        public RenderMode renderMode { get; set; }
-
-        public Camera worldCamera { get; set; }
     }
 
     public sealed class Terrain : Behaviour

@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-
-        public bool isLoaded => name != null;
     }
 
     public static class SceneManager
@@ -39,12 +37,6 @@ namespace UnityEngine.SceneManagement
 
         private static void Load(string sceneName, LoadSceneMode mode, AsyncOperation operation)
         {
-            if (!operation.allowSceneActivation)
-            {
-                operation.progress = 0.9f;
-                EngineLoop.Post(() => Load(sceneName, mode, operation));
-                return;
-            }
             if (mode == LoadSceneMode.Single)
             {
                 foreach (var go in GameObject.AllLive.ToArray())

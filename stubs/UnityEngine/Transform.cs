@@ -28,16 +28,6 @@ namespace UnityEngine
 
         public int childCount => Children.Count;
 
-        public Transform GetChild(int index)
-        {
-            return Children[index];
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
-        }
-
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == _parent)
@@ -98,23 +88,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public Transform Find(string childName)
-        {
-            return Children.Find(c => c.name == childName);
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return Children.ToArray().GetEnumerator();
@@ -171,21 +144,11 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
         }
-
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -197,11 +160,6 @@ namespace UnityEngine
             var local = Quaternion.Inverse(rotation) * (point - position);
             var s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         public void Translate(Vector3 translation)
@@ -250,12 +208,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; }
-
-        public Vector2 anchorMax { get; set; }
-
-        public Vector2 anchoredPosition { get; set; }
-
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -264,9 +216,6 @@ namespace UnityEngine
 
         internal void CopyRectFrom(RectTransform other)
         {
-            anchorMin = other.anchorMin;
-            anchorMax = other.anchorMax;
-            anchoredPosition = other.anchoredPosition;
             sizeDelta = other.sizeDelta;
             pivot = other.pivot;
         }

@@ -9,10 +9,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-
-        public bool raycastTarget { get; set; } = true;
-
-        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -22,8 +18,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class RawImage : MaskableGraphic
@@ -45,7 +39,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; } = true;
     }
 
     public class InputField : Selectable
@@ -188,43 +181,24 @@ namespace UnityEngine.UI
             get { return _value; }
             set { _value = Mathf.Clamp01(value); }
         }
-
-        public float size { get; set; } = 0.2f;
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        private Vector2 _normalizedPosition = new Vector2(0f, 1f);
-
-        public RectTransform content { get; set; }
+        private float _verticalPosition = 1f;
 
         public Scrollbar verticalScrollbar { get; set; }
 
-        public Scrollbar horizontalScrollbar { get; set; }
-
         public float verticalNormalizedPosition
         {
-            get { return _normalizedPosition.y; }
+            get { return _verticalPosition; }
             set
             {
-                _normalizedPosition.y = Mathf.Clamp01(value);
+                _verticalPosition = Mathf.Clamp01(value);
                 if (verticalScrollbar != null)
                 {
-                    verticalScrollbar.value = _normalizedPosition.y;
-                }
-            }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return _normalizedPosition.x; }
-            set
-            {
-                _normalizedPosition.x = Mathf.Clamp01(value);
-                if (horizontalScrollbar != null)
-                {
-                    horizontalScrollbar.value = _normalizedPosition.x;
+                    verticalScrollbar.value = _verticalPosition;
                 }
             }
         }
@@ -234,8 +208,6 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
-
-        public float matchWidthOrHeight { get; set; }
     }
 }
 
