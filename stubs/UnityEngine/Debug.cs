@@ -77,13 +77,12 @@ namespace UnityEngine
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
         {
             var line = args == null || args.Length == 0 ? format : string.Format(format, args);
-            var writer = logType == LogType.Log ? Console.Out : Console.Error;
-            writer.WriteLine(logType == LogType.Log ? line : logType + ": " + line);
+            Console.WriteLine(logType == LogType.Log ? line : logType + ": " + line);
         }
 
         public void LogException(Exception exception, Object context)
         {
-            Console.Error.WriteLine("Exception: " + exception);
+            Console.WriteLine("Exception: " + exception);
         }
     }
 

@@ -16,6 +16,7 @@ namespace UnityEngine
         private static readonly List<(Object Target, float At)> _destroys = new List<(Object, float)>();
         private static readonly List<Action> _posted = new List<Action>();
         private static string _persistentDataPath;
+        private static float _fixedTimeDue;
 
         /// <summary>Seconds of game time that RunFrame() advances per frame.</summary>
         public static float FrameDeltaTime { get; set; } = 1f / 60f;
@@ -58,7 +59,13 @@ namespace UnityEngine
                     }
                 }
             }
-            Send("FixedUpdate");
+            // FixedUpdate as often as fixed steps fit into the time passed (at most a third of a second's worth per frame, as in Unity).
+            _fixedTimeDue = Math.Min(_fixedTimeDue + Time.deltaTime, 1f / 3f);
+            while (Time.fixedDeltaTime > 0f && _fixedTimeDue >= Time.fixedDeltaTime)
+            {
+                _fixedTimeDue -= Time.fixedDeltaTime;
+                Send("FixedUpdate");
+            }
             Send("Update");
             ResumeCoroutines(false);
             Send("LateUpdate");
@@ -118,6 +125,7 @@ namespace UnityEngine
                 _posted.Clear();
             }
             Time.ResetClock();
+            _fixedTimeDue = 0f;
             ResetInput();
             Debug.logger.logHandler = new ConsoleLogHandler();
             UnityEngine.EventSystems.EventSystem.current = null;
