@@ -48,9 +48,9 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        /// <summary>The tag; Camera.main is the camera tagged "MainCamera".</summary>
         public int layer { get; set; }
 
+        /// <summary>The tag; Camera.main is the camera tagged "MainCamera".</summary>
         public string tag { get; set; } = "Untagged";
 
         public bool activeSelf => _activeSelf;
@@ -307,7 +307,7 @@ namespace UnityEngine
                 }
                 c._isDestroyed = true;
             }
-            transform.SetParent(null, false);
+            transform.Detach();
             AllLive.Remove(this);
             _isDestroyed = true;
         }

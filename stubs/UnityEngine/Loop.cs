@@ -50,7 +50,7 @@ namespace UnityEngine
 
             foreach (var mb in Live())
             {
-                if (!mb._started && mb.isActiveAndEnabled)
+                if (!mb._started && !mb._isDestroyed && mb.isActiveAndEnabled)
                 {
                     mb._started = true;
                     if (mb.SendMessageNow("Start") is System.Collections.IEnumerator routine)
@@ -194,7 +194,7 @@ namespace UnityEngine
         {
             foreach (var mb in Live())
             {
-                if (mb._started && mb.isActiveAndEnabled)
+                if (mb._started && !mb._isDestroyed && mb.isActiveAndEnabled)
                 {
                     mb.SendMessageNow(message);
                 }

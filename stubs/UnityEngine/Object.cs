@@ -166,27 +166,20 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Instantiate(original, null, false);
+            return Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var clone = Instantiate(original, null, false);
-            var t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null)
+            return Clone(original, t =>
             {
                 t.position = position;
                 t.rotation = rotation;
-            }
-            return clone;
+            });
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        // The clone of the object (with its children and components), placed before its scripts Awake.
+        private static T Clone<T>(T original, Action<Transform> place) where T : Object
         {
             if (IsNull(original))
             {
@@ -210,10 +203,7 @@ namespace UnityEngine
                     CopySerializedFields(from, (Component)pair.Value, map);
                 }
             }
-            if (parent != null)
-            {
-                cloneGo.transform.SetParent(parent, worldPositionStays);
-            }
+            place?.Invoke(cloneGo.transform);
             cloneGo.AwakeTree();
             return (T)map[original];
         }

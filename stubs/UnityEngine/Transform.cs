@@ -93,6 +93,12 @@ namespace UnityEngine
             return Children.ToArray().GetEnumerator();
         }
 
+        internal void Detach()
+        {
+            _parent?.Children.Remove(this);
+            _parent = null;
+        }
+
         internal void TakeTreeFrom(Transform old)
         {
             _parent = old._parent;
