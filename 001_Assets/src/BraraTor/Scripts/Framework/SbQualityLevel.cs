@@ -1,0 +1,9 @@
+namespace Brarator.Unity {
+    public enum SbQualityLevel {
+        OFF,
+        LOW,
+        MID,
+        HIGH,
+        MAX
+    }
+}

@@ -1,0 +1,10 @@
+namespace Brarator.Unity.SbWww
+{
+	public enum JobQueueStatus
+	{
+		Running,
+		Stoping,
+		Stopped,
+		ForcefullyStopped
+	}
+}
