@@ -1,0 +1,7 @@
+public enum FighterStatsDisplayMode
+{
+    Base,
+    Gear,
+    Guild,
+    Total
+}

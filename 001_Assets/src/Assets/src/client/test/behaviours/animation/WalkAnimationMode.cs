@@ -1,0 +1,9 @@
+public enum WalkAnimationMode {
+	Forward,
+	Backward,
+	Left,
+	Right,
+	TurnLeft,
+	TurnRight,
+	Run
+}

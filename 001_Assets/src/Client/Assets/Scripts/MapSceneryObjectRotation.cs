@@ -1,0 +1,5 @@
+public enum MapSceneryObjectRotation
+{
+    Lock90Degrees,
+    Full360Degrees
+}

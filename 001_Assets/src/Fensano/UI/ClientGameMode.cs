@@ -1,0 +1,9 @@
+public enum ClientGameMode
+{
+    NULL,
+    Motd,
+    Main,
+    Dungeon,
+    Battle,
+    EditFighter
+}

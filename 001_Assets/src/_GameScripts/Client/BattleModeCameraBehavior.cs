@@ -1,0 +1,6 @@
+public enum BattleModeCameraBehavior
+{
+    Free,
+    Snap,
+    Spectate
+}
