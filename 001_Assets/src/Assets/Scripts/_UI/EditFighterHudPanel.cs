@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using TMPro;
+using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
@@ -64,7 +65,7 @@ public class EditFighterHudPanel : DirePanelBase
 	private IEnumerator LoadFighter(PitFighter fighter, EditedFighter edited)
 	{
 		IsLoadPending = true;
-		PopupManager.BlockUi("Loading Fighter\n'" + fighter.Name + "'");
+		PopupManager.BlockUi("Loading Fighter\n'" + fighter.Name + "'", null, null, -1f);
 
 		var prefabs = SbManager<DireFighterPrefabManager>.Instance;
 		using (var loader = prefabs.GetLoader())

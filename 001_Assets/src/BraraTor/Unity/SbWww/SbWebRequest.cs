@@ -26,40 +26,40 @@ namespace Brarator.Unity.SbWww
 	/// </summary>
 	public static class SbWebRequest
 	{
-		public static ISbDownloadRequest Get(string uri, bool useHttpContinue)
+		public static ISbDownloadRequest Get(string uri, bool chunkedTransfer)
 		{
-			return new SbDownloadRequest(uri, UnityWebRequest.Get(uri), useHttpContinue);
+			return new SbDownloadRequest(uri, UnityWebRequest.Get(uri), chunkedTransfer);
 		}
 
-		public static ISbDownloadRequest GetAssetBundle(string uri, bool useHttpContinue)
+		public static ISbDownloadRequest GetAssetBundle(string uri, bool chunkedTransfer)
 		{
-			return new SbDownloadRequest(uri, UnityWebRequestAssetBundle.GetAssetBundle(uri), useHttpContinue);
+			return new SbDownloadRequest(uri, UnityWebRequest.GetAssetBundle(uri), chunkedTransfer);
 		}
 
-		public static ISbDownloadRequest GetAssetBundle(string uri, Hash128 hash, uint crc, bool useHttpContinue)
+		public static ISbDownloadRequest GetAssetBundle(string uri, Hash128 hash, uint crc, bool chunkedTransfer)
 		{
-			return new SbDownloadRequest(uri, UnityWebRequestAssetBundle.GetAssetBundle(uri, hash, crc), useHttpContinue);
+			return new SbDownloadRequest(uri, UnityWebRequest.GetAssetBundle(uri, hash, crc), chunkedTransfer);
 		}
 
 		private class SbDownloadRequest : ISbDownloadRequest
 		{
 			private readonly UnityWebRequest _request;
 
-			public SbDownloadRequest(string uri, UnityWebRequest request, bool useHttpContinue)
+			public SbDownloadRequest(string uri, UnityWebRequest request, bool chunkedTransfer)
 			{
 				this.uri = uri;
 				_request = request;
-				_request.useHttpContinue = useHttpContinue;
+				_request.chunkedTransfer = chunkedTransfer;
 			}
 
 			public string uri { get; private set; }
 			public bool isDone { get { return _request.isDone; } }
-			public bool isError { get { return _request.isDone && _request.result != UnityWebRequest.Result.Success; } }
+			public bool isError { get { return _request.isError; } }
 			public string error { get { return _request.error; } }
 
 			public void Send()
 			{
-				_request.SendWebRequest();
+				_request.Send();
 			}
 
 			public void SetTimeout(int seconds)
