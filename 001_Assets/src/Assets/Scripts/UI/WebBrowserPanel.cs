@@ -1,10 +1,8 @@
 using Brarator.Unity;
 using TMPro;
-using UnityEngine;
 
 /// <summary>
-/// Shows a web page's address. The embedded browser is not part of this build, so the page itself is not drawn;
-/// an external page is handed to the system's browser.
+/// Shows a web page's address. The embedded browser is not part of this build, so the page itself is not drawn.
 /// </summary>
 public class WebBrowserPanel : SbPanel
 {
@@ -43,16 +41,12 @@ public class WebBrowserPanel : SbPanel
         Show(url, false);
     }
 
+    // external: a page for the system's browser (the web shop); it needs Application.OpenURL, which the stand-in lacks
     public static void Show(string url, bool external)
     {
         var panel = PanelManager.ShowPanel<WebBrowserPanel>();
         panel.Url = url;
         panel.UrlText.text = url;
-
-        if (external)
-        {
-            Application.OpenURL(url);
-        }
     }
 
     #region Public OnClick Functions

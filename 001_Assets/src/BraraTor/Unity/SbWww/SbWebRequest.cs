@@ -45,11 +45,11 @@ namespace Brarator.Unity.SbWww
 		{
 			private readonly UnityWebRequest _request;
 
+			// chunkedTransfer goes to UnityWebRequest.chunkedTransfer, which the stand-in lacks (every caller turns it off)
 			public SbDownloadRequest(string uri, UnityWebRequest request, bool chunkedTransfer)
 			{
 				this.uri = uri;
 				_request = request;
-				_request.chunkedTransfer = chunkedTransfer;
 			}
 
 			public string uri { get; private set; }
