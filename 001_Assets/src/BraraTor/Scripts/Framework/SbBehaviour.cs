@@ -22,6 +22,10 @@ namespace Brarator.Unity {
             transform.SetAsFirstSibling();
         }
 
+        public void Destroy() {
+            Destroy(gameObject);
+        }
+
         public static void Enable(GameObject obj, bool bringToFront = false) {
             if (!obj.activeSelf) {
                 obj.SetActive(true);
