@@ -56,6 +56,8 @@ public class EditFighterHudPanel : DirePanelBase
 	protected override void OnPanelShow() { }
 	protected override void OnPanelHide()
 	{
+		// A load still running stops with the panel
+		IsLoadPending = false;
 		DestroyFighterController();
 		_fighter = null;
 		_edited = null;
