@@ -9,7 +9,6 @@ using AssetBundleManifest = UnityEngine.AssetBundleManifest;
 using Application = UnityEngine.Application;
 using Hash128 = UnityEngine.Hash128;
 using WWW = UnityEngine.WWW;
-using RenderSettings = UnityEngine.RenderSettings;
 using Shader = UnityEngine.Shader;
 using GameObject = UnityEngine.GameObject;
 using Quaternion = UnityEngine.Quaternion;

@@ -9,7 +9,6 @@ using TMPro;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Void = Brarator.Void;
 
 
 public class CheckpointListPanel : DirePanelBase

@@ -9,7 +9,6 @@ using ThePit.Logic.Players;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Void = Brarator.Void;
 
 
 public class CreateMailPanel : DirePanelBase

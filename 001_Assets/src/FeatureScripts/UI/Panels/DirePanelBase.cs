@@ -6,7 +6,6 @@ using Brarator.Unity.Purchasing;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Players;
-using Void = Brarator.Void;
 
 public abstract class DirePanelBase : SbPanel
 {

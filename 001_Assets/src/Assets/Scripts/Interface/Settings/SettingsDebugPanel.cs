@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Brarator.Unity;
-using UnityEngine.Events;
 
 public class SettingsDebugPanel : DirePanelBase
 {

@@ -8,7 +8,6 @@ using ThePit.Logic;
 using ThePit.Logic.Items;
 using ThePit.Logic.Fighters;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class ItemButton : SbBehaviour

@@ -1,6 +1,5 @@
 using Brarator.Unity;
 using TMPro;
-using UnityEngine.Events;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,7 +9,6 @@ using ThePit.Logic.Guilds;
 using ThePit.Logic.Players;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
