@@ -1,4 +1,3 @@
-using Brarator;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Brarator;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;

@@ -1,5 +1,4 @@
 using System;
-using Brarator;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Fighters;

@@ -1,6 +1,5 @@
 using NUtility.Shared;
 using NUtility.Shared.Network;
-using Brarator;
 using Brarator.Unity;
 using Brarator.Unity.Purchasing;
 using ThePit.Logic.Battles;

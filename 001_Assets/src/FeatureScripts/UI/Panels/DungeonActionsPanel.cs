@@ -1,4 +1,3 @@
-using Brarator;
 using Brarator.Unity;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;

@@ -1,5 +1,4 @@
 using System;
-using Brarator;
 using Brarator.Unity;
 using Brarator.Unity.Purchasing;
 using ThePit.Logic;

@@ -1,4 +1,3 @@
-using Brarator;
 using System.Linq;
 using NUtility.Shared;
 using Brarator.Unity.AssetBundles;

@@ -1,4 +1,3 @@
-using Brarator;
 using TMPro;
 using ThePit.Logic;
 using ThePit.Logic.Client;

@@ -1,4 +1,3 @@
-using Brarator;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;
 using UnityEngine;
