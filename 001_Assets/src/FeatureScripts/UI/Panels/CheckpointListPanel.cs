@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Brarator;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
@@ -9,7 +8,6 @@ using TMPro;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Void = Brarator.Void;
 
 
 public class CheckpointListPanel : DirePanelBase

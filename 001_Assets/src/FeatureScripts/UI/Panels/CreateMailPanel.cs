@@ -1,5 +1,4 @@
 using System;
-using Brarator;
 using Brarator.Unity;
 using ThePit.Logic;
 using ThePit.Logic.Fighters;
@@ -9,7 +8,6 @@ using ThePit.Logic.Players;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Void = Brarator.Void;
 
 
 public class CreateMailPanel : DirePanelBase

@@ -1,12 +1,10 @@
 using NUtility.Shared;
 using NUtility.Shared.Network;
-using Brarator;
 using Brarator.Unity;
 using Brarator.Unity.Purchasing;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Players;
-using Void = Brarator.Void;
 
 public abstract class DirePanelBase : SbPanel
 {

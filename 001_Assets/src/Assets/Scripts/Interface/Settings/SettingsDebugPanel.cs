@@ -1,4 +1,3 @@
-using Brarator;
 using System.Linq;
 using NUtility.Shared;
 using Brarator.Unity.AssetBundles;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Brarator.Unity;
-using UnityEngine.Events;
 
 public class SettingsDebugPanel : DirePanelBase
 {
