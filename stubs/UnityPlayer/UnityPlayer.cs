@@ -23,6 +23,7 @@ public partial class UnityPlayer
     private readonly Type[] _gameTypes = typeof(PanelManager).Assembly.GetTypes();
     private readonly Type[] _engineTypes = typeof(GameObject).Assembly.GetTypes();
     private GameObject _prefabs;
+    private Canvas _canvas;
     private DateTime _clock = DateTime.UtcNow;
 
     /// <summary>Starts the client: reads the settings file ("Type.Field = value" lines; {dir} is the file's folder, {web}
@@ -59,20 +60,25 @@ public partial class UnityPlayer
         EngineLoop.Reset();
         EngineLoop.PersistentDataPath = Setting("persistentDataPath") ?? EngineLoop.PersistentDataPath;
 
+        // The boot scene's objects stay through the scene loads, as the managers do.
         var eventSystem = new GameObject("EventSystem");
         eventSystem.AddComponent<EventSystem>();
         eventSystem.AddComponent<StandaloneInputModule>();
         _prefabs = new GameObject("Prefabs");
         _prefabs.SetActive(false);
-
         var canvas = new GameObject("Canvas");
         canvas.SetActive(false);
         canvas.AddComponent<CanvasScaler>();
+        _canvas = canvas.GetComponent<Canvas>();
+        foreach (var go in new[] { eventSystem, _prefabs, canvas })
+        {
+            UnityEngine.Object.DontDestroyOnLoad(go);
+        }
         foreach (var type in _gameTypes.Where(t => typeof(SbPanel).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType).OrderBy(t => t.Name))
         {
             var panel = NewChild(canvas.transform, type.Name);
             panel.SetActive(false);
-            Fill(panel.AddComponent(type), PLACEHOLDER_DEPTH);
+            Fill(panel.AddComponent(type), panel.transform, PLACEHOLDER_DEPTH);
         }
 
         var order = (Setting("ExecutionOrder") ?? string.Empty).Split(',').Select(s => s.Trim()).ToList();
@@ -83,7 +89,7 @@ public partial class UnityPlayer
             {
                 var go = new GameObject(t.Name);
                 go.SetActive(false);
-                Fill(go.AddComponent(t), PLACEHOLDER_DEPTH);
+                Fill(go.AddComponent(t), go.transform, PLACEHOLDER_DEPTH);
                 return go;
             })
             .ToList();
@@ -144,38 +150,54 @@ public partial class UnityPlayer
     }
 
     // The inspector: settings for this type's fields, else an empty array, list or string for a null one
-    // (Unity never deserialises those as null), else a blank placeholder for a null object field.
-    private void Fill(Component component, int depth)
+    // (Unity never deserialises those as null), else the canvas or a blank placeholder for an object field
+    // that is null or holds a script made with new (what the scene holds replaces it). The fields of a prefab
+    // manager or prefab set, and fields named as prefabs or templates, are prefabs: their templates stay inactive.
+    private void Fill(object target, Transform owner, int depth, bool prefabs = false)
     {
-        var type = component.GetType();
+        var type = target.GetType();
+        prefabs = prefabs || type.Name.Contains("Prefab");
         foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => !f.IsInitOnly && f.DeclaringType.Assembly == typeof(PanelManager).Assembly))
         {
             var ft = f.FieldType;
+            var value = f.GetValue(target);
             var setting = Setting(type.Name + "." + f.Name) ?? Setting(f.DeclaringType.Name + "." + f.Name);
             if (setting != null)
             {
-                f.SetValue(component, ConvertValue(setting, ft));
+                f.SetValue(target, ConvertValue(setting, ft));
             }
-            else if (f.GetValue(component) != null)
+            else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly == type.Assembly)
+            {
+                value = value ?? (ft.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(ft));
+                if (value != null && depth > 0)
+                {
+                    Fill(value, owner, depth - 1, prefabs || IsPrefabField(f));
+                }
+                f.SetValue(target, value);
+            }
+            else if (value != null && !(value is Component c && c.gameObject == null))
             {
                 continue;
             }
             else if (ft == typeof(string))
             {
-                f.SetValue(component, string.Empty);
+                f.SetValue(target, string.Empty);
             }
             else if (ft.IsArray)
             {
-                f.SetValue(component, Array.CreateInstance(ft.GetElementType(), 0));
+                f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
             }
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
             {
-                f.SetValue(component, Activator.CreateInstance(ft));
+                f.SetValue(target, Activator.CreateInstance(ft));
+            }
+            else if (ft == typeof(Canvas))
+            {
+                f.SetValue(target, _canvas);
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(ft) && depth > 0)
             {
-                var parent = IsPrefabField(f) ? _prefabs.transform : component.transform;
-                f.SetValue(component, Placeholder(ft, parent, f.Name, depth - 1));
+                f.SetValue(target, Placeholder(ft, prefabs || IsPrefabField(f) ? _prefabs.transform : owner, f.Name, depth - 1));
             }
         }
     }
@@ -202,8 +224,13 @@ public partial class UnityPlayer
             {
                 return null;
             }
-            var component = NewChild(parent, name).AddComponent(concrete);
-            Fill(component, depth);
+            var go = NewChild(parent, name);
+            foreach (var required in (Setting(concrete.Name + ".RequireComponent") ?? string.Empty).Split(',').Where(r => r.Trim().Length > 0))
+            {
+                go.AddComponent(_engineTypes.Concat(_gameTypes).First(t => t.Name == required.Trim()));
+            }
+            var component = go.AddComponent(concrete);
+            Fill(component, go.transform, depth);
             return component;
         }
         if (type == typeof(Sprite))
@@ -219,9 +246,13 @@ public partial class UnityPlayer
             return new Material(Shader.Find("Standard"));
         }
         var blank = Concrete(type);
-        return blank != null && blank.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-            ? (UnityEngine.Object)Activator.CreateInstance(blank, true)
-            : null;
+        if (blank == null || blank.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+        {
+            return null;
+        }
+        var asset = (UnityEngine.Object)Activator.CreateInstance(blank, true);
+        Fill(asset, parent, depth);
+        return asset;
     }
 
     private Type Concrete(Type type)
