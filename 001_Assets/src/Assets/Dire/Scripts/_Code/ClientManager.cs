@@ -439,6 +439,7 @@ public class ClientManager : SbManager<ClientManager>, IPitConsumer, ISbAccountN
                 break;
 
             case SbNetDisconnectReason.TimedOut:
+            case SbNetDisconnectReason.ConnectTimeout:
                 PopupManager.Show("Connection Failed", "Could not find the server!\n\n" +
                     "Check your network connection!");
                 break;
