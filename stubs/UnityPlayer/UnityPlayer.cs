@@ -17,7 +17,7 @@ using UnityEngine.UI;
 
 public partial class UnityPlayer
 {
-    private const int PLACEHOLDER_DEPTH = 3;
+    private const int PLACEHOLDER_DEPTH = 4;
 
     private readonly Dictionary<string, string> _settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
     private readonly Type[] _gameTypes = typeof(PanelManager).Assembly.GetTypes();
