@@ -197,7 +197,12 @@ public partial class UnityPlayer
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(ft) && depth > 0)
             {
-                f.SetValue(target, Placeholder(ft, prefabs || IsPrefabField(f) ? _prefabs.transform : owner, f.Name, depth - 1));
+                var placeholder = Placeholder(ft, prefabs || IsPrefabField(f) ? _prefabs.transform : owner, f.Name, depth - 1);
+                if (placeholder is Component tagged && Setting(type.Name + "." + f.Name + ".tag") is string tag)
+                {
+                    tagged.gameObject.tag = tag;
+                }
+                f.SetValue(target, placeholder);
             }
         }
     }

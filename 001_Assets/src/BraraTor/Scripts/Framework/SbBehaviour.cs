@@ -37,7 +37,7 @@ namespace Brarator.Unity {
         }
 
         public static void Disable(GameObject obj) {
-            if (obj.activeSelf) {
+            if (obj != null && obj.activeSelf) {
                 obj.SetActive(false);
             }
         }
