@@ -34,8 +34,10 @@ public partial class UnityPlayer
             lines.CompleteAdding();
         }) { IsBackground = true }.Start();
 
+        // One command a frame, as input arrives; at the end of the input the player quits.
         while (!EngineLoop.HasQuit)
         {
+            player.Wait(EngineLoop.FrameDeltaTime);
             if (lines.TryTake(out var line))
             {
                 Console.WriteLine("> " + line);
@@ -44,10 +46,6 @@ public partial class UnityPlayer
             else if (lines.IsCompleted)
             {
                 player.Execute("quit");
-            }
-            else
-            {
-                player.Wait(EngineLoop.FrameDeltaTime);
             }
         }
         return 0;
