@@ -4,7 +4,6 @@
 // scene would have set with a blank placeholder (prefab fields get a template that Instantiate clones),
 // sets the inspector values from player.settings, and runs the frame loop.
 using System;
-using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -132,7 +131,7 @@ public partial class UnityPlayer
 
     private static bool IsManager(Type type)
     {
-        for (var t = type.BaseType; t != null && !type.IsAbstract; t = t.BaseType)
+        for (var t = type.IsAbstract ? null : type.BaseType; t != null; t = t.BaseType)
         {
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(SbManager<>))
             {
@@ -293,6 +292,10 @@ public partial class UnityPlayer
     public bool WaitUntil(Func<bool> condition, float seconds)
     {
         float end = Time.unscaledTime + seconds;
+        if (_clock < DateTime.UtcNow)
+        {
+            _clock = DateTime.UtcNow;
+        }
         while (!condition())
         {
             if (EngineLoop.HasQuit || Time.unscaledTime >= end)
@@ -304,10 +307,6 @@ public partial class UnityPlayer
             if (ahead > TimeSpan.Zero)
             {
                 Thread.Sleep(ahead);
-            }
-            else if (ahead < TimeSpan.FromSeconds(-1))
-            {
-                _clock = DateTime.UtcNow;
             }
             RunFrame();
         }
