@@ -230,7 +230,7 @@ public class SquadActionsPanel : DirePanelBase
             LeaderButton.Disable();
             var inDungeon = squadDungeon != null && squadDungeon.Guild != null;
             BuildGuildRoomButton.SetEnabled(inDungeon);
-            DeployGuildHallButton.SetEnabled(!inDungeon && myPlayer.GuildRank >= GuildRankType.Officer); // In a guild and is major
+            DeployGuildHallButton.SetEnabled(!inDungeon && myPlayer.GuildRank >= GuildRankType.Commander); // In a guild and is major
         }
         else
         {
