@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using Brarator.Unity;
 using NUtility.Shared.Logging;
+using ThePit.Logic;
+using ThePit.Logic.Network.Commands;
 using ThePit.Stubs.Server;
 using UnityEngine;
 using Xunit;
@@ -160,6 +162,7 @@ namespace ThePit.Tests.Client
         [InlineData("login", "Tester", "short", "Invalid Password")]
         [InlineData("login", "Tester", "wrong99", "Brarator Account | Wrong password for Tester!")]
         [InlineData("noserver", "Tester", "tester123", "Connection Failed")]
+        [InlineData("newer", "Tester", "tester123", "Client Version Mismatch")]
         [InlineData("create", "Newbie", "pw12345 pw54321 new@pit.example", "Password Match Fail")]
         [InlineData("create", "Newbie", "pw12345 pw12345 nope", "Invalid Email")]
         [InlineData("create", "New bie", "pw12345 pw12345 new@pit.example", "Invalid Account Name")]
@@ -190,6 +193,11 @@ namespace ThePit.Tests.Client
                 default:
                     LogIn(account, passwords);
                     break;
+            }
+            if (job == "newer")
+            {
+                Assert.True(_player.WaitUntil(() => ClientManager.Client?.MyPlayer != null, 10f));
+                new SyncCommand { ServerNetworkVersion = (short)(PitConstants.SERVER_NETWORK_VERSION + 1) }.Execute(ClientManager.Client);
             }
 
             Assert.StartsWith(popup, WaitForPopup());

@@ -445,6 +445,7 @@ public class ClientManager : SbManager<ClientManager>, IPitConsumer, ISbAccountN
                 break;
 
             case SbNetDisconnectReason.ConnectionFailed:
+            case SbNetDisconnectReason.ServerNetworkVersionDifferent:
                 PopupManager.Show("Client Version Mismatch", "Your client is out of date!\n" +
                     "You must update first before playing!\n\n" +
                     "(Visit www.downloads.example for download links)");
