@@ -37,7 +37,10 @@ public partial class UnityPlayer
         {
             var copy = Path.Combine(web, Path.GetRelativePath(Path.Combine(dir, "web"), file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy, true);
+            if (!File.Exists(copy) || !File.ReadAllBytes(copy).SequenceEqual(File.ReadAllBytes(file)))
+            {
+                File.Copy(file, copy, true);
+            }
         }
         foreach (var line in File.ReadAllLines(settingsPath).Concat(overrides))
         {

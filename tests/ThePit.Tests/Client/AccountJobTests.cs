@@ -38,7 +38,10 @@ namespace ThePit.Tests.Client
         {
             _player?.Execute("quit");
             _server.Dispose();
-            Directory.Delete(_persistent, true);
+            if (Directory.Exists(_persistent))
+            {
+                Directory.Delete(_persistent, true);
+            }
         }
 
         private void Boot(int port)
