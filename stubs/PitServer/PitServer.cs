@@ -35,6 +35,7 @@ namespace ThePit.Stubs.Server
             public string Password;
             public string Email;
             public PitPlayer Player;
+            public bool Created;
         }
 
         #region Fields
@@ -273,6 +274,8 @@ namespace ThePit.Stubs.Server
                 PitConstants.ServerId = SERVER_ID;
                 bool staff = string.Equals(account.Name, _settings.StaffAccount, StringComparison.OrdinalIgnoreCase);
                 account.Player = _world.CreateAccountPlayer(account.Name, staff);
+                // an account made from the client is a new player: PvP not unlocked yet
+                account.Player.PvPUnlocked = !account.Created;
             }
             PitPlayer player = account.Player;
             player.MySession = session;
@@ -292,7 +295,7 @@ namespace ThePit.Stubs.Server
                 session.AuthFailed("The account name " + values[0] + " is taken!");
                 return;
             }
-            _accounts.Add(new Account { Name = values[0], Password = values[1], Email = values[2] });
+            _accounts.Add(new Account { Name = values[0], Password = values[1], Email = values[2], Created = true });
             session.AuthSuccess("Account " + values[0] + " created!\n\nYou can log in now.");
         }
 

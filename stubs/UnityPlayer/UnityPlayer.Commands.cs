@@ -252,6 +252,29 @@ public partial class UnityPlayer
         {
             return FindTarget(value).gameObject;
         }
+        if (type.IsArray)
+        {
+            // "a; b; c": one element each
+            var items = value.Split(';').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
+            var array = Array.CreateInstance(type.GetElementType(), items.Length);
+            for (int i = 0; i < items.Length; i++)
+            {
+                array.SetValue(ConvertValue(items[i], type.GetElementType()), i);
+            }
+            return array;
+        }
+        if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false))
+        {
+            // "x, y": the public fields in their order
+            var item = Activator.CreateInstance(type);
+            var fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+            var parts = value.Split(',');
+            for (int i = 0; i < parts.Length && i < fields.Length; i++)
+            {
+                fields[i].SetValue(item, ConvertValue(parts[i].Trim(), fields[i].FieldType));
+            }
+            return item;
+        }
         return type.IsEnum ? Enum.Parse(type, value, true) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 

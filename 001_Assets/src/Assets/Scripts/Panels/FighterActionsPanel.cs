@@ -39,6 +39,12 @@ public class FighterActionsPanel : DirePanelBase
 	{
 	}
 
+	public void OnClick_SuperUser()
+	{
+		var panel = PanelManager.ShowPanel<FighterSuperUserPanel>();
+		panel.Set(_fighter);
+	}
+
 	public void OnClick_Rename()
 	{
 		ClientManager.Client.DoFighterRename(_fighter);
