@@ -1,0 +1,140 @@
+using System.Linq;
+using Brarator.Unity;
+using Xunit;
+
+namespace ThePit.Tests.Jobs
+{
+    /// <summary>
+    /// J62–J66 from the client start as the stand-in's staff account (Admin); the same buttons as a normal player (Tester).
+    /// </summary>
+    public class SuperUserJobsTests
+    {
+        private static BootedClient LoggedIn(string name, string password)
+        {
+            var client = new BootedClient();
+            client.LogIn(name, password);
+            return client;
+        }
+
+        private static void OpenPlayerAdmin(BootedClient client)
+        {
+            client.Do("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_SuperUserActions");
+        }
+
+        [Fact]
+        public void Player_admin_adds_money_after_confirm()
+        {
+            using (var client = LoggedIn("Admin", "admin123"))
+            {
+                OpenPlayerAdmin(client);
+                client.Do("click PlayerSuperUserPanel.OnClick_SuperAddMoney", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
+                    "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
+
+                Assert.Equal("Add Money | 500\n\nAdd this money to Admin?", client.WaitForPopup("Add Money"));
+                client.Do("click PopupPanel.OnClick_Accept");
+                Assert.Equal("SuperAddMoneyRequest PlayerId=" + ClientManager.MyPlayer.Id + " Amount=500", client.WaitForRequest("SuperAddMoneyRequest"));
+            }
+        }
+
+        [Fact]
+        public void Admin_amount_out_of_range_is_ignored()
+        {
+            using (var client = LoggedIn("Admin", "admin123"))
+            {
+                OpenPlayerAdmin(client);
+                client.Do("click PlayerSuperUserPanel.OnClick_SuperRemoveMoney", "click NumberEntryPanel.OnClick_1");
+                client.Do(Enumerable.Repeat("click NumberEntryPanel.OnClick_0", 7).ToArray());
+                client.Do("click NumberEntryPanel.OnClick_Submit");
+                client.Player.Wait(0.3f);
+
+                Assert.False(client.IsShown<NumberEntryPanel>());
+                Assert.Empty(client.Player.Popups);
+                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("Super"));
+            }
+        }
+
+        [Fact]
+        public void Fighter_admin_clones_the_fighter()
+        {
+            using (var client = LoggedIn("Admin", "admin123"))
+            {
+                client.Do("click DungeonHudPanel.DirePanelBase_MyFighters false", "click FighterButton#1.OnClick", "click FighterInspectPanel.OnClick_ShowActions",
+                    "click FighterActionsPanel.OnClick_SuperUser", "click FighterSuperUserPanel.OnClick_Clone");
+
+                var fighter = PanelManager.GetPanel<FighterActionsPanel>().TitleText.text;
+                Assert.Equal("SuperFighterCloneRequest FighterId=" + ClientManager.Client.Fighters.Values.Single(f => f.Name == fighter).Id,
+                    client.WaitForRequest("SuperFighterCloneRequest"));
+            }
+        }
+
+        [Fact]
+        public void Item_admin_clones_the_item()
+        {
+            using (var client = LoggedIn("Admin", "admin123"))
+            {
+                client.Do("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemButton#1.OnClick_Inspect",
+                    "click ItemActionsPanel.OnClick_SuperUser", "click ItemSuperUserPanel.OnClick_Clone");
+
+                var item = PanelManager.GetPanel<ItemActionsPanel>().TitleText.text;
+                Assert.Equal("SuperItemCloneRequest ItemId=" + ClientManager.MyPlayer.Items.Values.Single(i => i.Name == item).Id,
+                    client.WaitForRequest("SuperItemCloneRequest"));
+            }
+        }
+
+        [Fact]
+        public void Guild_admin_clears_the_motd_after_confirm()
+        {
+            using (var client = LoggedIn("Admin", "admin123"))
+            {
+                client.Do("click DungeonHudPanel.DirePanelBase_Guilds false", "click GuildButton#2.OnClick");
+                client.Do("click GuildActionsPanel.OnClick_SuperClearMOTD");
+
+                Assert.StartsWith("Clear Guild MOTD | Really clear <", client.WaitForPopup("Clear Guild MOTD"));
+                client.Do("click PopupPanel.OnClick_Accept");
+                Assert.StartsWith("SuperGuildClearMotdRequest GuildId=", client.WaitForRequest("SuperGuildClearMotdRequest"));
+            }
+        }
+
+        [Fact]
+        public void Super_user_actions_do_nothing_for_a_normal_player()
+        {
+            using (var client = LoggedIn("Tester", "tester123"))
+            {
+                OpenPlayerAdmin(client);
+                client.Do("click PlayerSuperUserPanel.OnClick_SuperBan", "click PlayerSuperUserPanel.OnClick_SuperSilence",
+                    "click PlayerSuperUserPanel.OnClick_SuperAddMoney", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_Submit",
+                    "click DungeonHudPanel.DirePanelBase_MyFighters false", "click FighterButton#1.OnClick", "click FighterInspectPanel.OnClick_ShowActions",
+                    "click FighterActionsPanel.OnClick_SuperUser", "click FighterSuperUserPanel.OnClick_Clone");
+                client.Player.Wait(0.3f);
+
+                Assert.True(client.IsShown<FighterSuperUserPanel>());
+                Assert.Empty(client.Player.Popups);
+                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("Super"));
+            }
+        }
+
+        [Fact]
+        public void Magical_spell_is_sent_as_typed()
+        {
+            using (var client = LoggedIn("Tester", "tester123"))
+            {
+                client.Do("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_MagicalSpell",
+                    "type TextEntryPanel.SbInput abracadabra", "click TextEntryPanel.OnClick_Submit");
+
+                Assert.Equal("SubmitMagicalSpellRequest MagicalSpell=\"abracadabra\"", client.WaitForRequest("SubmitMagicalSpellRequest"));
+            }
+        }
+
+        [Fact]
+        public void Spell_longer_than_64_characters_fails()
+        {
+            using (var client = LoggedIn("Tester", "tester123"))
+            {
+                ClientManager.Client.DoMagicalSpell(new string('a', 65));
+
+                Assert.StartsWith("Cast Spell Failed | That is not a magical spell!", client.WaitForPopup("Cast Spell Failed"));
+                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("SubmitMagicalSpellRequest"));
+            }
+        }
+    }
+}
