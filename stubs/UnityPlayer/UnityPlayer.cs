@@ -4,7 +4,6 @@
 // scene would have set with a blank placeholder (prefab fields get a template that Instantiate clones),
 // sets the inspector values from player.settings, and runs the frame loop.
 using System;
-using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -17,7 +16,7 @@ using UnityEngine.UI;
 
 public partial class UnityPlayer
 {
-    private const int PLACEHOLDER_DEPTH = 3;
+    private const int PLACEHOLDER_DEPTH = 4;
 
     private readonly Dictionary<string, string> _settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
     private readonly Type[] _gameTypes = typeof(PanelManager).Assembly.GetTypes();
@@ -38,7 +37,10 @@ public partial class UnityPlayer
         {
             var copy = Path.Combine(web, Path.GetRelativePath(Path.Combine(dir, "web"), file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy, true);
+            if (!File.Exists(copy) || !File.ReadAllBytes(copy).SequenceEqual(File.ReadAllBytes(file)))
+            {
+                File.Copy(file, copy, true);
+            }
         }
         foreach (var line in File.ReadAllLines(settingsPath).Concat(overrides))
         {
@@ -132,7 +134,7 @@ public partial class UnityPlayer
 
     private static bool IsManager(Type type)
     {
-        for (var t = type.BaseType; t != null && !type.IsAbstract; t = t.BaseType)
+        for (var t = type.IsAbstract ? null : type.BaseType; t != null; t = t.BaseType)
         {
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(SbManager<>))
             {
@@ -197,7 +199,12 @@ public partial class UnityPlayer
             }
             else if (typeof(UnityEngine.Object).IsAssignableFrom(ft) && depth > 0)
             {
-                f.SetValue(target, Placeholder(ft, prefabs || IsPrefabField(f) ? _prefabs.transform : owner, f.Name, depth - 1));
+                var placeholder = Placeholder(ft, prefabs || IsPrefabField(f) ? _prefabs.transform : owner, f.Name, depth - 1);
+                if (placeholder is Component tagged && Setting(type.Name + "." + f.Name + ".tag") is string tag)
+                {
+                    tagged.gameObject.tag = tag;
+                }
+                f.SetValue(target, placeholder);
             }
         }
     }
@@ -288,6 +295,10 @@ public partial class UnityPlayer
     public bool WaitUntil(Func<bool> condition, float seconds)
     {
         float end = Time.unscaledTime + seconds;
+        if (_clock < DateTime.UtcNow)
+        {
+            _clock = DateTime.UtcNow;
+        }
         while (!condition())
         {
             if (EngineLoop.HasQuit || Time.unscaledTime >= end)
@@ -299,10 +310,6 @@ public partial class UnityPlayer
             if (ahead > TimeSpan.Zero)
             {
                 Thread.Sleep(ahead);
-            }
-            else if (ahead < TimeSpan.FromSeconds(-1))
-            {
-                _clock = DateTime.UtcNow;
             }
             RunFrame();
         }

@@ -439,11 +439,13 @@ public class ClientManager : SbManager<ClientManager>, IPitConsumer, ISbAccountN
                 break;
 
             case SbNetDisconnectReason.TimedOut:
+            case SbNetDisconnectReason.ConnectTimeout:
                 PopupManager.Show("Connection Failed", "Could not find the server!\n\n" +
                     "Check your network connection!");
                 break;
 
             case SbNetDisconnectReason.ConnectionFailed:
+            case SbNetDisconnectReason.ServerNetworkVersionDifferent:
                 PopupManager.Show("Client Version Mismatch", "Your client is out of date!\n" +
                     "You must update first before playing!\n\n" +
                     "(Visit www.downloads.example for download links)");
