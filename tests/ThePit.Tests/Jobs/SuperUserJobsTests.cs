@@ -36,14 +36,16 @@ namespace ThePit.Tests.Jobs
             }
         }
 
-        [Fact]
-        public void Admin_amount_out_of_range_is_ignored()
+        [Theory]
+        [InlineData("")]
+        [InlineData("10000000")]
+        public void Admin_amount_out_of_range_is_ignored(string digits)
         {
             using (var client = LoggedIn("Admin", "admin123"))
             {
                 OpenPlayerAdmin(client);
-                client.Do("click PlayerSuperUserPanel.OnClick_SuperRemoveMoney", "click NumberEntryPanel.OnClick_1");
-                client.Do(Enumerable.Repeat("click NumberEntryPanel.OnClick_0", 7).ToArray());
+                client.Do("click PlayerSuperUserPanel.OnClick_SuperRemoveMoney");
+                client.Do(digits.Select(d => "click NumberEntryPanel.OnClick_" + d).ToArray());
                 client.Do("click NumberEntryPanel.OnClick_Submit");
                 client.Player.Wait(0.3f);
 
