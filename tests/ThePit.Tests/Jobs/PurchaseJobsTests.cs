@@ -21,12 +21,12 @@ namespace ThePit.Tests.Jobs
     {
         private const string PRODUCT = "silvers_1000";
 
-        private static string PendingOrders(BootedClient client)
+        private static string PendingOrders(SettingsPurchaseSuperUserBoot client)
         {
             return File.ReadAllText(Path.Combine(client.DataPath, "purchases.xml"));
         }
 
-        private static void Purchase(BootedClient client)
+        private static void Purchase(SettingsPurchaseSuperUserBoot client)
         {
             client.LogIn("Tester", "tester123");
             Assert.True(client.Player.WaitUntil(() => SbIapManager.Instance.IsInitialized, 5f), "store not initialized");
@@ -75,7 +75,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Purchase_from_the_start_is_unpaid_and_brings_no_silvers()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 Purchase(client);
 
@@ -89,7 +89,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Purchase_before_login_asks_to_log_in()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.Do("click MotdPanel.DirePanelBase_BuySilvers false");
 
@@ -108,7 +108,7 @@ namespace ThePit.Tests.Jobs
                 try
                 {
                     int port = ((IPEndPoint)paymentService.LocalEndpoint).Port;
-                    using (var client = new BootedClient("SbIapData.googlePlayPublicKey = " + Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()),
+                    using (var client = new SettingsPurchaseSuperUserBoot("SbIapData.googlePlayPublicKey = " + Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()),
                                "SbIapData.googlePlayPaymentServiceUrl = http://127.0.0.1:" + port + "/payment"))
                     {
                         var post = ReadOnePost(paymentService);
@@ -135,7 +135,7 @@ namespace ThePit.Tests.Jobs
         public void Paid_receipt_fails_the_check_without_the_games_public_key()
         {
             using (var key = RSA.Create(2048))
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 StandInStore.SetNextPurchasePaid(PRODUCT, SignedReceipt(key, "GPA.1234-5678"));
                 Purchase(client);

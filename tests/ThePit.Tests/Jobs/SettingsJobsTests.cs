@@ -12,7 +12,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Gameplay_toggle_sends_the_changed_settings()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.LogIn("Tester", "tester123");
                 client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay",
@@ -29,7 +29,7 @@ namespace ThePit.Tests.Jobs
         [InlineData("SettingsPanel.OnClick_EnterPromoCode")]
         public void Settings_without_login_ask_to_log_in(string button)
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.Do("click MotdPanel.DirePanelBase_Settings false");
                 if (button.StartsWith("SettingsGameplayPanel"))
@@ -46,7 +46,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Unlock_PvP_is_confirmed_then_sent()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.CreateAccountAndLogIn("Newbie", "newbie123");
                 client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay",
@@ -63,7 +63,7 @@ namespace ThePit.Tests.Jobs
         [InlineData(true, 2999, "Unlock PvP | That costs 3,000 Silvers!\n(You only have 2,999)")]
         public void Unlock_PvP_twice_or_without_silvers_is_refused(bool newAccount, int money, string popup)
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 if (newAccount)
                 {
@@ -89,7 +89,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Local_settings_are_saved_and_read_back_on_the_next_start()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.Do("click MotdPanel.DirePanelBase_Settings false",
                     "click SettingsPanel.OnClick_Sound", "click SettingsSoundPanel.OnClick_SetMusicLOW", "click SettingsSoundPanel.OnClick_GoBackToSettings",
@@ -111,7 +111,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Promo_code_is_sent_as_typed()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.LogIn("Tester", "tester123");
                 client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode",
@@ -124,7 +124,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Empty_promo_code_is_not_sent()
         {
-            using (var client = new BootedClient())
+            using (var client = new SettingsPurchaseSuperUserBoot())
             {
                 client.LogIn("Tester", "tester123");
                 client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode", "click TextEntryPanel.OnClick_Submit");

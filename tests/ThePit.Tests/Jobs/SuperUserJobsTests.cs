@@ -9,14 +9,14 @@ namespace ThePit.Tests.Jobs
     /// </summary>
     public class SuperUserJobsTests
     {
-        private static BootedClient LoggedIn(string name, string password)
+        private static SettingsPurchaseSuperUserBoot LoggedIn(string name, string password)
         {
-            var client = new BootedClient();
+            var client = new SettingsPurchaseSuperUserBoot();
             client.LogIn(name, password);
             return client;
         }
 
-        private static void OpenPlayerAdmin(BootedClient client)
+        private static void OpenPlayerAdmin(SettingsPurchaseSuperUserBoot client)
         {
             client.Do("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_SuperUserActions");
         }

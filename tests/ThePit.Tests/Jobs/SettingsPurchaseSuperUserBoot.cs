@@ -11,7 +11,7 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// The client's boot scene (stubs/UnityPlayer) against the stand-in server, both in-process, driven by the player's commands.
     /// </summary>
-    internal sealed class BootedClient : IDisposable
+    internal sealed class SettingsPurchaseSuperUserBoot : IDisposable
     {
         private readonly StringWriter _printed = new StringWriter();
         private readonly TextWriter _output;
@@ -20,7 +20,7 @@ namespace ThePit.Tests.Jobs
         public readonly string DataPath;
         public UnityPlayer Player { get; private set; }
 
-        public BootedClient(params string[] overrides)
+        public SettingsPurchaseSuperUserBoot(params string[] overrides)
         {
             _output = TextWriter.Synchronized(_printed);
             Server = new PitServer(new SbConsoleLogger(), _output, PitServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "PitServer.settings")));
