@@ -353,6 +353,7 @@ namespace ThePit.Stubs.Server
                 session.Explore(node, true, tested);
             }
 
+            session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
             SendMailboxPage(session, 0);
         }
 
@@ -500,6 +501,7 @@ namespace ThePit.Stubs.Server
             }
             ShowChatCommand command = ShowChatCommand.Get(request.Channel, request.Text, session.Player);
             command.SetSourcePlayer(session.Player);
+            SetPrivateTarget(command);
             session.Send(command);
         }
 
