@@ -374,6 +374,8 @@ namespace ThePit.Stubs.Server
             }
             var tested = new HashSet<ISbNetSendable>();
             player.SendTo(session, tested);
+            player.Titles.SendTo(session, tested);
+            player.Keychain.SendTo(session, tested);
             foreach (PitFighter fighter in player.Fighters.Values)
             {
                 fighter.SendTo(session, tested);
