@@ -63,8 +63,14 @@ namespace ThePit.Tests.Jobs
         protected static string Target<T>(Func<T, bool> pick) where T : Component
         {
             var found = UnityEngine.Object.FindObjectsOfType<Component>().OfType<T>().ToList();
-            Assert.Contains(found, o => pick(o));
-            return typeof(T).Name + "#" + (found.FindIndex(o => pick(o)) + 1);
+            return typeof(T).Name + "#" + (found.IndexOf(Object(pick)) + 1);
+        }
+
+        protected static T Object<T>(Func<T, bool> pick) where T : Component
+        {
+            var found = UnityEngine.Object.FindObjectsOfType<T>().Where(pick).ToList();
+            Assert.Single(found);
+            return found[0];
         }
 
         protected void WaitForText(string panel, string text)
