@@ -5,20 +5,29 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// Quest job J55 from the client's start: the quest list by kind, and a story asked of the server once.
+    /// Quest job J55 from the client's start: the quest list by kind, under way and done, and a story asked of the server once.
     /// </summary>
     public class QuestJobsTests : MailChatSocialBase
     {
+        private static string[] Listed()
+        {
+            return UnityEngine.Object.FindObjectsOfType<QuestButton>().Select(o => o.QuestNameText.text).ToArray();
+        }
+
         [Fact]
         public void J55_QuestsByKind_AndAStoryAskedOnce()
         {
             Run("click DungeonHudPanel.DirePanelBase_MyQuests false");
-            Assert.Contains("QuestNameText: Clear the Cellar", Player.Dump("QuestListPanel"));
-            Assert.DoesNotContain("Hold the Line", Player.Dump("QuestListPanel"));
+            Assert.Equal(new[] { "Clear the Cellar" }, Listed());
+            Assert.Contains("MinionText: Minion Wins\\n4 / 10", Player.Dump("QuestListPanel"));
             Run("click QuestListPanel.OnClick_ToggleGuild");
-            Assert.Contains("QuestNameText: Hold the Line", Player.Dump("QuestListPanel"));
+            Assert.Empty(Listed());
+            Run("click QuestListPanel.OnClick_ToggleComplete");
+            Assert.Equal(new[] { "Hold the Line" }, Listed());
+            Run("click QuestListPanel.OnClick_ToggleInProgress");
+            Assert.Equal(new[] { "Clear the Cellar" }, Listed());
             Run("click QuestListPanel.OnClick_ToggleCommunity");
-            Assert.Contains("QuestNameText: The Long Crusade", Player.Dump("QuestListPanel"));
+            Assert.Equal(new[] { "The Long Crusade" }, Listed());
 
             Run("click QuestButton#1.OnClick", "click QuestInspectPanel.OnClick_Story");
             var quest = Server.World.Quests.Values.Single(o => o.Name == "The Long Crusade");
