@@ -41,7 +41,10 @@ namespace ThePit.Tests.Jobs
         {
             Player.Execute("quit");
             Server.Dispose();
-            Directory.Delete(_persistent, true);
+            if (Directory.Exists(_persistent))
+            {
+                Directory.Delete(_persistent, true);
+            }
         }
 
         protected void Run(params string[] commands)
