@@ -27,6 +27,7 @@ namespace ThePit.Tests.Jobs
             Say("Hello guild!");
 
             Assert.Equal("ChatRequest Channel=Guild Text=\"Hello guild!\"", Request("ChatRequest"));
+            Assert.Equal(string.Empty, Input.InputControl.Text);
             WaitForText("ChatPanel", "[GUILD] <link><#000000>[Tester]</color></link>: Hello guild!");
         }
 
@@ -42,7 +43,7 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("ChatRequest Channel=World Text=\"/Wanderer Fancy a raid?\"", Request("ChatRequest"));
             WaitForText("ChatPanel", "[PRIVATE] <link><#000000>[Tester]</color></link>-><link><#000000>[Wanderer]</color></link>: Fancy a raid?");
 
-            Run("type ChatInputBar.InputControl", "click ChatInputBar.OnClick_Reply");
+            Run("click ChatInputBar.OnClick_Reply");
             Assert.Equal("/Wanderer ", Input.InputControl.Text);
             Run("click " + Target<ChatPanelPlayerButton>(o => o == wanderer) + ".OnClick", "click PlayerInspectPanel.OnClick_LinkInChat");
             Assert.Equal("/Wanderer  [PLAYER#" + Server.World.Wanderer.Id + "]", Input.InputControl.Text);
