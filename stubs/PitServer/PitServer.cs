@@ -356,6 +356,7 @@ namespace ThePit.Stubs.Server
                 session.Explore(node, true, tested);
             }
 
+            session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
             SendMailboxPage(session, 0);
         }
 
@@ -376,6 +377,8 @@ namespace ThePit.Stubs.Server
             }
             var tested = new HashSet<ISbNetSendable>();
             player.SendTo(session, tested);
+            player.Titles.SendTo(session, tested);
+            player.Keychain.SendTo(session, tested);
             foreach (PitFighter fighter in player.Fighters.Values)
             {
                 fighter.SendTo(session, tested);
@@ -503,6 +506,7 @@ namespace ThePit.Stubs.Server
             }
             ShowChatCommand command = ShowChatCommand.Get(request.Channel, request.Text, session.Player);
             command.SetSourcePlayer(session.Player);
+            SetPrivateTarget(command);
             session.Send(command);
         }
 
