@@ -32,7 +32,7 @@ public partial class UnityPlayer
     {
         var player = new UnityPlayer();
         var dir = Path.GetDirectoryName(Path.GetFullPath(settingsPath));
-        var web = (Path.GetTempPath() + "thepit-web").ToLowerInvariant();
+        var web = (Path.GetTempPath() + "thepit-web-" + Environment.ProcessId).ToLowerInvariant();
         foreach (var file in Directory.Exists(Path.Combine(dir, "web")) ? Directory.GetFiles(Path.Combine(dir, "web"), "*", SearchOption.AllDirectories) : new string[0])
         {
             var copy = Path.Combine(web, Path.GetRelativePath(Path.Combine(dir, "web"), file));
