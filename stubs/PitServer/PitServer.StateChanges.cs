@@ -205,10 +205,6 @@ namespace ThePit.Stubs.Server
         {
         }
 
-        public void Execute(IServerSession session, GuildInviteRequest request)
-        {
-        }
-
         public void Execute(IServerSession session, GuildInviteAcceptRequest request)
         {
         }

@@ -272,7 +272,7 @@ namespace ThePit.Stubs.Server
             {
                 PitConstants.ServerId = SERVER_ID;
                 bool staff = string.Equals(account.Name, _settings.StaffAccount, StringComparison.OrdinalIgnoreCase);
-                account.Player = _world.CreateAccountPlayer(account.Name, staff);
+                account.Player = _world.FindPlayer(account.Name) ?? _world.CreateAccountPlayer(account.Name, staff);
             }
             PitPlayer player = account.Player;
             player.MySession = session;
@@ -335,7 +335,7 @@ namespace ThePit.Stubs.Server
             {
                 item.SendTo(session, tested);
             }
-            foreach (PitPlayer member in player.Guild.Members.Values)
+            foreach (PitPlayer member in player.Guild?.Members.Values ?? Enumerable.Empty<PitPlayer>())
             {
                 member.SendTo(session, tested);
             }
@@ -352,6 +352,7 @@ namespace ThePit.Stubs.Server
             {
                 session.Explore(node, true, tested);
             }
+            SendGuildHalls(session, player, tested);
 
             SendMailboxPage(session, 0);
         }

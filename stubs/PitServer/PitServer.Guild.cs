@@ -1,0 +1,43 @@
+// Stand-in for the game's server (stubs/PitServer): the guild halls the player's squads are in are shown on log-in,
+// and a guild invite reaches the invitee as ShowGuildInviteCommand (with the guild it names), if they are online.
+using System.Collections.Generic;
+using System.Linq;
+using NUtility.Shared.Network;
+using ThePit.Logic.Dungeons;
+using ThePit.Logic.Guilds;
+using ThePit.Logic.Network;
+using ThePit.Logic.Network.Commands;
+using ThePit.Logic.Network.Requests;
+using ThePit.Logic.Players;
+
+namespace ThePit.Stubs.Server
+{
+    public partial class PitServer
+    {
+        #region Guild
+
+        public void Execute(IServerSession session, GuildInviteRequest request)
+        {
+            PitGuild guild = session.Player?.Guild;
+            if (guild == null || !_world.Players.TryGetValue(request.PlayerId, out PitPlayer invitee) || invitee.MySession == null)
+            {
+                return;
+            }
+            guild.SendTo(invitee.MySession, new HashSet<ISbNetSendable>());
+            invitee.MySession.Send(ShowGuildInviteCommand.Get(guild));
+        }
+
+        private void SendGuildHalls(IServerSession session, PitPlayer player, HashSet<ISbNetSendable> tested)
+        {
+            foreach (PitDungeon hall in _world.Squads.Values.Where(o => o.Player == player && o.MyDungeon.Guild != null).Select(o => o.MyDungeon).Distinct())
+            {
+                foreach (DungeonNode node in hall.Nodes.Where(o => !o.IsDisabled))
+                {
+                    session.Explore(node, false, tested);
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for the game server's world and database (stubs/PitServer): what the guild and guild-hall jobs need.
+// The player's guild gets a Commander and guild silvers, its hall gets rooms and a public entrance in The Pit,
+// and the player has a squad in that hall and one in the recruiting guild's hall.
+using System.Linq;
+using ThePit.Logic;
+using ThePit.Logic.Battles;
+using ThePit.Logic.Dungeons;
+using ThePit.Logic.Guilds;
+using ThePit.Logic.Players;
+
+namespace ThePit.Stubs.Server
+{
+    public partial class PitWorld
+    {
+        public const int GUILD_SILVERS = 40000;
+
+        #region Private Methods
+
+        private void AddGuildPlaces(PitPlayer player)
+        {
+            PitGuild guild = player.Guild;
+            guild.Money.Value = GUILD_SILVERS;
+            CreatePlayer(UniqueName("Dagny"), guild, GuildRankType.Commander);
+
+            // The hall: the entrance room, a corridor north of it to the exit portal and barracks to the east.
+            PitDungeon hall = guild.GuildHallDungeon;
+            DungeonNode center = hall.GetCenterNode();
+            DungeonNode corridor = center.Connect(Direction.N).SetAsGuildHall(MapType.GuildHallCorridor);
+            DungeonNode exit = corridor.Connect(Direction.N).SetAsGuildHall(MapType.GuildHallCorridor);
+            center.Connect(Direction.E).SetAsGuildHall(MapType.GuildHallBarracks);
+
+            // Its public entrance: a free room beside The Pit's corridor (each account's guild gets its own).
+            DungeonNode entrance = Enumerable.Range(5, 7).Select(x => Dungeon.GetNode(x, 7)).First(o => o.IsDisabled);
+            DungeonNode outside = entrance.Connect(Direction.N);
+            SetNode(entrance, MapType.Cellar);
+            entrance.PortalDestination = corridor;
+            exit.PortalDestination = outside;
+
+            PitGuild recruiters = Rival.Guild;
+            CreateSquad(player, "Masons", center, player.Fighters.Values.First(o => o.Name == "Kess"));
+            CreateSquad(player, "Visitors", recruiters.GuildHallDungeon.GetCenterNode(), player.Fighters.Values.First(o => o.Name == "Mend"));
+        }
+
+        #endregion
+    }
+}
