@@ -1,6 +1,6 @@
 // Stand-in for the game server's world and database (stubs/PitServer): what the guild and guild-hall jobs need.
 // The player's guild gets a Commander and guild silvers, its hall gets rooms and a public entrance in The Pit,
-// and the player has a squad in that hall and one in the recruiting guild's hall.
+// the player has a squad in that hall and one in the recruiting guild's hall.
 using System.Linq;
 using ThePit.Logic;
 using ThePit.Logic.Battles;

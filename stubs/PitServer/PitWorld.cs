@@ -60,6 +60,7 @@ namespace ThePit.Stubs.Server
             Rival = CreatePlayer("Rival", rivalGuild, GuildRankType.Leader);
             Rival.Money.Value = 90000;
             Wanderer = CreatePlayer("Wanderer", null, GuildRankType.NULL);
+            Wanderer.Money.Value = 60000;
 
             var forSale = CreateFighter(Rival, "Brakka", FighterType.Warrior, RaceType.Orc, 9000, RarityType.R3);
             forSale.SalePrice = 2500;
