@@ -1,5 +1,5 @@
 // Stand-in for the game server's world and database (stubs/PitServer): what the guild and guild-hall jobs need.
-// The player's guild gets a Commander and guild silvers, its hall gets rooms and a public entrance in The Pit,
+// The player's guild gets a Commander, a Member offline for 9 days and guild silvers, its hall gets rooms and a public entrance in The Pit,
 // the player has a squad in that hall and one in the recruiting guild's hall.
 using System.Linq;
 using ThePit.Logic;
@@ -21,6 +21,7 @@ namespace ThePit.Stubs.Server
             PitGuild guild = player.Guild;
             guild.Money.Value = GUILD_SILVERS;
             CreatePlayer(UniqueName("Dagny"), guild, GuildRankType.Commander);
+            guild.Members.Values.First(o => o.GuildRank == GuildRankType.Member).Stats.LastOnlineDays = 9;
 
             // The hall: the entrance room, a corridor north of it to the exit portal and barracks to the east.
             PitDungeon hall = guild.GuildHallDungeon;
