@@ -1,5 +1,5 @@
-// Stand-in for the game's server (stubs/PitServer): the guild halls the player's squads are in are shown on log-in,
-// and a guild invite reaches the invitee as ShowGuildInviteCommand (with the guild it names), if they are online.
+// Stand-in for the game's server (stubs/PitServer): on log-in the guild's private MOTD and the guild halls the player's
+// squads are in are shown; a guild invite reaches the invitee as ShowGuildInviteCommand (with its guild), if online.
 using System.Collections.Generic;
 using System.Linq;
 using NUtility.Shared.Network;
@@ -27,8 +27,12 @@ namespace ThePit.Stubs.Server
             invitee.MySession.Send(ShowGuildInviteCommand.Get(guild));
         }
 
-        private void SendGuildHalls(IServerSession session, PitPlayer player, HashSet<ISbNetSendable> tested)
+        private void SendGuildWorld(IServerSession session, PitPlayer player, HashSet<ISbNetSendable> tested)
         {
+            if (player.Guild != null)
+            {
+                session.Send(player.Guild.GetSetPrivateMotdCommand());
+            }
             foreach (PitDungeon hall in _world.Squads.Values.Where(o => o.Player == player && o.MyDungeon.Guild != null).Select(o => o.MyDungeon).Distinct())
             {
                 foreach (DungeonNode node in hall.Nodes.Where(o => !o.IsDisabled))

@@ -352,7 +352,7 @@ namespace ThePit.Stubs.Server
             {
                 session.Explore(node, true, tested);
             }
-            SendGuildHalls(session, player, tested);
+            SendGuildWorld(session, player, tested);
 
             SendMailboxPage(session, 0);
         }
