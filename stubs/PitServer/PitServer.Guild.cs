@@ -27,6 +27,24 @@ namespace ThePit.Stubs.Server
             invitee.MySession.Send(ShowGuildInviteCommand.Get(guild));
         }
 
+        // The selected squad's dungeon is entered (as on log-in), so a squad in a guild hall can be selected.
+        public void Execute(IServerSession session, SquadSelectRequest request)
+        {
+            if (!_world.Squads.TryGetValue(request.SquadId, out PitSquad squad) || squad.Player != session.Player)
+            {
+                return;
+            }
+            var tested = new HashSet<ISbNetSendable>();
+            PitDungeon dungeon = squad.MyDungeon;
+            session.Dungeon = dungeon;
+            dungeon.SendTo(session, tested);
+            session.Send(DungeonEnterCommand.Get(dungeon));
+            foreach (DungeonNode node in dungeon.Nodes.Where(o => !o.IsDisabled))
+            {
+                session.Explore(node, true, tested);
+            }
+        }
+
         private void SendGuildWorld(IServerSession session, PitPlayer player, HashSet<ISbNetSendable> tested)
         {
             if (player.Guild != null)

@@ -169,10 +169,6 @@ namespace ThePit.Stubs.Server
         {
         }
 
-        public void Execute(IServerSession session, SquadSelectRequest request)
-        {
-        }
-
         public void Execute(IServerSession session, DungeonExitRequest request)
         {
         }
