@@ -162,14 +162,14 @@ namespace ThePit.Tests.Server
             Assert.Contains(items, o => o is ConsumableItem c && c.Type == ConsumableType.RepairKit);
 
             Assert.Equal("Tester Guild", me.Guild.Name);
-            Assert.Equal(4, me.Guild.Members.Count);
+            Assert.Equal(5, me.Guild.Members.Count);
             Assert.Same(me.Guild, _client.Guilds.Get(me.Guild.Id));
 
             Assert.Equal("The Pit", _client.MyDungeon.Name);
             Assert.Contains(_client.MyDungeon, _client.Dungeons.Values);
             Assert.Single(me.Map.Checkpoints);
             Assert.True(_client.MyDungeon.GetNode(8, 8).HasExit);
-            Assert.Equal(new[] { "Alpha", "Guards", "Raiders" }, _client.Squads.Values.Select(o => o.Name).OrderBy(o => o));
+            Assert.Equal(new[] { "Alpha", "Guards", "Masons", "Raiders", "Visitors" }, _client.Squads.Values.Select(o => o.Name).OrderBy(o => o));
             Assert.Equal(3, _client.Squads.Values.Single(o => o.Name == "Alpha").FighterCount);
             Assert.Equal(3, _client.Quests.Values.Count());
 
