@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Brarator.Unity;
 using NUtility.Shared.Network;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Guilds;
@@ -77,6 +78,10 @@ namespace ThePit.Tests.Jobs
                 ("DestroyRoom", "E", null, "Destroy Room East\n(Guild Silvers) | +80,000 Silvers", "Edit=DestroyRoom Dir=E Map=NULL"),
                 ("BuildRoom", "S", "GuildHallCorridor", "Build Guild Hall Corridor South\n(Guild Silvers)", "Edit=BuildRoom Dir=S Map=GuildHallCorridor")
             };
+            Run("click ModifyGuildHallPanel.OnClick_OpenPath");
+            var directions = PanelManager.GetPanel<SelectDirectionPanel>();
+            Assert.Equal("SW", string.Concat(new[] { directions.N, directions.S, directions.E, directions.W }.Select(o => o.activeSelf ? o.name[0].ToString() : string.Empty)));
+            Run("click SelectDirectionPanel.Hide");
             foreach (var (action, dir, room, popup, request) in edits)
             {
                 Run("click ModifyGuildHallPanel.OnClick_" + action, "click SelectDirectionPanel.OnClick_" + dir);
