@@ -1,6 +1,6 @@
 // Stand-in for the game server's world and database (stubs/PitServer): what the guild and guild-hall jobs need.
-// The player's guild gets a Commander, a Member offline for 9 days and guild silvers, its hall gets rooms and a public entrance in The Pit,
-// the player has a squad in that hall and one in the recruiting guild's hall.
+// The player's guild gets a Commander, a Member offline for 9 days and guild silvers; its hall gets rooms and a
+// public entrance in The Pit; the player has a squad in that hall and one in the recruiting guild's hall.
 using System.Linq;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
@@ -12,14 +12,12 @@ namespace ThePit.Stubs.Server
 {
     public partial class PitWorld
     {
-        public const int GUILD_SILVERS = 40000;
-
         #region Private Methods
 
         private void AddGuildPlaces(PitPlayer player)
         {
             PitGuild guild = player.Guild;
-            guild.Money.Value = GUILD_SILVERS;
+            guild.Money.Value = 40000;
             CreatePlayer(UniqueName("Dagny"), guild, GuildRankType.Commander);
             guild.Members.Values.First(o => o.GuildRank == GuildRankType.Member).Stats.LastOnlineDays = 9;
 
