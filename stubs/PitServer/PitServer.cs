@@ -273,7 +273,7 @@ namespace ThePit.Stubs.Server
             {
                 PitConstants.ServerId = SERVER_ID;
                 bool staff = string.Equals(account.Name, _settings.StaffAccount, StringComparison.OrdinalIgnoreCase);
-                account.Player = _world.CreateAccountPlayer(account.Name, staff);
+                account.Player = _world.FindPlayer(account.Name) ?? _world.CreateAccountPlayer(account.Name, staff);
                 // an account made from the client is a new player: PvP not unlocked yet
                 account.Player.PvPUnlocked = !account.Created;
             }
@@ -338,7 +338,7 @@ namespace ThePit.Stubs.Server
             {
                 item.SendTo(session, tested);
             }
-            foreach (PitPlayer member in player.Guild.Members.Values)
+            foreach (PitPlayer member in player.Guild?.Members.Values ?? Enumerable.Empty<PitPlayer>())
             {
                 member.SendTo(session, tested);
             }
@@ -355,6 +355,7 @@ namespace ThePit.Stubs.Server
             {
                 session.Explore(node, true, tested);
             }
+            SendGuildWorld(session, player, tested);
 
             session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
             SendMailboxPage(session, 0);

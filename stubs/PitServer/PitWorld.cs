@@ -60,6 +60,7 @@ namespace ThePit.Stubs.Server
             Rival = CreatePlayer("Rival", rivalGuild, GuildRankType.Leader);
             Rival.Money.Value = 90000;
             Wanderer = CreatePlayer("Wanderer", null, GuildRankType.NULL);
+            Wanderer.Money.Value = 60000;
 
             var forSale = CreateFighter(Rival, "Brakka", FighterType.Warrior, RaceType.Orc, 9000, RarityType.R3);
             forSale.SalePrice = 2500;
@@ -150,6 +151,7 @@ namespace ThePit.Stubs.Server
             var gift = CreateWeapon(player, "Gift Sword", WeaponType.Shortsword, 2);
             SendMail(player, Rival, "A gift", "Take this sword, you will need it.", 0, gift);
             AddSocial(player);
+            AddGuildPlaces(player);
             return player;
         }
 
