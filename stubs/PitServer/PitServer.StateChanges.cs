@@ -177,14 +177,6 @@ namespace ThePit.Stubs.Server
         {
         }
 
-        public void Execute(IServerSession session, BattleJoinRequest request)
-        {
-        }
-
-        public void Execute(IServerSession session, BattleExitRequest request)
-        {
-        }
-
         public void Execute(IServerSession session, BattleActionRequest request)
         {
         }

@@ -104,6 +104,7 @@ namespace ThePit.Stubs.Server
                 squad.SendTo(this, tested);
                 MyVisibleSquads.Add(squad);
                 Send(squad.GetSetNodeCommand(), tested);
+                Send(squad.State.GetSetStateCommand(), tested);
             }
 
             if (explorePermanent && Player != null)

@@ -14,7 +14,7 @@ using ThePit.Logic.Quests;
 
 namespace ThePit.Stubs.Server
 {
-    public class PitWorld
+    public partial class PitWorld
     {
         #region Fields
 
@@ -140,6 +140,7 @@ namespace ThePit.Stubs.Server
 
             CreateSquad(player, "Alpha", Dungeon.GetNode(7, 8), hero, warrior, mage);
             CreateSquad(officer, "Guards", Dungeon.GetNode(8, 8), guard);
+            AddDungeonSquads(player);
 
             for (int i = 1; i <= 14; i++)
             {
