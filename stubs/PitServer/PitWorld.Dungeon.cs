@@ -29,7 +29,7 @@ namespace ThePit.Stubs.Server
                 return null;
             }
             var blocking = Enumerable.Range(0, BATTLE_MAP_SIZE).Select(x => new bool[BATTLE_MAP_SIZE]).ToArray();
-            blocking[BATTLE_MAP_SIZE / 2][BATTLE_MAP_SIZE - 3] = true;
+            blocking[BATTLE_MAP_SIZE / 2][2] = true;
             DungeonNode node = squads[0].Node;
             var battle = new PitBattle(battleId, node.FullName, new BattleMap(node.Map, node.Weather, blocking), false);
 
@@ -44,7 +44,7 @@ namespace ThePit.Stubs.Server
                         fighter.Equipment.MainHand, fighter.Equipment.Offhand, fighter.Equipment.Armor, fighter.Equipment.Trinket,
                         (int) stats.MaxHealth, stats.Defense, stats.Magic, stats.Luck, stats.Attack, stats.Aim, stats.Deflect, stats.Evasion,
                         0, 0, 0, 0, 0, 0);
-                    instance.MyLoc = battle.Map.GetNode(BATTLE_MAP_SIZE / 2 + index, team == 0 ? BATTLE_MAP_SIZE - 2 : 1);
+                    instance.MyLoc = battle.Map.GetNode(BATTLE_MAP_SIZE / 2 + index, team == 0 ? 1 : BATTLE_MAP_SIZE - 2);
                     instance.Facing = team == 0 ? Direction.N : Direction.S;
                     instance.MyLoc.SetFighter(instance);
                     fighters.Add(instance);
