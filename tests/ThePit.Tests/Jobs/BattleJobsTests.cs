@@ -1,0 +1,98 @@
+using System.Linq;
+using ThePit.Logic.Battles;
+using ThePit.Logic.Network.Commands;
+using Xunit;
+
+namespace ThePit.Tests.Jobs
+{
+    /// <summary>The battle jobs J52–J54: Charlie's battle against the Ratmen, Wren's turn first.</summary>
+    public class BattleJobsTests : DungeonSession
+    {
+        private FighterInstance Wren => ClientManager.Battle.Fighters.Get(MyFighter("Wren").Id);
+
+        private void JoinCharliesBattle()
+        {
+            ShowActions("Charlie");
+            Assert.Equal("Join Battle", Panel<SquadActionsPanel>().JoinBattleButtonText.text);
+            Run("click SquadActionsPanel.OnClick_JoinBattle");
+            Assert.True(Player.WaitUntil(() => Panel<BattleHudPanel>() != null && ClientManager.Battle?.ActiveFighter != null, 5f));
+        }
+
+        [Fact]
+        public void J52_JoinBattle_EntersTheBattleWithMyFighterToAct()
+        {
+            JoinCharliesBattle();
+
+            Assert.EndsWith("BattleJoinRequest BattleId=" + MySquad("Charlie").BattleStatus.BattleId, WaitForRequest("BattleJoinRequest"));
+            Assert.Same(Wren, ClientManager.Battle.ActiveFighter);
+            Assert.Equal(new[] { "Ratman", "Wren" }, ClientManager.Battle.Fighters.Values.Select(o => o.Name).OrderBy(o => o));
+            Assert.Null(Panel<DungeonHudPanel>());
+            Assert.True(Player.WaitUntil(() => Player.Dump("BattleHudPanel").Contains("BattleNameTitle: " + MySquad("Charlie").Node.FullName), 2f));
+        }
+
+        [Fact]
+        public void J53_BattleTurn_StepRight()
+        {
+            JoinCharliesBattle();
+            Run("click BattleHudPanel.OnClick_Right");
+
+            Assert.EndsWith("BattleActionRequest FighterId=" + Wren.Id + " Action=MoveE", WaitForRequest("BattleActionRequest"));
+            Assert.True(Wren.ClientActionIsPending);
+        }
+
+        [Theory]
+        [InlineData("Forward", false)]
+        [InlineData("Right", true)]
+        public void J53_BattleTurn_OntoTheRockOrOutOfTurn_SendsNothing(string button, bool ratmanActs)
+        {
+            JoinCharliesBattle();
+            if (ratmanActs)
+            {
+                var ratman = ClientManager.Battle.Fighters.Values.First(o => o.Name == "Ratman");
+                Server.Sessions[0].Send(new SetBattleActiveFighterCommand { FighterId = ratman.Id, ActivePlayerShotClock = 60f });
+                Assert.True(Player.WaitUntil(() => ClientManager.Battle.ActiveFighter == ratman, 5f));
+            }
+            Run("click BattleHudPanel.OnClick_" + button);
+
+            AssertNotSent("BattleActionRequest");
+        }
+
+        [Fact]
+        public void J54_LeaveBattle_AfterTheConfirm_ShowsTheReportOfItsFighters()
+        {
+            JoinCharliesBattle();
+            Run("click BattleHudPanel.DirePanelBase_Settings false", "click SettingsBattlePanel.OnClick_BattleExit");
+            Assert.Equal("Exit Battle | The AI will take over until you return!\n\nExit to the world map?", WaitForPopup());
+            Run("click PopupPanel.OnClick_Accept");
+
+            Assert.EndsWith("BattleExitRequest GiveUp=False", WaitForRequest("BattleExitRequest"));
+            Assert.True(Player.WaitUntil(() => Panel<BattleReportPanel>() != null && Panel<DungeonHudPanel>() != null, 5f));
+            Assert.Null(ClientManager.Battle);
+            var report = Player.Dump("BattleReportPanel");
+            Assert.Contains("NameText: Wren", report);
+            Assert.Contains("NameText: Ratman", report);
+            Assert.Contains("BattleNameText: " + MySquad("Charlie").Node.FullName, report);
+        }
+
+        [Theory]
+        [InlineData(false, "Give Up | Abandon this battle?\n\nGear will be damaged and no XP is gained!")]
+        [InlineData(true, "Give Up Failed | You cannot give up with a living hardcore fighter!")]
+        public void J54_GiveUp_IsRefusedWhileAHardcoreFighterLives(bool hardcore, string popup)
+        {
+            Server.World.Fighters.Values.First(o => o.Id == MyFighter("Wren").Id).IsHardcore = hardcore;
+            JoinCharliesBattle();
+            Run("click BattleHudPanel.DirePanelBase_Settings false", "click SettingsBattlePanel.OnClick_BattleGiveUp");
+            Assert.Equal(popup, WaitForPopup());
+            Run("click PopupPanel.OnClick_Accept");
+
+            if (hardcore)
+            {
+                AssertNotSent("BattleExitRequest");
+            }
+            else
+            {
+                Assert.EndsWith("BattleExitRequest GiveUp=True", WaitForRequest("BattleExitRequest"));
+            }
+        }
+    }
+}
