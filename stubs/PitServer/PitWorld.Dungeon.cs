@@ -13,7 +13,7 @@ namespace ThePit.Stubs.Server
 {
     public partial class PitWorld
     {
-        public const int BATTLE_MAP_SIZE = 7;
+        private const int BATTLE_MAP_SIZE = 7;
 
         #region Public Methods
 
