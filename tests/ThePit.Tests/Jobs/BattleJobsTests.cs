@@ -18,10 +18,24 @@ namespace ThePit.Tests.Jobs
             Assert.True(Player.WaitUntil(() => Panel<BattleHudPanel>() != null && ClientManager.Battle?.ActiveFighter != null, 5f));
         }
 
-        [Fact]
-        public void J52_JoinBattle_EntersTheBattleWithMyFighterToAct()
+        [Theory]
+        [InlineData("squad")]
+        [InlineData("prompt")]
+        public void J52_JoinBattle_FromTheSquadOrTheServersPrompt_EntersTheBattleWithMyFighterToAct(string from)
         {
-            JoinCharliesBattle();
+            if (from == "squad")
+            {
+                JoinCharliesBattle();
+            }
+            else
+            {
+                var node = Server.World.Dungeon.GetNode(9, 8);
+                Server.Sessions[0].Send(ShowBattleJoinPromptCommand.Get(node, MySquad("Charlie").BattleStatus.BattleId, "Ratmen Ambush"));
+                Assert.Equal("Join Battle Request | - Ratmen Ambush -\nBattle at " + node.FullName + "\nDo you wish to control your fighters?",
+                    WaitForPopup());
+                Run("click PopupPanel.OnClick_Accept");
+                Assert.True(Player.WaitUntil(() => Panel<BattleHudPanel>() != null && ClientManager.Battle?.ActiveFighter != null, 5f));
+            }
 
             Assert.EndsWith("BattleJoinRequest BattleId=" + MySquad("Charlie").BattleStatus.BattleId, WaitForRequest("BattleJoinRequest"));
             Assert.Same(Wren, ClientManager.Battle.ActiveFighter);
