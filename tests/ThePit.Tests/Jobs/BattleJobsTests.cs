@@ -37,7 +37,7 @@ namespace ThePit.Tests.Jobs
                 Assert.True(Player.WaitUntil(() => Panel<BattleHudPanel>() != null && ClientManager.Battle?.ActiveFighter != null, 5f));
             }
 
-            Assert.EndsWith("BattleJoinRequest BattleId=" + MySquad("Charlie").BattleStatus.BattleId, WaitForRequest("BattleJoinRequest"));
+            WaitForRequest("BattleJoinRequest BattleId=" + MySquad("Charlie").BattleStatus.BattleId);
             Assert.Same(Wren, ClientManager.Battle.ActiveFighter);
             Assert.Equal(new[] { "Ratman", "Wren" }, ClientManager.Battle.Fighters.Values.Select(o => o.Name).OrderBy(o => o));
             Assert.Null(Panel<DungeonHudPanel>());
@@ -50,7 +50,7 @@ namespace ThePit.Tests.Jobs
             JoinCharliesBattle();
             Run("click BattleHudPanel.OnClick_Right");
 
-            Assert.EndsWith("BattleActionRequest FighterId=" + Wren.Id + " Action=MoveE", WaitForRequest("BattleActionRequest"));
+            WaitForRequest("BattleActionRequest FighterId=" + Wren.Id + " Action=MoveE");
             Assert.True(Wren.ClientActionIsPending);
         }
 
@@ -79,7 +79,7 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("Exit Battle | The AI will take over until you return!\n\nExit to the world map?", WaitForPopup());
             Run("click PopupPanel.OnClick_Accept");
 
-            Assert.EndsWith("BattleExitRequest GiveUp=False", WaitForRequest("BattleExitRequest"));
+            WaitForRequest("BattleExitRequest GiveUp=False");
             Assert.True(Player.WaitUntil(() => Panel<BattleReportPanel>() != null && Panel<DungeonHudPanel>() != null, 5f));
             Assert.Null(ClientManager.Battle);
             var report = Player.Dump("BattleReportPanel");
@@ -105,7 +105,7 @@ namespace ThePit.Tests.Jobs
             }
             else
             {
-                Assert.EndsWith("BattleExitRequest GiveUp=True", WaitForRequest("BattleExitRequest"));
+                WaitForRequest("BattleExitRequest GiveUp=True");
             }
         }
     }

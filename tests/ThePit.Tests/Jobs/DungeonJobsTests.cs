@@ -95,11 +95,10 @@ namespace ThePit.Tests.Jobs
             }
         }
 
-        /// <summary>The request line the server printed, once it arrives.</summary>
-        protected string WaitForRequest(string type)
+        /// <summary>Waits for the server to print that request (the line's end: type and fields).</summary>
+        protected void WaitForRequest(string request)
         {
-            Assert.True(Player.WaitUntil(() => Requests().Contains("] " + type + " "), 5f), type + " not sent");
-            return Requests().Split('\n').Last(o => o.Contains("] " + type + " ")).Trim();
+            Assert.True(Player.WaitUntil(() => Requests().Split('\n').Any(o => o.TrimEnd().EndsWith(request)), 5f), request + " not sent:\n" + Requests());
         }
 
         protected void AssertNotSent(string type)
@@ -131,9 +130,8 @@ namespace ThePit.Tests.Jobs
             Assert.StartsWith("Deploy Squad | Kess - Level 1 Thief\nSable - Level 1 Cutthroat\nMend - Level 1 Pilgrim", WaitForPopup());
             Run("click PopupPanel.OnClick_Accept");
 
-            Assert.EndsWith("SquadDeployRequest CheckpointDungeonId=" + Server.World.Dungeon.Id + " CheckpointX=5 CheckpointY=8 FighterIdA="
-                            + MyFighter("Kess").Id + " FighterIdB=" + MyFighter("Sable").Id + " FighterIdC=" + MyFighter("Mend").Id,
-                WaitForRequest("SquadDeployRequest"));
+            WaitForRequest("SquadDeployRequest CheckpointDungeonId=" + Server.World.Dungeon.Id + " CheckpointX=5 CheckpointY=8 FighterIdA="
+                + MyFighter("Kess").Id + " FighterIdB=" + MyFighter("Sable").Id + " FighterIdC=" + MyFighter("Mend").Id);
         }
 
         [Theory]
@@ -177,7 +175,7 @@ namespace ThePit.Tests.Jobs
 
             ClickSquad("Bravo");
             Run("click SquadActionsPanel.OnClick_InspectFighters");
-            Assert.EndsWith("InspectSquadRequest SquadId=" + MySquad("Bravo").Id, WaitForRequest("InspectSquadRequest"));
+            WaitForRequest("InspectSquadRequest SquadId=" + MySquad("Bravo").Id);
             Assert.Equal("Bravo (Tester)", Panel<FighterListPanel>().TitleText.text);
         }
 
@@ -186,15 +184,15 @@ namespace ThePit.Tests.Jobs
         {
             ClickSquad("Bravo");
             Run("click DungeonRelicListButton.OnClick", "click RelicActionsPanel.OnClick_ToggleMoveRelic", "click DungeonHudPanel.OnClick_West");
-            Assert.EndsWith("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=10 NodeY=8 MoveRelic=True", WaitForRequest("SquadMoveRequest"));
+            WaitForRequest("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=10 NodeY=8 MoveRelic=True");
 
             Run("click DungeonHudPanel.OnClick_CancelAction");
-            Assert.EndsWith("SquadCancelActionRequest SquadId=" + MySquad("Bravo").Id, WaitForRequest("SquadCancelActionRequest"));
+            WaitForRequest("SquadCancelActionRequest SquadId=" + MySquad("Bravo").Id);
             Assert.Null(MySquad("Bravo").State.MoveTarget);
 
             var tile = DireDungeonManager.GetAllNodeDisplays(false).First(o => o.Node.X == 8 && o.Node.Y == 8);
             DireDungeonManager.Instance.OnDungeonGridSelected(tile.Collider, PointerEventData.InputButton.Left);
-            Assert.EndsWith("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=8 NodeY=8 MoveRelic=False", WaitForRequest("SquadMoveRequest"));
+            WaitForRequest("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=8 NodeY=8 MoveRelic=False");
         }
 
         [Fact]
@@ -216,7 +214,7 @@ namespace ThePit.Tests.Jobs
             Run("click DireButton#1.OnClick");
 
             var scouts = MySquad("Alpha").Node.Squads.Values.First(o => o.Name == "Scouts");
-            Assert.EndsWith("SquadFollowRequest SquadId=" + MySquad("Bravo").Id + " TargetId=" + scouts.Id, WaitForRequest("SquadFollowRequest"));
+            WaitForRequest("SquadFollowRequest SquadId=" + MySquad("Bravo").Id + " TargetId=" + scouts.Id);
             Assert.Same(scouts, MySquad("Bravo").State.FollowTarget);
         }
 
@@ -227,7 +225,7 @@ namespace ThePit.Tests.Jobs
             Run("click SquadActionsPanel.OnClick_Attack");
 
             var goblins = MySquad("Bravo").Node.Squads.Values.First(o => o.Name == "Goblins");
-            Assert.EndsWith("SquadAttackRequest SquadId=" + MySquad("Bravo").Id + " EnemySquadId=" + goblins.Id, WaitForRequest("SquadAttackRequest"));
+            WaitForRequest("SquadAttackRequest SquadId=" + MySquad("Bravo").Id + " EnemySquadId=" + goblins.Id);
         }
 
         [Fact]
@@ -249,7 +247,7 @@ namespace ThePit.Tests.Jobs
             ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_" + action);
 
-            Assert.EndsWith(request + " SquadId=" + MySquad("Alpha").Id, WaitForRequest(request));
+            WaitForRequest(request + " SquadId=" + MySquad("Alpha").Id);
         }
 
         [Theory]
