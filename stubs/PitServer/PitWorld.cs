@@ -141,6 +141,7 @@ namespace ThePit.Stubs.Server
 
             CreateSquad(player, "Alpha", Dungeon.GetNode(7, 8), hero, warrior, mage);
             CreateSquad(officer, "Guards", Dungeon.GetNode(8, 8), guard);
+            AddDungeonSquads(player);
 
             for (int i = 1; i <= 14; i++)
             {
