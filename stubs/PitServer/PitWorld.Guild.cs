@@ -1,10 +1,11 @@
 // Stand-in for the game server's world and database (stubs/PitServer): what the guild and guild-hall jobs need.
 // The player's guild gets a Commander, a Member offline for 9 days and guild silvers; its hall gets rooms and a
-// public entrance in The Pit; the player has a squad in that hall and one in the recruiting guild's hall.
+// public entrance in The Pit; the player has a squad in that hall.
 using System.Linq;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;
+using ThePit.Logic.Fighters;
 using ThePit.Logic.Guilds;
 using ThePit.Logic.Players;
 
@@ -35,9 +36,9 @@ namespace ThePit.Stubs.Server
             entrance.PortalDestination = corridor;
             exit.PortalDestination = outside;
 
-            PitGuild recruiters = Rival.Guild;
-            CreateSquad(player, "Masons", center, player.Fighters.Values.First(o => o.Name == "Kess"));
-            CreateSquad(player, "Visitors", recruiters.GuildHallDungeon.GetCenterNode(), player.Fighters.Values.First(o => o.Name == "Mend"));
+            // Its own fighter, so the free ones stay free to deploy (and the fighter storage keeps its free slot).
+            CreateSquad(player, "Masons", center, CreateFighter(player, "Dunn", FighterType.Rogue, RaceType.Halfling, 900, RarityType.R1));
+            player.Caps.Fighters += 1;
         }
 
         #endregion

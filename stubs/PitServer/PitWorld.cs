@@ -141,6 +141,7 @@ namespace ThePit.Stubs.Server
 
             CreateSquad(player, "Alpha", Dungeon.GetNode(7, 8), hero, warrior, mage);
             CreateSquad(officer, "Guards", Dungeon.GetNode(8, 8), guard);
+            AddGuildPlaces(player);
             AddDungeonSquads(player);
 
             for (int i = 1; i <= 14; i++)
@@ -152,7 +153,6 @@ namespace ThePit.Stubs.Server
             var gift = CreateWeapon(player, "Gift Sword", WeaponType.Shortsword, 2);
             SendMail(player, Rival, "A gift", "Take this sword, you will need it.", 0, gift);
             AddSocial(player);
-            AddGuildPlaces(player);
             return player;
         }
 

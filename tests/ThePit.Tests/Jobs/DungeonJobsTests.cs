@@ -142,7 +142,7 @@ namespace ThePit.Tests.Jobs
         {
             if (fighters == "many")
             {
-                var squads = Enumerable.Range(0, 2).Select(o => new PitSquad(false)).ToArray();
+                var squads = Enumerable.Range(0, 5 - Me.MySquads.Count).Select(o => new PitSquad(false)).ToArray();
                 Me.MySquads.UnionWith(squads);
                 Player.Execute("click DungeonHudPanel.DirePanelBase_CreateSquad false");
                 Me.MySquads.ExceptWith(squads);

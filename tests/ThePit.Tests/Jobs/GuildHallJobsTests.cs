@@ -99,7 +99,13 @@ namespace ThePit.Tests.Jobs
         public void J43_EditAHallThatIsNotMine()
         {
             LogIn("Tester", "tester123");
-            ShowSquad("Visitors");
+            // My squad Masons walks (on the server) into the Recruiters' hall before it is selected there.
+            PitSquad masons = Server.World.Squads.Values.First(o => o.Player.Name == "Tester" && o.Name == "Masons");
+            PitDungeon theirs = Server.World.Rival.Guild.GuildHallDungeon;
+            masons.Node = null;
+            masons.SetDungeon(theirs);
+            masons.Node = theirs.GetCenterNode();
+            ShowSquad("Masons");
             Run("click SquadActionsPanel.OnClick_BuildGuildRoom", "click ModifyGuildHallPanel.OnClick_OpenPath", "click SelectDirectionPanel.OnClick_W");
 
             Assert.Equal("Edit Guild Hall Failed | Toggle Path West\nThis is not your Guild Hall!", Popup());

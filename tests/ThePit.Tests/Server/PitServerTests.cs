@@ -146,7 +146,7 @@ namespace ThePit.Tests.Server
             Assert.False(me.SuperUser);
 
             PitFighter[] mine = _client.Fighters.Values.Where(o => o.Player == me).ToArray();
-            Assert.Equal(8, mine.Length);
+            Assert.Equal(9, mine.Length);
             Assert.Equal(6, mine.Select(o => o.Type).Distinct().Count());
             PitFighter hero = mine.Single(o => o.Type == FighterType.Hero);
             Assert.Equal(RaceType.Human, hero.Race);
@@ -169,7 +169,7 @@ namespace ThePit.Tests.Server
             Assert.Contains(_client.MyDungeon, _client.Dungeons.Values);
             Assert.Single(me.Map.Checkpoints);
             Assert.True(_client.MyDungeon.GetNode(8, 8).HasExit);
-            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Goblins", "Guards", "Masons", "Raiders", "Ratmen", "Scouts", "Visitors" }, _client.Squads.Values.Select(o => o.Name).OrderBy(o => o));
+            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Goblins", "Guards", "Masons", "Raiders", "Ratmen", "Scouts" }, _client.Squads.Values.Select(o => o.Name).OrderBy(o => o));
             Assert.Equal(3, _client.Squads.Values.Single(o => o.Name == "Alpha").FighterCount);
             Assert.Equal(3, _client.Quests.Values.Count());
 
