@@ -14,7 +14,7 @@ using ThePit.Logic.Quests;
 
 namespace ThePit.Stubs.Server
 {
-    public class PitWorld
+    public partial class PitWorld
     {
         #region Fields
 
@@ -149,6 +149,7 @@ namespace ThePit.Stubs.Server
             SendMail(player, Rival, "Your winnings", "Your share of the last raid.", 500, null);
             var gift = CreateWeapon(player, "Gift Sword", WeaponType.Shortsword, 2);
             SendMail(player, Rival, "A gift", "Take this sword, you will need it.", 0, gift);
+            AddMarketGoods(player);
             return player;
         }
 

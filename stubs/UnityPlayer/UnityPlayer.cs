@@ -175,6 +175,14 @@ public partial class UnityPlayer
                 }
                 f.SetValue(target, value);
             }
+            else if (value is UnityEngine.Object[] objects && depth > 0)
+            {
+                // An array the script sized itself: the scene sets each of its elements.
+                for (int i = 0; i < objects.Length; i++)
+                {
+                    objects[i] = objects[i] ?? Placeholder(ft.GetElementType(), owner, f.Name + i, depth - 1);
+                }
+            }
             else if (value != null && !(value is Component c && c.gameObject == null))
             {
                 continue;

@@ -1,0 +1,159 @@
+using System.Linq;
+using Brarator.Unity;
+using ThePit.Logic.Fighters;
+using ThePit.Logic.Network.Commands;
+using Xunit;
+
+namespace ThePit.Tests.Jobs
+{
+    /// <summary>
+    /// The fighter jobs J05–J10 from the client's start (the player's boot scene, logged in as Tester) against the
+    /// stand-in server: the request each sends, or the popup that stops it.
+    /// </summary>
+    public class FighterJobsTests : IClassFixture<FighterItemMarketBoot>
+    {
+        private readonly FighterItemMarketBoot _boot;
+
+        public FighterJobsTests(FighterItemMarketBoot boot)
+        {
+            _boot = boot;
+            _boot.Start();
+        }
+
+        private static PitFighter Mine(string name) => ClientManager.MyPlayer.Fighters.Values.First(o => o.Name == name);
+
+        private void Inspect(string name)
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
+            _boot.Run("click " + _boot.Button<FighterButton, FighterListPanel>(name) + ".OnClick");
+        }
+
+        private void ShowNewFighter(string name)
+        {
+            _boot.Server.Sessions[0].Send(ShowNewFighterCommand.Get(_boot.Server.World.Fighters[Mine(name).Id]));
+            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewFighterPanel>().gameObject.activeSelf, 5f));
+            _boot.Player.RunFrames(2);
+        }
+
+        [Fact]
+        public void J05_HireFighter_HardcoreWarrior_ConfirmsThePrice_ThenSendsTheHire()
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_HireFighter false", "click SelectFighterTypePanel.OnClick_ToggleHardcore",
+                "click SelectFighterTypePanel.OnClick_Warrior");
+
+            Assert.StartsWith("Hire Hardcore Warrior | ", _boot.Popup());
+            Assert.EndsWith("Costs 5,000 Silvers", _boot.Player.Popups.Last());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("FighterHireRequest Type=Warrior IsHardcore=True", _boot.Request("FighterHireRequest"));
+        }
+
+        [Theory]
+        [InlineData("storage full", "Add Fighter Failed | You already own 7 fighters!\n(7 Max)")]
+        [InlineData("not enough silvers", "Hire Fighter | That costs 1,000 Silvers!\n(You only have 999)")]
+        public void J05_HireFighter_Fails(string why, string popup)
+        {
+            int money = _boot.Me.Money.Value, cap = _boot.Me.Caps.Fighters;
+            _boot.Change(o =>
+            {
+                if (why == "storage full") o.Caps.Fighters = o.Fighters.Count;
+                else o.Money.Value = 999;
+            });
+            try
+            {
+                _boot.Run("click DungeonHudPanel.DirePanelBase_HireFighter false", "click SelectFighterTypePanel.OnClick_Warrior");
+
+                Assert.StartsWith(popup, _boot.Popup());
+                Assert.False(_boot.Sent("FighterHireRequest"));
+            }
+            finally
+            {
+                _boot.Change(o =>
+                {
+                    o.Money.Value = money;
+                    o.Caps.Fighters = cap;
+                });
+            }
+        }
+
+        [Fact]
+        public void J06_BrowseAndInspect_ShowsTheFighter_AndTheOwnersFightersAreAskedFor()
+        {
+            Inspect("Ilsa");
+            var panel = PanelManager.GetPanel<FighterInspectPanel>();
+            Assert.Equal("Ilsa", panel.FighterName.text);
+            Assert.Contains("Level 3 High Elf", panel.ClassText.text);
+            Assert.Equal("Oak Staff", panel.Weapon1.Title.text);
+
+            _boot.Run("click FighterInspectPanel.OnClick_Owner", "click PlayerInspectPanel.OnClick_Fighters");
+            Assert.Equal("InspectPlayerRequest PlayerId=" + ClientManager.MyPlayer.Id, _boot.Request("InspectPlayerRequest"));
+            Assert.Equal("Fighters Owned by Tester", PanelManager.GetPanel<FighterListPanel>().TitleText.text);
+        }
+
+        [Fact]
+        public void J07_SellFighter_ConfirmsThePrice_AndCancellingASaleSendsZeroAtOnce()
+        {
+            Inspect("Kess");
+            _boot.Run("click FighterInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
+                "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
+            Assert.EndsWith("Set sale price to 500 Silvers?", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("FighterSetSalePriceRequest FighterId=" + Mine("Kess").Id + " Price=500", _boot.Request("FighterSetSalePriceRequest"));
+
+            Inspect("Nyra");
+            _boot.Run("click FighterInspectPanel.OnClick_Buy");
+            Assert.Equal("FighterSetSalePriceRequest FighterId=" + Mine("Nyra").Id + " Price=0", _boot.Request("FighterSetSalePriceRequest"));
+            Assert.True(_boot.NoPopup);
+        }
+
+        [Theory]
+        [InlineData("Tester", "500", "Heroes cannot be sold!")]
+        [InlineData("Kess", "", "Price is already set to that!")]
+        [InlineData("Kess", "150", "Minimum price must be 200 Silvers!")]
+        [InlineData("Borin", "500", "Fighter is busy! (Deployed)")]
+        [InlineData("Aldo", "500", "Low-level Common Human fighters cannot be sold!")]
+        public void J07_SellFighter_Fails(string fighter, string price, string reason)
+        {
+            Inspect(fighter);
+            _boot.Run("click FighterInspectPanel.OnClick_Buy");
+            _boot.Run(price.Select(c => "click NumberEntryPanel.OnClick_" + c).Append("click NumberEntryPanel.OnClick_Submit").ToArray());
+
+            Assert.Equal("Sell Fighter Failed | " + reason, _boot.Popup());
+            Assert.False(_boot.Sent("FighterSetSalePriceRequest"));
+        }
+
+        [Fact]
+        public void J08_AbandonTheNewFighter_Confirms_ThenSendsTheDismiss()
+        {
+            ShowNewFighter("Aldo");
+            Assert.Contains("Aldo", _boot.Player.Dump("NewFighterPanel"));
+
+            _boot.Run("click NewFighterPanel.OnClick_Dismiss");
+            Assert.EndsWith("Do you want to abandon this fighter?", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("FighterDismissRequest FighterId=" + Mine("Aldo").Id, _boot.Request("FighterDismissRequest"));
+        }
+
+        [Fact]
+        public void J08_AbandonANonHuman_Fails()
+        {
+            ShowNewFighter("Kess");
+            _boot.Run("click NewFighterPanel.OnClick_Dismiss");
+
+            Assert.Equal("Abandon Fighter Failed | Cannot dismiss non-human fighters!", _boot.Popup());
+            Assert.False(_boot.Sent("FighterDismissRequest"));
+        }
+
+        [Fact]
+        public void J10_FighterActions_RenameConfirmsTheCost_AndTheHelmNeedsVanity()
+        {
+            Inspect("Kess");
+            _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_Rename");
+            Assert.EndsWith("Generate a new random name for this fighter? | Costs 100 Silvers", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("FighterRandomNameRequest FighterId=" + Mine("Kess").Id, _boot.Request("FighterRandomNameRequest"));
+
+            _boot.Run("click FighterActionsPanel.OnClick_ToggleHelm");
+            Assert.Equal("Toggle Helm Failed | You must first turn on this fighter's vanity!", _boot.Popup());
+        }
+    }
+}
