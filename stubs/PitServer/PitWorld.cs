@@ -123,7 +123,9 @@ namespace ThePit.Stubs.Server
             var warrior = CreateFighter(player, "Borin", FighterType.Warrior, RaceType.Dwarf, 5000, RarityType.R2);
             Equip(warrior, null);
             var mage = CreateFighter(player, "Ilsa", FighterType.Mage, RaceType.HighElf, 3000, RarityType.R3);
-            mage.Equipment.MainHand = CreateWeapon(player, "Oak Staff", WeaponType.Staff, 2);
+            var oakStaff = CreateWeapon(player, "Oak Staff", WeaponType.Staff, 2);
+            oakStaff.Enchant = EnchantType.Frost;
+            mage.Equipment.MainHand = oakStaff;
             CreateFighter(player, "Kess", FighterType.Rogue, RaceType.Halfling, 900, RarityType.R1);
             CreateFighter(player, "Mend", FighterType.Healer, RaceType.Gnome, 700, RarityType.R1);
 

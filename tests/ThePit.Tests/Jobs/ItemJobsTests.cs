@@ -1,0 +1,279 @@
+using System.Linq;
+using Brarator.Unity;
+using ThePit.Logic.Items;
+using ThePit.Logic.Network.Commands;
+using Xunit;
+
+namespace ThePit.Tests.Jobs
+{
+    /// <summary>
+    /// The item jobs J11–J20 from the client's start (the player's boot scene, logged in as Tester) against the
+    /// stand-in server: the request each sends, or the popup that stops it.
+    /// </summary>
+    public class ItemJobsTests : IClassFixture<FighterItemMarketBoot>
+    {
+        private readonly FighterItemMarketBoot _boot;
+
+        public ItemJobsTests(FighterItemMarketBoot boot)
+        {
+            _boot = boot;
+            _boot.Start();
+        }
+
+        private static int Id(string name) => ClientManager.MyPlayer.Items.Values.Concat(ClientManager.MyPlayer.Fighters.Values.SelectMany(o => o.Equipment.GetAll()))
+            .First(o => o.Name == name).Id;
+
+        private static int FighterId(string name) => ClientManager.MyPlayer.Fighters.Values.First(o => o.Name == name).Id;
+
+        /// <summary>My Items, then the item's inspect panel and, if asked, its actions.</summary>
+        private void Inspect(string item, bool actions = false)
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false");
+            _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>(item) + ".OnClick");
+            if (actions)
+            {
+                _boot.Run("click ItemInspectPanel.OnClick_ShowActions");
+            }
+        }
+
+        private void Click<P>(string text) where P : SbPanel
+        {
+            _boot.Run("click " + _boot.Button<FighterButton, P>(text) + ".OnClick");
+        }
+
+        private void Money(int value)
+        {
+            _boot.Change(o => o.Money.Value = value);
+        }
+
+        [Fact]
+        public void J11_BrowseAndInspect_ListsMyItems_AndNewLootShowsWithItsSilvers()
+        {
+            Inspect("Rusty Dagger", true);
+            Assert.Equal("Rusty Dagger", PanelManager.GetPanel<ItemInspectPanel>().ItemName.text);
+            Assert.Equal("50 Silvers", PanelManager.GetPanel<ItemActionsPanel>().ScrapButtonSubtitle.text);
+            _boot.Run("click ItemActionsPanel.OnClick_Transmute");
+            Assert.Equal("Transmute Failed | Only trinkets can be transmuted into a fighter pet!", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Okay");
+
+            _boot.Server.Sessions[0].Send(ShowNewItemCommand.Get(_boot.Server.World.Items[Id("Bone Amulet")], 120));
+            Assert.Equal("Loot Silvers | +120 Silvers!", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Okay");
+            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            _boot.Player.RunFrames(2);
+            Assert.Contains("Bone Amulet", _boot.Player.Dump("NewItemPanel"));
+        }
+
+        [Fact]
+        public void J12_CraftBasicItem_PicksTheWeaponAndLevel_ThenSendsItFree()
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemListPanel.OnClick_CraftItem");
+            _boot.Run("click " + _boot.Button<DireButton, SelectTextListPanel>("Melee Weapon") + ".OnClick");
+            _boot.Run("click " + _boot.Button<DireButton, SelectTextListPanel>("Dagger") + ".OnClick");
+            Assert.StartsWith("Melee Weapon Item Level | ", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Okay", "click SelectNumberPanel.OnClick_Submit 3");
+
+            Assert.Equal("Create Basic Item | Common Level 3 [Dagger]\n\nYou can create 2 more free items!\n(Normal cost is 100 Silvers)", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("CreateBasicItemRequest Level=3 Weapon=Dagger Armor=NULL Enchant=NULL", _boot.Request("CreateBasicItemRequest"));
+        }
+
+        [Fact]
+        public void J13_EquipFromTheFighter_WarnsOfTheBind_AndUnequipSendsAtOnce()
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
+            Click<FighterListPanel>("Kess");
+            _boot.Run("click FighterInspectPanel.OnClick_SwapMainHand");
+            _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>("Rusty Dagger") + ".OnClick");
+            Assert.StartsWith("Bind Item Warning | ", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemEquipSwapRequest ItemId=" + Id("Rusty Dagger") + " FighterId=" + FighterId("Kess") + " Slot=MainHandWeapon",
+                _boot.Request("ItemEquipSwapRequest"));
+
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
+            Click<FighterListPanel>("Ilsa");
+            _boot.Run("click " + _boot.Button<ItemButton, FighterInspectPanel>("Oak Staff") + ".OnClick", "click ItemInspectPanel.OnClick_Unequip");
+            Assert.Equal("ItemUnequipRequest FighterId=" + FighterId("Ilsa") + " Slot=MainHandWeapon", _boot.Request("ItemUnequipRequest"));
+        }
+
+        [Fact]
+        public void J13_EquipFromTheItem_BelowItsLevel_Fails()
+        {
+            Inspect("Bound Blade", true);
+            _boot.Run("click ItemActionsPanel.OnClick_UseItem");
+            Click<FighterListPanel>("Kess");
+
+            Assert.StartsWith("Equip Fighter Failed | ", _boot.Popup());
+            Assert.False(_boot.Sent("ItemEquipSwapRequest"));
+        }
+
+        [Fact]
+        public void J14_SellItem_ConfirmsThePrice()
+        {
+            Inspect("Rusty Dagger");
+            _boot.Run("click ItemInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_3", "click NumberEntryPanel.OnClick_0",
+                "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
+
+            Assert.EndsWith("Set sale price to 300 Silvers?", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemSetSalePriceRequest ItemId=" + Id("Rusty Dagger") + " Price=300", _boot.Request("ItemSetSalePriceRequest"));
+        }
+
+        [Theory]
+        [InlineData("Rusty Dagger", "", "Price is already set to that!")]
+        [InlineData("Rusty Dagger", "150", "Minimum price must be 200 Silvers!")]
+        [InlineData("Bound Blade", "500", "Bound items cannot be traded or sold!")]
+        public void J14_SellItem_Fails(string item, string price, string reason)
+        {
+            Inspect(item);
+            _boot.Run("click ItemInspectPanel.OnClick_Buy");
+            _boot.Run(price.Select(c => "click NumberEntryPanel.OnClick_" + c).Append("click NumberEntryPanel.OnClick_Submit").ToArray());
+
+            Assert.Equal("Sell Item Failed | " + reason, _boot.Popup());
+            Assert.False(_boot.Sent("ItemSetSalePriceRequest"));
+        }
+
+        [Fact]
+        public void J15_Scrap_FromTheActionsAndFromNewLoot_ShowsTheSilversGained()
+        {
+            Inspect("Rusty Dagger", true);
+            _boot.Run("click ItemActionsPanel.OnClick_Scrap");
+            Assert.Equal("Scrap Item | [Rusty Dagger]\nLevel 1 Uncommon 1-Hand Melee Weapon | +50 Silvers", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemScrapRequest ItemId=" + Id("Rusty Dagger"), _boot.Request("ItemScrapRequest"));
+
+            _boot.Server.Sessions[0].Send(ShowNewItemCommand.Get(_boot.Server.World.Items[Id("Leather Vest")], 0));
+            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            _boot.Run("click NewItemPanel.OnClick_Scrap");
+            Assert.StartsWith("Scrap Item | [Leather Vest]", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemScrapRequest ItemId=" + Id("Leather Vest"), _boot.Request("ItemScrapRequest"));
+        }
+
+        [Fact]
+        public void J16_Unbind_ConfirmsTheCost()
+        {
+            Inspect("Bound Blade", true);
+            _boot.Run("click ItemActionsPanel.OnClick_Unbind");
+
+            var cost = ClientManager.MyPlayer.Items.Values.First(o => o.Name == "Bound Blade").UnbindCost;
+            Assert.EndsWith("| Costs " + cost.ToString("#,0") + " Silvers", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemUnbindRequest ItemId=" + Id("Bound Blade"), _boot.Request("ItemUnbindRequest"));
+        }
+
+        [Theory]
+        [InlineData("Rusty Dagger", "Unbind Item Failed | Item is not bound to any account!")]
+        [InlineData("Bound Blade", "Unbind Item Failed | That costs ")]
+        public void J16_Unbind_Fails(string item, string popup)
+        {
+            Money(10);
+            try
+            {
+                Inspect(item, true);
+                _boot.Run("click ItemActionsPanel.OnClick_Unbind");
+
+                Assert.StartsWith(popup, _boot.Popup());
+                Assert.False(_boot.Sent("ItemUnbindRequest"));
+            }
+            finally
+            {
+                Money(25000);
+            }
+        }
+
+        [Fact]
+        public void J17_Repair_WithSilversOrWithAKit()
+        {
+            Inspect("Rusty Dagger", true);
+            _boot.Run("click ItemActionsPanel.OnClick_RepairWithSilvers");
+            Assert.EndsWith("Repair item condition to 100 / 100? | Costs 14 Silvers", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemRepairRequest ItemId=" + Id("Rusty Dagger"), _boot.Request("ItemRepairRequest"));
+
+            _boot.Run("click ItemInspectPanel.OnClick_ShowActions", "click ItemActionsPanel.OnClick_RepairWithKit");
+            _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>("Repair Kit") + ".OnClick");
+            Assert.Equal("Use Item | Use Repair Kit on Rusty Dagger?", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemConsumeRequest ItemId=" + Id("Repair Kit") + " TargetId=" + Id("Rusty Dagger"), _boot.Request("ItemConsumeRequest"));
+        }
+
+        [Fact]
+        public void J17_Repair_AFullyRepairedItem_Fails()
+        {
+            Inspect("Leather Vest", true);
+            _boot.Run("click ItemActionsPanel.OnClick_RepairWithSilvers");
+
+            Assert.Equal("Repair Failed | This item is already fully repaired!", _boot.Popup());
+            Assert.False(_boot.Sent("ItemRepairRequest"));
+        }
+
+        [Fact]
+        public void J18_UseConsumable_OnAPickedFighter()
+        {
+            Inspect("XP Potion", true);
+            _boot.Run("click ItemActionsPanel.OnClick_UseItem");
+            Assert.Equal("Select Fighter | Pick fighter to target with [XP Potion]", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Okay");
+            Click<FighterListPanel>("Kess");
+
+            Assert.Equal("Use Item | Use XP Potion on Kess?", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("ItemConsumeRequest ItemId=" + Id("XP Potion") + " TargetId=" + FighterId("Kess"), _boot.Request("ItemConsumeRequest"));
+        }
+
+        [Fact]
+        public void J18_UseConsumable_OnAFighterForSale_Fails()
+        {
+            Inspect("XP Potion", true);
+            _boot.Run("click ItemActionsPanel.OnClick_UseItem", "click PopupPanel.OnClick_Okay");
+            Assert.StartsWith("Select Fighter | ", _boot.Popup());
+            Click<FighterListPanel>("Nyra");
+
+            Assert.StartsWith("Use Item Failed | ", _boot.Popup());
+            Assert.False(_boot.Sent("ItemConsumeRequest"));
+        }
+
+        [Fact]
+        public void J20_RaiseStorageCaps_ForItemsAndFighters()
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemListPanel.OnClick_IncreaseCap");
+            Assert.Equal("Increase Item Max | Increase your item storage max to 19? | Costs 1,000 Silvers", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("CapIncreaseItemsRequest", _boot.Request("CapIncreaseItemsRequest"));
+
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false", "click FighterListPanel.OnClick_IncreaseCap");
+            Assert.StartsWith("Increase Fighter Max | ", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal("CapIncreaseFightersRequest", _boot.Request("CapIncreaseFightersRequest"));
+        }
+
+        [Theory]
+        [InlineData("at max", "Increase Max Failed | Item storage cap is already at max! (123)")]
+        [InlineData("not enough silvers", "Increase Item Max | That costs 1,000 Silvers!")]
+        public void J20_RaiseStorageCaps_Fails(string why, string popup)
+        {
+            int cap = _boot.Me.Caps.Items;
+            _boot.Change(o =>
+            {
+                if (why == "at max") o.Caps.Items = 123;
+                else o.Money.Value = 10;
+            });
+            try
+            {
+                _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemListPanel.OnClick_IncreaseCap");
+
+                Assert.StartsWith(popup, _boot.Popup());
+                Assert.False(_boot.Sent("CapIncreaseItemsRequest"));
+            }
+            finally
+            {
+                _boot.Change(o =>
+                {
+                    o.Caps.Items = cap;
+                    o.Money.Value = 25000;
+                });
+            }
+        }
+    }
+}
