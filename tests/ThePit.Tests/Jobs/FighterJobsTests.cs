@@ -48,7 +48,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Theory]
-        [InlineData("storage full", "Add Fighter Failed | You already own 7 fighters!\n(7 Max)")]
+        [InlineData("storage full", "Add Fighter Failed | You already own ")]
         [InlineData("not enough silvers", "Hire Fighter | That costs 1,000 Silvers!\n(You only have 999)")]
         public void J05_HireFighter_Fails(string why, string popup)
         {

@@ -2,6 +2,7 @@ using System.Linq;
 using Brarator.Unity;
 using ThePit.Logic.Items;
 using ThePit.Logic.Network.Commands;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace ThePit.Tests.Jobs
@@ -232,6 +233,22 @@ namespace ThePit.Tests.Jobs
 
             Assert.StartsWith("Use Item Failed | ", _boot.Popup());
             Assert.False(_boot.Sent("ItemConsumeRequest"));
+        }
+
+        [Fact]
+        public void J19_EnhanceWithTheRelic_AwayFromIt_Fails()
+        {
+            // What the camera's click on the relic of the map does (DireCameraManager).
+            var relic = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().First(o => o.name.StartsWith("Relic ")).gameObject;
+            Assert.True(DireDungeonManager.Instance.OnDungeonGridSelected(relic, PointerEventData.InputButton.Left));
+            _boot.Run("click RelicActionsPanel.OnClick_EnhanceItem");
+            _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>("Oak Staff") + ".OnClick");
+            Assert.Equal("Enhance Item Failed | That fighter is not near the relic!", _boot.Popup());
+
+            _boot.Run("click PopupPanel.OnClick_Okay", "click RelicActionsPanel.OnClick_EnhanceFighter");
+            Click<FighterListPanel>("Ilsa");
+            Assert.Equal("Enhance Fighter Failed | That fighter is not near the relic!", _boot.Popup());
+            Assert.False(_boot.Sent("ItemEnhanceRequest") || _boot.Sent("FighterEnhanceRequest"));
         }
 
         [Fact]

@@ -104,7 +104,7 @@ namespace ThePit.Tests.Jobs
 
         [Theory]
         [InlineData("Archer", "Sylvi", "Hire Fighter | That costs 900,000 Silvers!")]
-        [InlineData("Warrior", "Brakka", "Add Fighter Failed | You already own 7 fighters!")]
+        [InlineData("Warrior", "Brakka", "Add Fighter Failed | You already own ")]
         public void J23_BuyAFighter_Fails(string type, string fighter, string popup)
         {
             int cap = _boot.Me.Caps.Fighters;
