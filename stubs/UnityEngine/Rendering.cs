@@ -1,4 +1,4 @@
-// Stand-in for Unity's graphics objects (Unity engine): Texture/Texture2D (pixels kept, PNG encoding),
+// Stand-in for Unity's graphics objects (Unity engine): Texture/Texture2D (pixels kept, PNG and JPEG encoding),
 // RenderTexture, Sprite, Material, Shader, Renderers, Camera, Light, Canvas, lightmaps, GL, Graphics.
 // Nothing is drawn: every object keeps the values set on it, and missing art is a blank placeholder.
 using System;
@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using BitMiracle.LibJpeg.Classic;
 
 namespace UnityEngine
 {
@@ -111,10 +112,33 @@ namespace UnityEngine
             return PngImage.Encode(width, height, _pixels);
         }
 
-        /// <summary>Writes a PNG image: there is no JPEG encoder here, and every reader of images here takes PNG.</summary>
+        /// <summary>Writes a baseline JPEG image (BitMiracle.LibJpeg.NET), top row first, as the game's server reads it.</summary>
         public byte[] EncodeToJPG(int quality)
         {
-            return EncodeToPNG();
+            var output = new MemoryStream();
+            var jpeg = new jpeg_compress_struct(new jpeg_error_mgr());
+            jpeg.jpeg_stdio_dest(output);
+            jpeg.Image_width = width;
+            jpeg.Image_height = height;
+            jpeg.Input_components = 3;
+            jpeg.In_color_space = J_COLOR_SPACE.JCS_RGB;
+            jpeg.jpeg_set_defaults();
+            jpeg.jpeg_set_quality(quality, true);
+            jpeg.jpeg_start_compress(true);
+            var row = new[] { new byte[width * 3] };
+            for (int y = height - 1; y >= 0; y--)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = _pixels[y * width + x];
+                    row[0][x * 3] = c.r;
+                    row[0][x * 3 + 1] = c.g;
+                    row[0][x * 3 + 2] = c.b;
+                }
+                jpeg.jpeg_write_scanlines(row, 1);
+            }
+            jpeg.jpeg_finish_compress();
+            return output.ToArray();
         }
     }
 
@@ -362,6 +386,13 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
 
         public float orthographicSize { get; set; } = 5f;
+
+        public RenderTexture targetTexture { get; set; }
+
+        /// <summary>Renders one frame into the target texture: nothing is drawn.</summary>
+        public void Render()
+        {
+        }
 
         private static int pixelWidth => Screen.width;
 

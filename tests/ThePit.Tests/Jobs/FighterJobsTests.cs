@@ -143,6 +143,30 @@ namespace ThePit.Tests.Jobs
             Assert.False(_boot.Sent("FighterDismissRequest"));
         }
 
+        [Theory]
+        [InlineData(25000, "FighterSetPortraitRequest FighterId={0} Data=byte[")]
+        [InlineData(99, "Set Portrait | That costs 100 Silvers!")]
+        public void J09_SetPortrait_FromTheFighterEditor(int money, string expected)
+        {
+            Inspect("Kess");
+            _boot.Change(o => o.Money.Value = money);
+            try
+            {
+                _boot.Run("click FighterInspectPanel.OnClick_Inspect");
+                Assert.True(_boot.Player.WaitUntil(() => !EditFighterHudPanel.IsLoadPending, 5f));
+                _boot.Run("click EditFighterHudPanel.OnClick_TakePortrait");
+                Assert.Equal("Costs 100 Silvers", PanelManager.GetPanel<PortraitBuilderPanel>().CostText.text);
+                _boot.Run("click PortraitBuilderPanel.OnClick_Accept");
+
+                Assert.StartsWith(string.Format(expected, Mine("Kess").Id), money < 100 ? _boot.Popup() : _boot.Request("FighterSetPortraitRequest"));
+            }
+            finally
+            {
+                _boot.Run("click EditFighterHudPanel.OnClick_Cancel");
+                _boot.Change(o => o.Money.Value = 25000);
+            }
+        }
+
         [Fact]
         public void J10_FighterActions_RenameConfirmsTheCost_AndTheHelmNeedsVanity()
         {

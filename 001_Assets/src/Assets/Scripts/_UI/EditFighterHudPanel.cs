@@ -7,6 +7,7 @@ using ThePit.Logic.Fighters;
 using ThePit.Logic.Items;
 using ThePit.Logic.Players;
 using Brarator.Unity;
+using Brarator.Unity.Utilities;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -15,10 +16,13 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class EditFighterHudPanel : DirePanelBase
 {
+	public const int PORTRAIT_SIZE = 256;
+
 	#region Assigned Variables
 	//-----------------------------------------------------------------------
 
 	public Transform Podium;
+	public Camera PortraitCamera;
 	public TextMeshProUGUI FighterName;
 	public TextMeshProUGUI VisualsText;
 
@@ -172,6 +176,18 @@ public class EditFighterHudPanel : DirePanelBase
 	public void OnClick_Cancel()
 	{
 		UiManager.SetUpdateGameMode();
+	}
+
+	public void OnClick_TakePortrait()
+	{
+		// The podium camera renders the fighter once into a portrait-sized texture for the portrait builder
+		var target = RenderTexture.GetTemporary(PORTRAIT_SIZE, PORTRAIT_SIZE, 24);
+		PortraitCamera.targetTexture = target;
+		PortraitCamera.Render();
+		PortraitCamera.targetTexture = null;
+		var texture = FileHelper.RenderTextureToTexture2D(target);
+		RenderTexture.ReleaseTemporary(target);
+		PanelManager.ShowPanel<PortraitBuilderPanel>().Set(_fighter, texture);
 	}
 
 	//-----------------------------------------------------------------------
