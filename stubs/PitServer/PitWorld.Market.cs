@@ -12,11 +12,12 @@ namespace ThePit.Stubs.Server
         #region Private Methods
 
         /// <summary>
-        /// A fresh human recruit, a fighter of theirs for sale, a bound sword, a room for one more hire.
+        /// A fresh human recruit, a free dwarf, a fighter of theirs for sale, a bound sword, a room for one more hire.
         /// </summary>
         private void AddMarketGoods(PitPlayer player)
         {
             CreateFighter(player, "Aldo", FighterType.Warrior, RaceType.Human, 0, RarityType.R1);
+            CreateFighter(player, "Tarn", FighterType.Paladin, RaceType.Dwarf, 2500, RarityType.R2);
             CreateFighter(player, "Nyra", FighterType.Archer, RaceType.WoodElf, 2000, RarityType.R2).SalePrice = 1500;
             CreateWeapon(player, "Bound Blade", WeaponType.Shortsword, 6).NoDrop = true;
             player.Caps.Fighters = player.Fighters.Count + 1;

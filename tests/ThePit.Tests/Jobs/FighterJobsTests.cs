@@ -92,12 +92,12 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J07_SellFighter_ConfirmsThePrice_AndCancellingASaleSendsZeroAtOnce()
         {
-            Inspect("Kess");
+            Inspect("Tarn");
             _boot.Run("click FighterInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
                 "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
             Assert.EndsWith("Set sale price to 500 Silvers?", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("FighterSetSalePriceRequest FighterId=" + Mine("Kess").Id + " Price=500", _boot.Request("FighterSetSalePriceRequest"));
+            Assert.Equal("FighterSetSalePriceRequest FighterId=" + Mine("Tarn").Id + " Price=500", _boot.Request("FighterSetSalePriceRequest"));
 
             Inspect("Nyra");
             _boot.Run("click FighterInspectPanel.OnClick_Buy");
@@ -107,8 +107,8 @@ namespace ThePit.Tests.Jobs
 
         [Theory]
         [InlineData("Tester", "500", "Heroes cannot be sold!")]
-        [InlineData("Kess", "", "Price is already set to that!")]
-        [InlineData("Kess", "150", "Minimum price must be 200 Silvers!")]
+        [InlineData("Tarn", "", "Price is already set to that!")]
+        [InlineData("Tarn", "150", "Minimum price must be 200 Silvers!")]
         [InlineData("Borin", "500", "Fighter is busy! (Deployed)")]
         [InlineData("Aldo", "500", "Low-level Common Human fighters cannot be sold!")]
         public void J07_SellFighter_Fails(string fighter, string price, string reason)
@@ -136,7 +136,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J08_AbandonANonHuman_Fails()
         {
-            ShowNewFighter("Kess");
+            ShowNewFighter("Tarn");
             _boot.Run("click NewFighterPanel.OnClick_Dismiss");
 
             Assert.Equal("Abandon Fighter Failed | Cannot dismiss non-human fighters!", _boot.Popup());
@@ -148,7 +148,7 @@ namespace ThePit.Tests.Jobs
         [InlineData(99, "Set Portrait | That costs 100 Silvers!")]
         public void J09_SetPortrait_FromTheFighterEditor(int money, string expected)
         {
-            Inspect("Kess");
+            Inspect("Tarn");
             _boot.Change(o => o.Money.Value = money);
             try
             {
@@ -158,7 +158,7 @@ namespace ThePit.Tests.Jobs
                 Assert.Equal("Costs 100 Silvers", PanelManager.GetPanel<PortraitBuilderPanel>().CostText.text);
                 _boot.Run("click PortraitBuilderPanel.OnClick_Accept");
 
-                Assert.StartsWith(string.Format(expected, Mine("Kess").Id), money < 100 ? _boot.Popup() : _boot.Request("FighterSetPortraitRequest"));
+                Assert.StartsWith(string.Format(expected, Mine("Tarn").Id), money < 100 ? _boot.Popup() : _boot.Request("FighterSetPortraitRequest"));
             }
             finally
             {
@@ -170,11 +170,11 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J10_FighterActions_RenameConfirmsTheCost_AndTheHelmNeedsVanity()
         {
-            Inspect("Kess");
+            Inspect("Tarn");
             _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_Rename");
             Assert.EndsWith("Generate a new random name for this fighter? | Costs 100 Silvers", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("FighterRandomNameRequest FighterId=" + Mine("Kess").Id, _boot.Request("FighterRandomNameRequest"));
+            Assert.Equal("FighterRandomNameRequest FighterId=" + Mine("Tarn").Id, _boot.Request("FighterRandomNameRequest"));
 
             _boot.Run("click FighterActionsPanel.OnClick_ToggleHelm");
             Assert.Equal("Toggle Helm Failed | You must first turn on this fighter's vanity!", _boot.Popup());

@@ -83,12 +83,12 @@ namespace ThePit.Tests.Jobs
         public void J13_EquipFromTheFighter_WarnsOfTheBind_AndUnequipSendsAtOnce()
         {
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
-            Click<FighterListPanel>("Kess");
-            _boot.Run("click FighterInspectPanel.OnClick_SwapMainHand");
-            _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>("Rusty Dagger") + ".OnClick");
+            Click<FighterListPanel>("Tarn");
+            _boot.Run("click FighterInspectPanel.OnClick_SwapTrinket");
+            _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>("Bone Amulet") + ".OnClick");
             Assert.StartsWith("Bind Item Warning | ", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("ItemEquipSwapRequest ItemId=" + Id("Rusty Dagger") + " FighterId=" + FighterId("Kess") + " Slot=MainHandWeapon",
+            Assert.Equal("ItemEquipSwapRequest ItemId=" + Id("Bone Amulet") + " FighterId=" + FighterId("Tarn") + " Slot=Trinket",
                 _boot.Request("ItemEquipSwapRequest"));
 
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
@@ -102,7 +102,7 @@ namespace ThePit.Tests.Jobs
         {
             Inspect("Bound Blade", true);
             _boot.Run("click ItemActionsPanel.OnClick_UseItem");
-            Click<FighterListPanel>("Kess");
+            Click<FighterListPanel>("Tarn");
 
             Assert.StartsWith("Equip Fighter Failed | ", _boot.Popup());
             Assert.False(_boot.Sent("ItemEquipSwapRequest"));
@@ -216,11 +216,11 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click ItemActionsPanel.OnClick_UseItem");
             Assert.Equal("Select Fighter | Pick fighter to target with [XP Potion]", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Okay");
-            Click<FighterListPanel>("Kess");
+            Click<FighterListPanel>("Tarn");
 
-            Assert.Equal("Use Item | Use XP Potion on Kess?", _boot.Popup());
+            Assert.Equal("Use Item | Use XP Potion on Tarn?", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("ItemConsumeRequest ItemId=" + Id("XP Potion") + " TargetId=" + FighterId("Kess"), _boot.Request("ItemConsumeRequest"));
+            Assert.Equal("ItemConsumeRequest ItemId=" + Id("XP Potion") + " TargetId=" + FighterId("Tarn"), _boot.Request("ItemConsumeRequest"));
         }
 
         [Fact]

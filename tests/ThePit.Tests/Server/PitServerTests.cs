@@ -146,8 +146,8 @@ namespace ThePit.Tests.Server
             Assert.False(me.SuperUser);
 
             PitFighter[] mine = _client.Fighters.Values.Where(o => o.Player == me).ToArray();
-            Assert.Equal(7, mine.Length);
-            Assert.Equal(6, mine.Select(o => o.Type).Distinct().Count());
+            Assert.Equal(8, mine.Length);
+            Assert.Equal(7, mine.Select(o => o.Type).Distinct().Count());
             PitFighter hero = mine.Single(o => o.Type == FighterType.Hero);
             Assert.Equal(RaceType.Human, hero.Race);
             Assert.NotNull(hero.Equipment.MainHand);
