@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Brarator.Unity;
+using NUtility.Shared.Network;
 using ThePit.Logic.Items;
 using ThePit.Logic.Network.Commands;
 using UnityEngine.EventSystems;
@@ -77,6 +79,43 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("Create Basic Item | Common Level 3 [Dagger]\n\nYou can create 2 more free items!\n(Normal cost is 100 Silvers)", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
             Assert.Equal("CreateBasicItemRequest Level=3 Weapon=Dagger Armor=NULL Enchant=NULL", _boot.Request("CreateBasicItemRequest"));
+        }
+
+        [Fact]
+        public void J12_CraftBasicItem_WithTheInventoryFull_Fails()
+        {
+            // The server hands Tester potions up to the storage cap, as loot would, and takes them back after.
+            var world = _boot.Server.World;
+            var loot = new List<PitItem>();
+            while (_boot.Me.Items.Count < _boot.Me.Caps.Items)
+            {
+                var potion = new ConsumableItem { Id = world.NextId(), Name = "Loot Potion", Type = ConsumableType.XpPotion, Level = 1 };
+                potion.Location.Set(_boot.Me);
+                world.Items[potion.Id] = potion;
+                potion.SendTo(_boot.Server.Sessions[0], new HashSet<ISbNetSendable>());
+                loot.Add(potion);
+            }
+            try
+            {
+                Assert.True(_boot.Player.WaitUntil(() => ClientManager.MyPlayer.Items.IsFull, 5f));
+                _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemListPanel.OnClick_CraftItem");
+                _boot.Run("click " + _boot.Button<DireButton, SelectTextListPanel>("Plate Armor") + ".OnClick");
+                Assert.StartsWith("Plate Armor Item Level | ", _boot.Popup());
+                _boot.Run("click PopupPanel.OnClick_Okay", "click SelectNumberPanel.OnClick_Submit 2");
+
+                Assert.StartsWith("Add Item Failed | Your inventory already has " + _boot.Me.Caps.Items + " items!", _boot.Popup());
+                Assert.False(_boot.Sent("CreateBasicItemRequest"));
+            }
+            finally
+            {
+                foreach (PitItem potion in loot)
+                {
+                    potion.Location.Remove();
+                    world.Items.Remove(potion.Id);
+                    _boot.Server.Sessions[0].Send(DeleteItemCommand.Get(potion.Id));
+                }
+                _boot.Player.Wait(0.3f);
+            }
         }
 
         [Fact]
