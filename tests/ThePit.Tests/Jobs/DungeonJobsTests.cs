@@ -15,7 +15,7 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// The client logged in as Tester from the Unity player's boot scene, against the stand-in server on a free
     /// loopback port: Alpha idle beside the guild's Scouts, Bravo by the relic and the Yellow King's Goblins,
-    /// Charlie fighting the Ratmen, and Kess, Sable and Mend free.
+    /// Charlie fighting the Ratmen, and Tarn, Kess, Sable and Mend free.
     /// </summary>
     public abstract class DungeonSession : IDisposable
     {
@@ -127,11 +127,11 @@ namespace ThePit.Tests.Jobs
             {
                 Run("click FighterButton#1.OnClick");
             }
-            Assert.StartsWith("Deploy Squad | Kess - Level 1 Thief\nSable - Level 1 Cutthroat\nMend - Level 1 Pilgrim", WaitForPopup());
+            Assert.StartsWith("Deploy Squad | Tarn - Level 3 Templar\nKess - Level 1 Thief\nSable - Level 1 Cutthroat", WaitForPopup());
             Run("click PopupPanel.OnClick_Accept");
 
             WaitForRequest("SquadDeployRequest CheckpointDungeonId=" + Server.World.Dungeon.Id + " CheckpointX=5 CheckpointY=8 FighterIdA="
-                + MyFighter("Kess").Id + " FighterIdB=" + MyFighter("Sable").Id + " FighterIdC=" + MyFighter("Mend").Id);
+                + MyFighter("Tarn").Id + " FighterIdB=" + MyFighter("Kess").Id + " FighterIdC=" + MyFighter("Sable").Id);
         }
 
         [Theory]
