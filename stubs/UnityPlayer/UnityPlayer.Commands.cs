@@ -34,6 +34,9 @@ public partial class UnityPlayer
             lines.CompleteAdding();
         }) { IsBackground = true }.Start();
 
+        // The first screen shows before the player can act on it (the scene loads, the MOTD panel opens).
+        player.WaitUntil(() => SbManager<PanelManager>.Instance != null && SbManager<PanelManager>.Instance.GetTopPanel() != null, 5f);
+
         // One command a frame, as input arrives; at the end of the input the player quits.
         while (!EngineLoop.HasQuit)
         {
