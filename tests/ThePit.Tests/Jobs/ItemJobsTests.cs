@@ -274,9 +274,29 @@ namespace ThePit.Tests.Jobs
             Assert.False(_boot.Sent("ItemConsumeRequest"));
         }
 
+        private void SelectSquad(string name)
+        {
+            _boot.Run("click DungeonHudPanel.DirePanelBase_MySquads false");
+            _boot.Run("click " + _boot.Button<DungeonSquadListButton, SquadListPanel>(name) + ".OnClick");
+        }
+
+        [Fact]
+        public void J19_EnhanceAFighterWithTheRelic_BesideIt()
+        {
+            SelectSquad("Bravo");
+            var relic = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().First(o => o.name.StartsWith("Relic ")).gameObject;
+            Assert.True(DireDungeonManager.Instance.OnDungeonGridSelected(relic, PointerEventData.InputButton.Left));
+            _boot.Run("click RelicActionsPanel.OnClick_EnhanceFighter");
+            Click<FighterListPanel>("Ash");
+            Assert.Equal("Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.StartsWith("FighterEnhanceRequest FighterId=" + _boot.Me.Fighters.Values.First(o => o.Name == "Ash").Id + " RelicRarity=", _boot.Request("FighterEnhanceRequest"));
+        }
+
         [Fact]
         public void J19_EnhanceWithTheRelic_AwayFromIt_Fails()
         {
+            SelectSquad("Alpha");
             // What the camera's click on the relic of the map does (DireCameraManager).
             var relic = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().First(o => o.name.StartsWith("Relic ")).gameObject;
             Assert.True(DireDungeonManager.Instance.OnDungeonGridSelected(relic, PointerEventData.InputButton.Left));
