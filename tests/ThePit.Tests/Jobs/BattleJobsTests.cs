@@ -6,8 +6,13 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>The battle jobs J52–J54: Charlie's battle against the Ratmen, Wren's turn first.</summary>
-    public class BattleJobsTests : DungeonSession
+    public class BattleJobsTests : ClientBoot
     {
+        public BattleJobsTests()
+        {
+            Run("click NewPlayerGuidePanel.Hide");
+        }
+
         private FighterInstance Wren => ClientManager.Battle.Fighters.Get(MyFighter("Wren").Id);
 
         private void JoinCharliesBattle()
@@ -32,12 +37,12 @@ namespace ThePit.Tests.Jobs
                 var node = Server.World.Dungeon.GetNode(9, 8);
                 Server.Sessions[0].Send(ShowBattleJoinPromptCommand.Get(node, MySquad("Charlie").BattleStatus.BattleId, "Ratmen Ambush"));
                 Assert.Equal("Join Battle Request | - Ratmen Ambush -\nBattle at " + node.FullName + "\nDo you wish to control your fighters?",
-                    WaitForPopup());
+                    Popup());
                 Run("click PopupPanel.OnClick_Accept");
                 Assert.True(Player.WaitUntil(() => Panel<BattleHudPanel>() != null && ClientManager.Battle?.ActiveFighter != null, 5f));
             }
 
-            WaitForRequest("BattleJoinRequest BattleId=" + MySquad("Charlie").BattleStatus.BattleId);
+            Expect("BattleJoinRequest BattleId=" + MySquad("Charlie").BattleStatus.BattleId);
             Assert.Same(Wren, ClientManager.Battle.ActiveFighter);
             Assert.Equal(new[] { "Ratman", "Wren" }, ClientManager.Battle.Fighters.Values.Select(o => o.Name).OrderBy(o => o));
             Assert.Null(Panel<DungeonHudPanel>());
@@ -50,7 +55,7 @@ namespace ThePit.Tests.Jobs
             JoinCharliesBattle();
             Run("click BattleHudPanel.OnClick_Right");
 
-            WaitForRequest("BattleActionRequest FighterId=" + Wren.Id + " Action=MoveE");
+            Expect("BattleActionRequest FighterId=" + Wren.Id + " Action=MoveE");
             Assert.True(Wren.ClientActionIsPending);
         }
 
@@ -68,7 +73,7 @@ namespace ThePit.Tests.Jobs
             }
             Run("click BattleHudPanel.OnClick_" + button);
 
-            AssertNotSent("BattleActionRequest");
+            Assert.False(Sent("BattleActionRequest"));
         }
 
         [Fact]
@@ -76,10 +81,10 @@ namespace ThePit.Tests.Jobs
         {
             JoinCharliesBattle();
             Run("click BattleHudPanel.DirePanelBase_Settings false", "click SettingsBattlePanel.OnClick_BattleExit");
-            Assert.Equal("Exit Battle | The AI will take over until you return!\n\nExit to the world map?", WaitForPopup());
+            Assert.Equal("Exit Battle | The AI will take over until you return!\n\nExit to the world map?", Popup());
             Run("click PopupPanel.OnClick_Accept");
 
-            WaitForRequest("BattleExitRequest GiveUp=False");
+            Expect("BattleExitRequest GiveUp=False");
             Assert.True(Player.WaitUntil(() => Panel<BattleReportPanel>() != null && Panel<DungeonHudPanel>() != null, 5f));
             Assert.Null(ClientManager.Battle);
             var report = Player.Dump("BattleReportPanel");
@@ -96,16 +101,16 @@ namespace ThePit.Tests.Jobs
             Server.World.Fighters.Values.First(o => o.Id == MyFighter("Wren").Id).IsHardcore = hardcore;
             JoinCharliesBattle();
             Run("click BattleHudPanel.DirePanelBase_Settings false", "click SettingsBattlePanel.OnClick_BattleGiveUp");
-            Assert.Equal(popup, WaitForPopup());
+            Assert.Equal(popup, Popup());
             Run("click PopupPanel.OnClick_Accept");
 
             if (hardcore)
             {
-                AssertNotSent("BattleExitRequest");
+                Assert.False(Sent("BattleExitRequest"));
             }
             else
             {
-                WaitForRequest("BattleExitRequest GiveUp=True");
+                Expect("BattleExitRequest GiveUp=True");
             }
         }
     }

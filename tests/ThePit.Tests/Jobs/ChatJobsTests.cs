@@ -8,7 +8,7 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// Chat jobs J29–J30 from the client's start: the stand-in echoes each line as ShowChat.
     /// </summary>
-    public class ChatJobsTests : MailChatSocialBase
+    public class ChatJobsTests : ClientBoot
     {
         private ChatInputBar Input => Panel<ChatPanel>().Input;
 

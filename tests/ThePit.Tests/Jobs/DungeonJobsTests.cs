@@ -1,122 +1,20 @@
 using System;
-using System.IO;
 using System.Linq;
-using Brarator.Unity;
-using NUtility.Shared.Logging;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Players;
-using ThePit.Stubs.Server;
 using UnityEngine.EventSystems;
 using Xunit;
 
 namespace ThePit.Tests.Jobs
 {
-    /// <summary>
-    /// The client logged in as Tester from the Unity player's boot scene, against the stand-in server on a free
-    /// loopback port: Alpha idle beside the guild's Scouts, Bravo by the relic and the Yellow King's Goblins,
-    /// Charlie fighting the Ratmen, and Tarn, Kess, Sable and Mend free.
-    /// </summary>
-    public abstract class DungeonSession : IDisposable
+    /// <summary>The dungeon jobs J44–J51 and their error paths.</summary>
+    public class DungeonJobsTests : ClientBoot
     {
-        private readonly StringWriter _printed = new StringWriter();
-        private readonly TextWriter _requests;
-        private readonly string _persistent = Path.Combine(Path.GetTempPath(), "ThePit.Tests", Guid.NewGuid().ToString("N"));
-        protected readonly PitServer Server;
-        protected readonly UnityPlayer Player;
-
-        protected DungeonSession()
+        public DungeonJobsTests()
         {
-            var settings = new PitServerSettings();
-            settings.Accounts.Add(new[] { "Tester", "tester123", "tester@pit.example" });
-            _requests = TextWriter.Synchronized(_printed);
-            Server = new PitServer(new SbConsoleLogger(), _requests, settings);
-            Server.Start(0);
-            Player = UnityPlayer.Boot(Path.Combine(AppContext.BaseDirectory, "player.settings"),
-                "SbConfigManager.LiveServerPort = " + Server.Port, "persistentDataPath = " + _persistent);
-            Assert.True(Player.WaitUntil(() => Panel<MotdPanel>() != null, 5f));
-            Run("type MotdPanel.SbAccountInput Tester", "type MotdPanel.SbPasswordInput tester123", "click MotdPanel.OnClick_Login",
-                "click EulaPanel.OnClick_Accept", "click MotdPanel.OnClick_Login");
-            Assert.True(Player.WaitUntil(() => Panel<DungeonHudPanel>() != null && DireDungeonManager.SelectedSquad != null
-                                               && Me.MySquads.All(o => o.State.Action != SquadAction.NULL), 10f));
             Run("click NewPlayerGuidePanel.Hide");
         }
 
-        public void Dispose()
-        {
-            Player.Execute("quit");
-            Server.Dispose();
-            Directory.Delete(_persistent, true);
-        }
-
-        protected static PitPlayer Me => ClientManager.MyPlayer;
-
-        protected static PitSquad MySquad(string name) => Me.MySquads.First(o => o.Name == name);
-
-        protected static PitFighter MyFighter(string name) => Me.Fighters.Values.First(o => o.Name == name);
-
-        protected static T Panel<T>() where T : SbPanel
-        {
-            var panel = PanelManager.GetPanel<T>();
-            return panel != null && panel.gameObject.activeSelf ? panel : null;
-        }
-
-        protected void Run(params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                Player.Execute(command);
-            }
-            Player.RunFrames(2);
-        }
-
-        /// <summary>Clicks the squad's button in the dungeon hud (selects a squad of mine, inspects the others).</summary>
-        protected void ClickSquad(string name)
-        {
-            var buttons = UnityEngine.Object.FindObjectsOfType<DungeonSquadListButton>();
-            int index = Array.FindIndex(buttons, o => o.TextTitle.text == name);
-            Assert.True(index >= 0, "no button of " + name);
-            Run("click DungeonSquadListButton#" + (index + 1) + ".OnClick");
-        }
-
-        /// <summary>Selects my squad and opens its actions, or opens the actions of another squad on its node.</summary>
-        protected void ShowActions(string mySquad, string squad = null)
-        {
-            ClickSquad(mySquad);
-            ClickSquad(squad ?? mySquad);
-            Assert.NotNull(Panel<SquadActionsPanel>());
-        }
-
-        protected string Requests()
-        {
-            lock (_requests)
-            {
-                return _printed.ToString();
-            }
-        }
-
-        /// <summary>Waits for the server to print that request (the line's end: type and fields).</summary>
-        protected void WaitForRequest(string request)
-        {
-            Assert.True(Player.WaitUntil(() => Requests().Split('\n').Any(o => o.TrimEnd().EndsWith(request)), 5f), request + " not sent:\n" + Requests());
-        }
-
-        protected void AssertNotSent(string type)
-        {
-            Player.Wait(0.3f);
-            Assert.DoesNotContain("] " + type + " ", Requests());
-        }
-
-        protected string WaitForPopup()
-        {
-            Assert.True(Player.WaitUntil(() => Player.Popups.Count > 0, 5f), "no popup");
-            return Player.Popups.Last();
-        }
-    }
-
-    /// <summary>The dungeon jobs J44–J51 and their error paths.</summary>
-    public class DungeonJobsTests : DungeonSession
-    {
         [Fact]
         public void J44_DeploySquad_ThreeFightersPickedAtTheCheckpoint_AreSentAfterTheConfirm()
         {
@@ -127,10 +25,10 @@ namespace ThePit.Tests.Jobs
             {
                 Run("click FighterButton#1.OnClick");
             }
-            Assert.StartsWith("Deploy Squad | Tarn - Level 3 Templar\nKess - Level 1 Thief\nSable - Level 1 Cutthroat", WaitForPopup());
+            Assert.StartsWith("Deploy Squad | Tarn - Level 3 Templar\nKess - Level 1 Thief\nSable - Level 1 Cutthroat", Popup());
             Run("click PopupPanel.OnClick_Accept");
 
-            WaitForRequest("SquadDeployRequest CheckpointDungeonId=" + Server.World.Dungeon.Id + " CheckpointX=5 CheckpointY=8 FighterIdA="
+            Expect("SquadDeployRequest CheckpointDungeonId=" + Server.World.Dungeon.Id + " CheckpointX=5 CheckpointY=8 FighterIdA="
                 + MyFighter("Tarn").Id + " FighterIdB=" + MyFighter("Kess").Id + " FighterIdC=" + MyFighter("Sable").Id);
         }
 
@@ -154,8 +52,8 @@ namespace ThePit.Tests.Jobs
                 ClientManager.Client.DoDeploySquad(Me.Map.Checkpoints.First(), picked[0], picked[1], picked[2]);
             }
 
-            Assert.Equal(popup, WaitForPopup());
-            AssertNotSent("SquadDeployRequest");
+            Assert.Equal(popup, Popup());
+            Assert.False(Sent("SquadDeployRequest"));
         }
 
         [Fact]
@@ -175,7 +73,7 @@ namespace ThePit.Tests.Jobs
 
             ClickSquad("Bravo");
             Run("click SquadActionsPanel.OnClick_InspectFighters");
-            WaitForRequest("InspectSquadRequest SquadId=" + MySquad("Bravo").Id);
+            Expect("InspectSquadRequest SquadId=" + MySquad("Bravo").Id);
             Assert.Equal("Bravo (Tester)", Panel<FighterListPanel>().TitleText.text);
         }
 
@@ -184,15 +82,15 @@ namespace ThePit.Tests.Jobs
         {
             ClickSquad("Bravo");
             Run("click DungeonRelicListButton.OnClick", "click RelicActionsPanel.OnClick_ToggleMoveRelic", "click DungeonHudPanel.OnClick_West");
-            WaitForRequest("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=10 NodeY=8 MoveRelic=True");
+            Expect("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=10 NodeY=8 MoveRelic=True");
 
             Run("click DungeonHudPanel.OnClick_CancelAction");
-            WaitForRequest("SquadCancelActionRequest SquadId=" + MySquad("Bravo").Id);
+            Expect("SquadCancelActionRequest SquadId=" + MySquad("Bravo").Id);
             Assert.Null(MySquad("Bravo").State.MoveTarget);
 
             var tile = DireDungeonManager.GetAllNodeDisplays(false).First(o => o.Node.X == 8 && o.Node.Y == 8);
             DireDungeonManager.Instance.OnDungeonGridSelected(tile.Collider, PointerEventData.InputButton.Left);
-            WaitForRequest("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=8 NodeY=8 MoveRelic=False");
+            Expect("SquadMoveRequest SquadId=" + MySquad("Bravo").Id + " NodeX=8 NodeY=8 MoveRelic=False");
         }
 
         [Fact]
@@ -202,7 +100,7 @@ namespace ThePit.Tests.Jobs
             Run("click DungeonHudPanel.OnClick_North");
 
             Assert.Null(MySquad("Alpha").State.MoveTarget);
-            AssertNotSent("SquadMoveRequest");
+            Assert.False(Sent("SquadMoveRequest"));
         }
 
         [Fact]
@@ -214,7 +112,7 @@ namespace ThePit.Tests.Jobs
             Run("click DireButton#1.OnClick");
 
             var scouts = MySquad("Alpha").Node.Squads.Values.First(o => o.Name == "Scouts");
-            WaitForRequest("SquadFollowRequest SquadId=" + MySquad("Bravo").Id + " TargetId=" + scouts.Id);
+            Expect("SquadFollowRequest SquadId=" + MySquad("Bravo").Id + " TargetId=" + scouts.Id);
             Assert.Same(scouts, MySquad("Bravo").State.FollowTarget);
         }
 
@@ -225,7 +123,7 @@ namespace ThePit.Tests.Jobs
             Run("click SquadActionsPanel.OnClick_Attack");
 
             var goblins = MySquad("Bravo").Node.Squads.Values.First(o => o.Name == "Goblins");
-            WaitForRequest("SquadAttackRequest SquadId=" + MySquad("Bravo").Id + " EnemySquadId=" + goblins.Id);
+            Expect("SquadAttackRequest SquadId=" + MySquad("Bravo").Id + " EnemySquadId=" + goblins.Id);
         }
 
         [Fact]
@@ -234,8 +132,8 @@ namespace ThePit.Tests.Jobs
             ShowActions("Alpha", "Scouts");
             Run("click SquadActionsPanel.OnClick_Attack");
 
-            Assert.Equal("Attack Failed | You cannot attack a friend!", WaitForPopup());
-            AssertNotSent("SquadAttackRequest");
+            Assert.Equal("Attack Failed | You cannot attack a friend!", Popup());
+            Assert.False(Sent("SquadAttackRequest"));
         }
 
         [Theory]
@@ -247,7 +145,7 @@ namespace ThePit.Tests.Jobs
             ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_" + action);
 
-            WaitForRequest(request + " SquadId=" + MySquad("Alpha").Id);
+            Expect(request + " SquadId=" + MySquad("Alpha").Id);
         }
 
         [Theory]
@@ -258,7 +156,7 @@ namespace ThePit.Tests.Jobs
             ShowActions("Charlie");
             Run("click SquadActionsPanel.OnClick_" + action);
 
-            Assert.Equal(popup, WaitForPopup());
+            Assert.Equal(popup, Popup());
         }
 
         [Fact]
@@ -269,7 +167,7 @@ namespace ThePit.Tests.Jobs
             Run("click SquadActionsPanel.OnClick_Guard");
 
             Assert.NotNull(Panel<UnlockPvPPanel>());
-            AssertNotSent("SquadGuardRequest");
+            Assert.False(Sent("SquadGuardRequest"));
         }
     }
 }

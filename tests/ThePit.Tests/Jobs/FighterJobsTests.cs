@@ -10,11 +10,11 @@ namespace ThePit.Tests.Jobs
     /// The fighter jobs J05–J10 from the client's start (the player's boot scene, logged in as Tester) against the
     /// stand-in server: the request each sends, or the popup that stops it.
     /// </summary>
-    public class FighterJobsTests : IClassFixture<FighterItemMarketBoot>
+    public class FighterJobsTests : IClassFixture<ClientBoot>
     {
-        private readonly FighterItemMarketBoot _boot;
+        private readonly ClientBoot _boot;
 
-        public FighterJobsTests(FighterItemMarketBoot boot)
+        public FighterJobsTests(ClientBoot boot)
         {
             _boot = boot;
             _boot.Start();
@@ -52,7 +52,7 @@ namespace ThePit.Tests.Jobs
         [InlineData("not enough silvers", "Hire Fighter | That costs 1,000 Silvers!\n(You only have 999)")]
         public void J05_HireFighter_Fails(string why, string popup)
         {
-            int money = _boot.Me.Money.Value, cap = _boot.Me.Caps.Fighters;
+            int money = _boot.OnServer.Money.Value, cap = _boot.OnServer.Caps.Fighters;
             _boot.Change(o =>
             {
                 if (why == "storage full") o.Caps.Fighters = o.Fighters.Count;

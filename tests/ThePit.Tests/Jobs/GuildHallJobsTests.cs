@@ -11,8 +11,12 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// The guild-hall jobs J41–J43 from the client's start, and their error popups.
     /// </summary>
-    public class GuildHallJobsTests : GuildJobsBase
+    public class GuildHallJobsTests : ClientBoot
     {
+        public GuildHallJobsTests() : base(true)
+        {
+        }
+
         private PitGuild MyGuild => Server.World.FindPlayer("Tester").Guild;
 
         // My squad's actions, as a tap on it in the dungeon HUD selects it (entering its dungeon) and a second tap inspects it.

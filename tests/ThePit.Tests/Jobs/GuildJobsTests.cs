@@ -1,119 +1,23 @@
 using System;
-using System.IO;
 using System.Linq;
-using Brarator.Unity;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
 using ThePit.Logic;
 using ThePit.Logic.Client;
 using ThePit.Logic.Events;
-using ThePit.Stubs.Server;
-using TMPro;
-using UnityEngine;
 using Xunit;
 
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// The boot scene, driven by the player's commands, logged in to the stand-in game server on a free loopback port.
-    /// </summary>
-    public abstract class GuildJobsBase : IDisposable
-    {
-        private readonly StringWriter _printed = new StringWriter();
-        private readonly TextWriter _requests;
-        private readonly string _persistent = Path.Combine(Path.GetTempPath(), "ThePit.Tests", Guid.NewGuid().ToString("N"));
-        protected readonly PitServer Server;
-        protected UnityPlayer Player;
-        private int _popupsRead;
-
-        protected GuildJobsBase()
-        {
-            var settings = new PitServerSettings { StaffAccount = "Admin" };
-            settings.Accounts.Add(new[] { "Admin", "admin123", "admin@pit.example" });
-            settings.Accounts.Add(new[] { "Tester", "tester123", "tester@pit.example" });
-            settings.Accounts.Add(new[] { "Wanderer", "wanderer123", "wanderer@pit.example" });
-            _requests = TextWriter.Synchronized(_printed);
-            Server = new PitServer(new SbConsoleLogger(), _requests, settings);
-            Server.Start(0);
-        }
-
-        public void Dispose()
-        {
-            Player?.Execute("quit");
-            Server.Dispose();
-            if (Directory.Exists(_persistent))
-            {
-                Directory.Delete(_persistent, true);
-            }
-        }
-
-        protected void LogIn(string account, string password)
-        {
-            Player = UnityPlayer.Boot(Path.Combine(AppContext.BaseDirectory, "player.settings"),
-                "SbConfigManager.LiveServerPort = " + Server.Port, "persistentDataPath = " + _persistent);
-            Assert.True(Player.WaitUntil(() => Shown<MotdPanel>(), 5f));
-            Run("type MotdPanel.SbAccountInput " + account, "type MotdPanel.SbPasswordInput " + password, "click MotdPanel.OnClick_Login");
-            Assert.True(Player.WaitUntil(() => Shown<EulaPanel>(), 2f));
-            Run("click EulaPanel.OnClick_Accept", "click MotdPanel.OnClick_Login");
-            Assert.True(Player.WaitUntil(() => !UiManager.IsLoadPending && Player.Dump(null).Contains("MyPlayerName: " + account), 10f), "not logged in");
-            Player.RunFrames(5);
-        }
-
-        private static bool Shown<T>() where T : SbPanel
-        {
-            return PanelManager.GetPanel<T>()?.gameObject.activeSelf == true;
-        }
-
-        protected void Run(params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                Player.Execute(command);
-            }
-            Player.RunFrames(2);
-        }
-
-        /// <summary>"Type#N" for the active T whose text is shown by the given field, as the click command names it.</summary>
-        protected static string Nth<T>(Func<T, TextMeshProUGUI> text, string shown) where T : Component
-        {
-            var all = UnityEngine.Object.FindObjectsOfType<Component>().OfType<T>().ToList();
-            int index = all.FindIndex(o => text(o).text == shown);
-            Assert.True(index >= 0, "no " + typeof(T).Name + " shows " + shown);
-            return typeof(T).Name + "#" + (index + 1);
-        }
-
-        /// <summary>The next popup shown since the last one read.</summary>
-        protected string Popup()
-        {
-            Assert.True(Player.WaitUntil(() => Player.Popups.Count > _popupsRead, 5f), "no popup");
-            _popupsRead = Player.Popups.Count;
-            return Player.Popups.Last();
-        }
-
-        protected void Expect(string request)
-        {
-            Assert.True(Player.WaitUntil(() => Requests().Contains(request), 5f), "not sent: " + request);
-        }
-
-        protected string Requests()
-        {
-            lock (_requests)
-            {
-                return _printed.ToString();
-            }
-        }
-
-        protected int IdOf(string name)
-        {
-            return Server.World.FindPlayer(name).Id;
-        }
-    }
-
-    /// <summary>
     /// The guild jobs J34–J40 from the client's start, and their error popups.
     /// </summary>
-    public class GuildJobsTests : GuildJobsBase
+    public class GuildJobsTests : ClientBoot
     {
+        public GuildJobsTests() : base(true)
+        {
+        }
+
         private void ShowGuild(string name)
         {
             Run("click DungeonHudPanel.DirePanelBase_Guilds true");

@@ -13,11 +13,11 @@ namespace ThePit.Tests.Jobs
     /// The item jobs J11–J20 from the client's start (the player's boot scene, logged in as Tester) against the
     /// stand-in server: the request each sends, or the popup that stops it.
     /// </summary>
-    public class ItemJobsTests : IClassFixture<FighterItemMarketBoot>
+    public class ItemJobsTests : IClassFixture<ClientBoot>
     {
-        private readonly FighterItemMarketBoot _boot;
+        private readonly ClientBoot _boot;
 
-        public ItemJobsTests(FighterItemMarketBoot boot)
+        public ItemJobsTests(ClientBoot boot)
         {
             _boot = boot;
             _boot.Start();
@@ -87,10 +87,10 @@ namespace ThePit.Tests.Jobs
             // The server hands Tester potions up to the storage cap, as loot would, and takes them back after.
             var world = _boot.Server.World;
             var loot = new List<PitItem>();
-            while (_boot.Me.Items.Count < _boot.Me.Caps.Items)
+            while (_boot.OnServer.Items.Count < _boot.OnServer.Caps.Items)
             {
                 var potion = new ConsumableItem { Id = world.NextId(), Name = "Loot Potion", Type = ConsumableType.XpPotion, Level = 1 };
-                potion.Location.Set(_boot.Me);
+                potion.Location.Set(_boot.OnServer);
                 world.Items[potion.Id] = potion;
                 potion.SendTo(_boot.Server.Sessions[0], new HashSet<ISbNetSendable>());
                 loot.Add(potion);
@@ -103,7 +103,7 @@ namespace ThePit.Tests.Jobs
                 Assert.StartsWith("Plate Armor Item Level | ", _boot.Popup());
                 _boot.Run("click PopupPanel.OnClick_Okay", "click SelectNumberPanel.OnClick_Submit 2");
 
-                Assert.StartsWith("Add Item Failed | Your inventory already has " + _boot.Me.Caps.Items + " items!", _boot.Popup());
+                Assert.StartsWith("Add Item Failed | Your inventory already has " + _boot.OnServer.Caps.Items + " items!", _boot.Popup());
                 Assert.False(_boot.Sent("CreateBasicItemRequest"));
             }
             finally
@@ -290,7 +290,7 @@ namespace ThePit.Tests.Jobs
             Click<FighterListPanel>("Ash");
             Assert.Equal("Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.StartsWith("FighterEnhanceRequest FighterId=" + _boot.Me.Fighters.Values.First(o => o.Name == "Ash").Id + " RelicRarity=", _boot.Request("FighterEnhanceRequest"));
+            Assert.StartsWith("FighterEnhanceRequest FighterId=" + _boot.OnServer.Fighters.Values.First(o => o.Name == "Ash").Id + " RelicRarity=", _boot.Request("FighterEnhanceRequest"));
         }
 
         [Fact]
@@ -329,7 +329,7 @@ namespace ThePit.Tests.Jobs
         [InlineData("not enough silvers", "Increase Item Max | That costs 1,000 Silvers!")]
         public void J20_RaiseStorageCaps_Fails(string why, string popup)
         {
-            int cap = _boot.Me.Caps.Items;
+            int cap = _boot.OnServer.Caps.Items;
             _boot.Change(o =>
             {
                 if (why == "at max") o.Caps.Items = 123;

@@ -8,7 +8,7 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// Mail jobs J24–J28 from the client's start, and the errors of sending mail.
     /// </summary>
-    public class MailJobsTests : MailChatSocialBase
+    public class MailJobsTests : ClientBoot
     {
         private MailItem Mail(string subject)
         {

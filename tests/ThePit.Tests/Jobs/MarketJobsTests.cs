@@ -8,11 +8,11 @@ namespace ThePit.Tests.Jobs
     /// The market jobs J21–J23 from the client's start (the player's boot scene, logged in as Tester) against the
     /// stand-in server, which answers the searches from Rival's fighters and items for sale.
     /// </summary>
-    public class MarketJobsTests : IClassFixture<FighterItemMarketBoot>
+    public class MarketJobsTests : IClassFixture<ClientBoot>
     {
-        private readonly FighterItemMarketBoot _boot;
+        private readonly ClientBoot _boot;
 
-        public MarketJobsTests(FighterItemMarketBoot boot)
+        public MarketJobsTests(ClientBoot boot)
         {
             _boot = boot;
             _boot.Start();
@@ -107,7 +107,7 @@ namespace ThePit.Tests.Jobs
         [InlineData("Warrior", "Brakka", "Add Fighter Failed | You already own ")]
         public void J23_BuyAFighter_Fails(string type, string fighter, string popup)
         {
-            int cap = _boot.Me.Caps.Fighters;
+            int cap = _boot.OnServer.Caps.Fighters;
             _boot.Change(o => o.Caps.Fighters = o.Fighters.Count);
             try
             {

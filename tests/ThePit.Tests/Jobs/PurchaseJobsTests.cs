@@ -21,18 +21,18 @@ namespace ThePit.Tests.Jobs
     {
         private const string PRODUCT = "silvers_1000";
 
-        private static string PendingOrders(SettingsPurchaseSuperUserBoot client)
+        private static string PendingOrders(ClientBoot client)
         {
             return File.ReadAllText(Path.Combine(client.DataPath, "purchases.xml"));
         }
 
-        private static void Purchase(SettingsPurchaseSuperUserBoot client)
+        private static void Purchase(ClientBoot client)
         {
             client.LogIn("Tester", "tester123");
             Assert.True(client.Player.WaitUntil(() => SbIapManager.Instance.IsInitialized, 5f), "store not initialized");
-            client.Do("click DungeonHudPanel.DirePanelBase_BuySilvers false");
-            Assert.True(client.IsShown<SbIapPurchasePanel>());
-            client.Do("click SbIapPurchasePanel.OnClick_DoPurchase " + PRODUCT);
+            client.Run("click DungeonHudPanel.DirePanelBase_BuySilvers false");
+            Assert.NotNull(client.Panel<SbIapPurchasePanel>());
+            client.Run("click SbIapPurchasePanel.OnClick_DoPurchase " + PRODUCT);
         }
 
         // A Google Play receipt whose purchase json is signed with the key.
@@ -75,7 +75,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Purchase_from_the_start_is_unpaid_and_brings_no_silvers()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 Purchase(client);
 
@@ -89,12 +89,12 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Purchase_before_login_asks_to_log_in()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
-                client.Do("click MotdPanel.DirePanelBase_BuySilvers false");
+                client.Run("click MotdPanel.DirePanelBase_BuySilvers false");
 
                 Assert.StartsWith("Purchase Info | Must Login before making an order!", client.WaitForPopup("Purchase"));
-                Assert.False(client.IsShown<SbIapPurchasePanel>());
+                Assert.Null(client.Panel<SbIapPurchasePanel>());
             }
         }
 
@@ -108,7 +108,7 @@ namespace ThePit.Tests.Jobs
                 try
                 {
                     int port = ((IPEndPoint)paymentService.LocalEndpoint).Port;
-                    using (var client = new SettingsPurchaseSuperUserBoot("SbIapData.googlePlayPublicKey = " + Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()),
+                    using (var client = new ClientBoot(true, "SbIapData.googlePlayPublicKey = " + Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()),
                                "SbIapData.googlePlayPaymentServiceUrl = http://127.0.0.1:" + port + "/payment"))
                     {
                         var post = ReadOnePost(paymentService);
@@ -135,7 +135,7 @@ namespace ThePit.Tests.Jobs
         public void Paid_receipt_fails_the_check_without_the_games_public_key()
         {
             using (var key = RSA.Create(2048))
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 StandInStore.SetNextPurchasePaid(PRODUCT, SignedReceipt(key, "GPA.1234-5678"));
                 Purchase(client);

@@ -7,7 +7,7 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// Quest job J55 from the client's start: the quest list by kind, under way and done, and a story asked of the server once.
     /// </summary>
-    public class QuestJobsTests : MailChatSocialBase
+    public class QuestJobsTests : ClientBoot
     {
         private static string[] Listed()
         {

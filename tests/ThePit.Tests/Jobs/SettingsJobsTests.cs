@@ -12,14 +12,14 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Gameplay_toggle_sends_the_changed_settings()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 client.LogIn("Tester", "tester123");
-                client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay",
+                client.Run("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay",
                     "click SettingsGameplayPanel.OnClick_ToggleChatTimestamps");
 
                 Assert.Equal("SetSettingsRequest ProfanityFilter=True ChatTimestamps=False DungeonCameraSnapback=True AutoJoinBattles=True",
-                    client.WaitForRequest("SetSettingsRequest"));
+                    client.Request("SetSettingsRequest"));
             }
         }
 
@@ -29,14 +29,14 @@ namespace ThePit.Tests.Jobs
         [InlineData("SettingsPanel.OnClick_EnterPromoCode")]
         public void Settings_without_login_ask_to_log_in(string button)
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
-                client.Do("click MotdPanel.DirePanelBase_Settings false");
+                client.Run("click MotdPanel.DirePanelBase_Settings false");
                 if (button.StartsWith("SettingsGameplayPanel"))
                 {
-                    client.Do("click SettingsPanel.OnClick_Gameplay");
+                    client.Run("click SettingsPanel.OnClick_Gameplay");
                 }
-                client.Do("click " + button);
+                client.Run("click " + button);
 
                 Assert.StartsWith("Login Required | Please log in to the game first!", client.WaitForPopup("Login Required"));
                 Assert.Empty(client.Requests());
@@ -46,15 +46,15 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Unlock_PvP_is_confirmed_then_sent()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 client.CreateAccountAndLogIn("Newbie", "newbie123");
-                client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay",
+                client.Run("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay",
                     "click SettingsGameplayPanel.OnClick_ToggleUnlockPvP", "click UnlockPvPPanel.OnClick_UnlockPvP");
 
                 Assert.Equal("Unlock PvP | Unlock Player vs Player on this account? | Costs 3,000 Silvers", client.WaitForPopup("Unlock PvP"));
-                client.Do("click PopupPanel.OnClick_Accept");
-                Assert.Equal("UnlockPvPRequest", client.WaitForRequest("UnlockPvPRequest"));
+                client.Run("click PopupPanel.OnClick_Accept");
+                Assert.Equal("UnlockPvPRequest", client.Request("UnlockPvPRequest"));
             }
         }
 
@@ -63,7 +63,7 @@ namespace ThePit.Tests.Jobs
         [InlineData(true, 2999, "Unlock PvP | That costs 3,000 Silvers!\n(You only have 2,999)")]
         public void Unlock_PvP_twice_or_without_silvers_is_refused(bool newAccount, int money, string popup)
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 if (newAccount)
                 {
@@ -74,10 +74,10 @@ namespace ThePit.Tests.Jobs
                     client.LogIn("Tester", "tester123");
                 }
                 ClientManager.MyPlayer.Money.Value = money;
-                client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay", "click SettingsGameplayPanel.OnClick_ToggleUnlockPvP");
-                if (client.IsShown<UnlockPvPPanel>())
+                client.Run("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_Gameplay", "click SettingsGameplayPanel.OnClick_ToggleUnlockPvP");
+                if (client.Panel<UnlockPvPPanel>() != null)
                 {
-                    client.Do("click UnlockPvPPanel.OnClick_UnlockPvP");
+                    client.Run("click UnlockPvPPanel.OnClick_UnlockPvP");
                 }
 
                 client.WaitForPopup(popup);
@@ -89,21 +89,21 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Local_settings_are_saved_and_read_back_on_the_next_start()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
-                client.Do("click MotdPanel.DirePanelBase_Settings false",
+                client.Run("click MotdPanel.DirePanelBase_Settings false",
                     "click SettingsPanel.OnClick_Sound", "click SettingsSoundPanel.OnClick_SetMusicLOW", "click SettingsSoundPanel.OnClick_GoBackToSettings",
                     "click SettingsPanel.OnClick_Graphics", "click SettingsGraphicsPanel.OnClick_ToggleShadows", "click SettingsGraphicsPanel.OnClick_GoBackToSettings",
                     "click SettingsPanel.OnClick_Debug", "click SettingsDebugPanel.OnClick_DebugFpsCounter");
                 client.Quit();
                 Assert.Contains("<MusicVolume>LOW</MusicVolume>", File.ReadAllText(Path.Combine(client.DataPath, "config.xml")));
 
-                client.Start();
+                client.Boot();
                 Assert.Equal(SbQualityLevel.LOW, SbConfigManager.GetSound().MusicVolume);
                 Assert.True(SbConfigManager.GetQuality().Shadows);
                 Assert.True(SbConfigManager.GetConfig().ShowDebugInfo);
 
-                client.Do("click MotdPanel.DirePanelBase_Help false", "click HelpPanel.OnClick_Wiki");
+                client.Run("click MotdPanel.DirePanelBase_Help false", "click HelpPanel.OnClick_Wiki");
                 Assert.EndsWith("/help.txt", PanelManager.GetPanel<WebBrowserPanel>().UrlText.text);
             }
         }
@@ -111,27 +111,27 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void Promo_code_is_sent_as_typed()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 client.LogIn("Tester", "tester123");
-                client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode",
+                client.Run("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode",
                     "type TextEntryPanel.SbInput SILVER2024", "click TextEntryPanel.OnClick_Submit");
 
-                Assert.Equal("SubmitPromoCodeRequest PromoCode=\"SILVER2024\"", client.WaitForRequest("SubmitPromoCodeRequest"));
+                Assert.Equal("SubmitPromoCodeRequest PromoCode=\"SILVER2024\"", client.Request("SubmitPromoCodeRequest"));
             }
         }
 
         [Fact]
         public void Empty_promo_code_is_not_sent()
         {
-            using (var client = new SettingsPurchaseSuperUserBoot())
+            using (var client = new ClientBoot(true))
             {
                 client.LogIn("Tester", "tester123");
-                client.Do("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode", "click TextEntryPanel.OnClick_Submit");
+                client.Run("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode", "click TextEntryPanel.OnClick_Submit");
                 client.Player.Wait(0.3f);
 
-                Assert.True(client.IsShown<TextEntryPanel>());
-                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("SubmitPromoCodeRequest"));
+                Assert.NotNull(client.Panel<TextEntryPanel>());
+                Assert.DoesNotContain("] SubmitPromoCodeRequest", client.Requests());
             }
         }
     }

@@ -10,7 +10,7 @@ namespace ThePit.Tests.Jobs
     /// <summary>
     /// Social jobs J31–J33 from the client's start, and their errors.
     /// </summary>
-    public class SocialJobsTests : MailChatSocialBase
+    public class SocialJobsTests : ClientBoot
     {
         private void Search(string name)
         {

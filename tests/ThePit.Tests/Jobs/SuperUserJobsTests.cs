@@ -9,16 +9,16 @@ namespace ThePit.Tests.Jobs
     /// </summary>
     public class SuperUserJobsTests
     {
-        private static SettingsPurchaseSuperUserBoot LoggedIn(string name, string password)
+        private static ClientBoot LoggedIn(string name, string password)
         {
-            var client = new SettingsPurchaseSuperUserBoot();
+            var client = new ClientBoot(true);
             client.LogIn(name, password);
             return client;
         }
 
-        private static void OpenPlayerAdmin(SettingsPurchaseSuperUserBoot client)
+        private static void OpenPlayerAdmin(ClientBoot client)
         {
-            client.Do("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_SuperUserActions");
+            client.Run("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_SuperUserActions");
         }
 
         [Fact]
@@ -27,12 +27,12 @@ namespace ThePit.Tests.Jobs
             using (var client = LoggedIn("Admin", "admin123"))
             {
                 OpenPlayerAdmin(client);
-                client.Do("click PlayerSuperUserPanel.OnClick_SuperAddMoney", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
+                client.Run("click PlayerSuperUserPanel.OnClick_SuperAddMoney", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
                     "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
 
                 Assert.Equal("Add Money | 500\n\nAdd this money to Admin?", client.WaitForPopup("Add Money"));
-                client.Do("click PopupPanel.OnClick_Accept");
-                Assert.Equal("SuperAddMoneyRequest PlayerId=" + ClientManager.MyPlayer.Id + " Amount=500", client.WaitForRequest("SuperAddMoneyRequest"));
+                client.Run("click PopupPanel.OnClick_Accept");
+                Assert.Equal("SuperAddMoneyRequest PlayerId=" + ClientManager.MyPlayer.Id + " Amount=500", client.Request("SuperAddMoneyRequest"));
             }
         }
 
@@ -44,14 +44,14 @@ namespace ThePit.Tests.Jobs
             using (var client = LoggedIn("Admin", "admin123"))
             {
                 OpenPlayerAdmin(client);
-                client.Do("click PlayerSuperUserPanel.OnClick_SuperRemoveMoney");
-                client.Do(digits.Select(d => "click NumberEntryPanel.OnClick_" + d).ToArray());
-                client.Do("click NumberEntryPanel.OnClick_Submit");
+                client.Run("click PlayerSuperUserPanel.OnClick_SuperRemoveMoney");
+                client.Run(digits.Select(d => "click NumberEntryPanel.OnClick_" + d).ToArray());
+                client.Run("click NumberEntryPanel.OnClick_Submit");
                 client.Player.Wait(0.3f);
 
-                Assert.False(client.IsShown<NumberEntryPanel>());
+                Assert.Null(client.Panel<NumberEntryPanel>());
                 Assert.Empty(client.Player.Popups);
-                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("Super"));
+                Assert.DoesNotContain("] Super", client.Requests());
             }
         }
 
@@ -60,12 +60,12 @@ namespace ThePit.Tests.Jobs
         {
             using (var client = LoggedIn("Admin", "admin123"))
             {
-                client.Do("click DungeonHudPanel.DirePanelBase_MyFighters false", "click FighterButton#1.OnClick", "click FighterInspectPanel.OnClick_ShowActions",
+                client.Run("click DungeonHudPanel.DirePanelBase_MyFighters false", "click FighterButton#1.OnClick", "click FighterInspectPanel.OnClick_ShowActions",
                     "click FighterActionsPanel.OnClick_SuperUser", "click FighterSuperUserPanel.OnClick_Clone");
 
                 var fighter = PanelManager.GetPanel<FighterActionsPanel>().TitleText.text;
                 Assert.Equal("SuperFighterCloneRequest FighterId=" + ClientManager.Client.Fighters.Values.Single(f => f.Name == fighter).Id,
-                    client.WaitForRequest("SuperFighterCloneRequest"));
+                    client.Request("SuperFighterCloneRequest"));
             }
         }
 
@@ -74,12 +74,12 @@ namespace ThePit.Tests.Jobs
         {
             using (var client = LoggedIn("Admin", "admin123"))
             {
-                client.Do("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemButton#1.OnClick_Inspect",
+                client.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemButton#1.OnClick_Inspect",
                     "click ItemActionsPanel.OnClick_SuperUser", "click ItemSuperUserPanel.OnClick_Clone");
 
                 var item = PanelManager.GetPanel<ItemActionsPanel>().TitleText.text;
                 Assert.Equal("SuperItemCloneRequest ItemId=" + ClientManager.MyPlayer.Items.Values.Single(i => i.Name == item).Id,
-                    client.WaitForRequest("SuperItemCloneRequest"));
+                    client.Request("SuperItemCloneRequest"));
             }
         }
 
@@ -88,12 +88,12 @@ namespace ThePit.Tests.Jobs
         {
             using (var client = LoggedIn("Admin", "admin123"))
             {
-                client.Do("click DungeonHudPanel.DirePanelBase_Guilds false", "click GuildButton#2.OnClick");
-                client.Do("click GuildActionsPanel.OnClick_SuperClearMOTD");
+                client.Run("click DungeonHudPanel.DirePanelBase_Guilds false", "click GuildButton#2.OnClick");
+                client.Run("click GuildActionsPanel.OnClick_SuperClearMOTD");
 
                 Assert.StartsWith("Clear Guild MOTD | Really clear <", client.WaitForPopup("Clear Guild MOTD"));
-                client.Do("click PopupPanel.OnClick_Accept");
-                Assert.StartsWith("SuperGuildClearMotdRequest GuildId=", client.WaitForRequest("SuperGuildClearMotdRequest"));
+                client.Run("click PopupPanel.OnClick_Accept");
+                Assert.StartsWith("SuperGuildClearMotdRequest GuildId=", client.Request("SuperGuildClearMotdRequest"));
             }
         }
 
@@ -103,15 +103,15 @@ namespace ThePit.Tests.Jobs
             using (var client = LoggedIn("Tester", "tester123"))
             {
                 OpenPlayerAdmin(client);
-                client.Do("click PlayerSuperUserPanel.OnClick_SuperBan", "click PlayerSuperUserPanel.OnClick_SuperSilence",
+                client.Run("click PlayerSuperUserPanel.OnClick_SuperBan", "click PlayerSuperUserPanel.OnClick_SuperSilence",
                     "click PlayerSuperUserPanel.OnClick_SuperAddMoney", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_Submit",
                     "click DungeonHudPanel.DirePanelBase_MyFighters false", "click FighterButton#1.OnClick", "click FighterInspectPanel.OnClick_ShowActions",
                     "click FighterActionsPanel.OnClick_SuperUser", "click FighterSuperUserPanel.OnClick_Clone");
                 client.Player.Wait(0.3f);
 
-                Assert.True(client.IsShown<FighterSuperUserPanel>());
+                Assert.NotNull(client.Panel<FighterSuperUserPanel>());
                 Assert.Empty(client.Player.Popups);
-                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("Super"));
+                Assert.DoesNotContain("] Super", client.Requests());
             }
         }
 
@@ -120,10 +120,10 @@ namespace ThePit.Tests.Jobs
         {
             using (var client = LoggedIn("Tester", "tester123"))
             {
-                client.Do("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_MagicalSpell",
+                client.Run("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_MagicalSpell",
                     "type TextEntryPanel.SbInput abracadabra", "click TextEntryPanel.OnClick_Submit");
 
-                Assert.Equal("SubmitMagicalSpellRequest MagicalSpell=\"abracadabra\"", client.WaitForRequest("SubmitMagicalSpellRequest"));
+                Assert.Equal("SubmitMagicalSpellRequest MagicalSpell=\"abracadabra\"", client.Request("SubmitMagicalSpellRequest"));
             }
         }
 
@@ -135,7 +135,7 @@ namespace ThePit.Tests.Jobs
                 ClientManager.Client.DoMagicalSpell(new string('a', 65));
 
                 Assert.StartsWith("Cast Spell Failed | That is not a magical spell!", client.WaitForPopup("Cast Spell Failed"));
-                Assert.DoesNotContain(client.Requests(), r => r.StartsWith("SubmitMagicalSpellRequest"));
+                Assert.DoesNotContain("] SubmitMagicalSpellRequest", client.Requests());
             }
         }
     }
