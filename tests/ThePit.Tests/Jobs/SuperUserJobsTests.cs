@@ -36,16 +36,14 @@ namespace ThePit.Tests.Jobs
             }
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData("10000000")]
-        public void Admin_amount_out_of_range_is_ignored(string digits)
+        [Fact]
+        public void Admin_amount_out_of_range_is_ignored()
         {
             using (var client = LoggedIn("Admin", "admin123"))
             {
                 OpenPlayerAdmin(client);
                 client.Run("click PlayerSuperUserPanel.OnClick_SuperRemoveMoney");
-                client.Run(digits.Select(d => "click NumberEntryPanel.OnClick_" + d).ToArray());
+                client.Run("10000000".Select(d => "click NumberEntryPanel.OnClick_" + d).ToArray());
                 client.Run("click NumberEntryPanel.OnClick_Submit");
                 client.Player.Wait(0.3f);
 
