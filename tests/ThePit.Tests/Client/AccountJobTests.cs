@@ -100,7 +100,7 @@ namespace ThePit.Tests.Client
         [InlineData("newer", "Tester", "tester123", "Client Version Mismatch")]
         [InlineData("create", "Newbie", "pw12345 pw54321 new@pit.example", "Password Match Fail")]
         [InlineData("create", "Newbie", "pw12345 pw12345 nope", "Invalid Email")]
-        [InlineData("create", "New bie", "pw12345 pw12345 new@pit.example", "Invalid Account Name")]
+        [InlineData("create", "N", "pw12345 pw12345 new@pit.example", "Invalid Account Name")]
         [InlineData("create", "Newbie", "secrets secrets new@pit.example", "Invalid Password")]
         [InlineData("reset", "tester", "", "Invalid Email")]
         public void AccountErrors_ShowTheirPopup(string job, string account, string passwords, string popup)
@@ -118,7 +118,7 @@ namespace ThePit.Tests.Client
             switch (job)
             {
                 case "create":
-                    RunAtOnce("click MotdPanel.OnClick_NewAccount", "click EulaPanel.OnClick_Accept", "type NewAccountPanel.SbAccountName " + account,
+                    Run("click MotdPanel.OnClick_NewAccount", "click EulaPanel.OnClick_Accept", "type NewAccountPanel.SbAccountName " + account,
                         "type NewAccountPanel.SbPassword1 " + p[0], "type NewAccountPanel.SbPassword2 " + p[1], "type NewAccountPanel.SbEmail " + p[2],
                         "click NewAccountPanel.OnClick_Submit");
                     break;
