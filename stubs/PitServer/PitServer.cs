@@ -437,11 +437,7 @@ namespace ThePit.Stubs.Server
             byte page = Math.Min(request.Page, maxPage);
             PitPlayer[] values = found.Skip(page * PAGE_SIZE).Take(PAGE_SIZE).ToArray();
 
-            var tested = new HashSet<ISbNetSendable>();
-            foreach (PitPlayer player in values)
-            {
-                player.SendTo(session, tested);
-            }
+            SendFound(session, values);
             session.Send(SearchResultPlayersCommand.Get(page, maxPage, values));
         }
 
@@ -455,11 +451,7 @@ namespace ThePit.Stubs.Server
                 session.Send(SearchResultNullCommand.Get(request.Page));
                 return;
             }
-            var tested = new HashSet<ISbNetSendable>();
-            foreach (PitFighter fighter in values)
-            {
-                fighter.SendTo(session, tested);
-            }
+            SendFound(session, values);
             session.Send(SearchResultFightersCommand.Get(request.Page, values));
         }
 
@@ -474,11 +466,7 @@ namespace ThePit.Stubs.Server
                 session.Send(SearchResultNullCommand.Get(request.Page));
                 return;
             }
-            var tested = new HashSet<ISbNetSendable>();
-            foreach (PitItem item in values)
-            {
-                item.SendTo(session, tested);
-            }
+            SendFound(session, values);
             session.Send(SearchResultItemsCommand.Get(request.Page, values));
         }
 
@@ -549,6 +537,16 @@ namespace ThePit.Stubs.Server
                     return values.OrderByDescending(value);
                 default:
                     return values.OrderBy(name);
+            }
+        }
+
+        // The search results first, then the command that lists them (as the client looks each one up).
+        private static void SendFound(IServerSession session, IEnumerable<ISbNetSendable> values)
+        {
+            var tested = new HashSet<ISbNetSendable>();
+            foreach (ISbNetSendable value in values)
+            {
+                value.SendTo(session, tested);
             }
         }
 
