@@ -120,19 +120,5 @@ namespace ThePit.Tests.Jobs
                 Assert.Equal("SubmitPromoCodeRequest PromoCode=\"SILVER2024\"", client.Request("SubmitPromoCodeRequest"));
             }
         }
-
-        [Fact]
-        public void Empty_promo_code_is_not_sent()
-        {
-            using (var client = new ClientBoot(true))
-            {
-                client.LogIn("Tester", "tester123");
-                client.Run("click DungeonHudPanel.DirePanelBase_Settings false", "click SettingsPanel.OnClick_EnterPromoCode", "click TextEntryPanel.OnClick_Submit");
-                client.Player.Wait(0.3f);
-
-                Assert.NotNull(client.Panel<TextEntryPanel>());
-                Assert.DoesNotContain("] SubmitPromoCodeRequest", client.Requests());
-            }
-        }
     }
 }

@@ -126,11 +126,12 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void Spell_longer_than_64_characters_fails()
+        public void Empty_spell_fails()
         {
             using (var client = LoggedIn("Tester", "tester123"))
             {
-                ClientManager.Client.DoMagicalSpell(new string('a', 65));
+                client.Run("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_MagicalSpell",
+                    "click TextEntryPanel.OnClick_Submit");
 
                 Assert.StartsWith("Cast Spell Failed | That is not a magical spell!", client.WaitForPopup("Cast Spell Failed"));
                 Assert.DoesNotContain("] SubmitMagicalSpellRequest", client.Requests());

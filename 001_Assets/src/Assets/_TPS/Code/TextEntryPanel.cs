@@ -116,11 +116,6 @@ public class TextEntryPanel : DirePanelBase
 	public void OnClick_Submit()
 	{
 		var text = SbInput.Text;
-		if (string.IsNullOrEmpty(text))
-		{
-			return;
-		}
-
 		var onSubmit = _onSubmit;
 		Hide();
 		onSubmit?.Invoke(text);
