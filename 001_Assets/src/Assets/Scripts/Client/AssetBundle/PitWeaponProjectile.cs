@@ -71,7 +71,7 @@ public class PitWeaponProjectile : SbBehaviour {
 		}
 
 		// bye bye
-		Destroy(gameObject);
+		Destroy();
 	}
 
 	public PitWeaponProjectile Instantiate(Vector3 start, GameObject target, GameObject projectileAddPrefab, Action onConnectedCallback) {
