@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input, KeyCode and Touch (Unity engine). Nothing is read from a device: the
-// player or a test feeds keys, mouse, axes and touches through EngineLoop; a pressed key is down for one frame.
+// player or a test presses keys through EngineLoop, and a pressed key is down for one frame; no mouse
+// button, axis or touch is ever given.
 using System;
 using System.Collections.Generic;
 
@@ -79,45 +80,30 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
-        internal static readonly HashSet<int> MouseHeld = new HashSet<int>();
-        internal static readonly HashSet<int> MouseDown = new HashSet<int>();
-        internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
-        internal static Touch[] Touches = new Touch[0];
 
-        public static Vector3 mousePosition { get; internal set; }
+        public static Vector3 mousePosition => Vector3.zero;
 
-        public static int touchCount => Touches.Length;
+        public static int touchCount => 0;
 
         public static bool GetKey(KeyCode key) => Held.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
 
-        public static bool GetMouseButton(int button) => MouseHeld.Contains(button);
+        public static bool GetMouseButton(int button) => false;
 
-        public static bool GetMouseButtonDown(int button) => MouseDown.Contains(button);
+        public static bool GetMouseButtonDown(int button) => false;
 
-        public static float GetAxis(string axisName)
-        {
-            return Axes.TryGetValue(axisName, out var value) ? value : 0f;
-        }
+        public static float GetAxis(string axisName) => 0f;
 
         public static Touch GetTouch(int index)
         {
-            if (index < 0 || index >= Touches.Length)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            return Touches[index];
+            throw new ArgumentException("Index out of bounds.");
         }
     }
 
     public static partial class EngineLoop
     {
         private static readonly List<KeyCode> _pressedKeys = new List<KeyCode>();
-        private static readonly List<int> _pressedButtons = new List<int>();
-        private static readonly List<KeyCode> _releaseAfterFrame = new List<KeyCode>();
-        private static readonly List<int> _releaseButtonsAfterFrame = new List<int>();
-        private static readonly HashSet<KeyCode> _holding = new HashSet<KeyCode>();
 
         /// <summary>The key goes down on the next frame (GetKeyDown and GetKey true) and up after it.</summary>
         public static void PressKey(KeyCode key)
@@ -128,87 +114,20 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Holds a key down (GetKeyDown on the first frame) until released.</summary>
-        public static void SetKeyHeld(KeyCode key, bool held)
-        {
-            lock (_pressedKeys)
-            {
-                if (held && _holding.Add(key))
-                {
-                    _pressedKeys.Add(key);
-                }
-                else if (!held && _holding.Remove(key))
-                {
-                    Input.Held.Remove(key);
-                }
-            }
-        }
-
-        /// <summary>A click of the mouse button on the next frame, at the current mouse position.</summary>
-        public static void PressMouseButton(int button)
-        {
-            lock (_pressedKeys)
-            {
-                _pressedButtons.Add(button);
-            }
-        }
-
-        public static void SetMousePosition(Vector3 position)
-        {
-            Input.mousePosition = position;
-        }
-
-        public static void SetAxis(string axisName, float value)
-        {
-            Input.Axes[axisName] = value;
-        }
-
-        public static void SetTouches(params Touch[] touches)
-        {
-            Input.Touches = touches ?? new Touch[0];
-        }
-
         private static void BeginInputFrame()
         {
             lock (_pressedKeys)
             {
-                foreach (var key in _pressedKeys)
-                {
-                    Input.Down.Add(key);
-                    Input.Held.Add(key);
-                    if (!_holding.Contains(key))
-                    {
-                        _releaseAfterFrame.Add(key);
-                    }
-                }
-                foreach (var button in _pressedButtons)
-                {
-                    Input.MouseDown.Add(button);
-                    Input.MouseHeld.Add(button);
-                    _releaseButtonsAfterFrame.Add(button);
-                }
+                Input.Down.UnionWith(_pressedKeys);
+                Input.Held.UnionWith(_pressedKeys);
                 _pressedKeys.Clear();
-                _pressedButtons.Clear();
             }
         }
 
         private static void EndInputFrame()
         {
-            lock (_pressedKeys)
-            {
-                Input.Down.Clear();
-                Input.MouseDown.Clear();
-                foreach (var key in _releaseAfterFrame)
-                {
-                    Input.Held.Remove(key);
-                }
-                foreach (var button in _releaseButtonsAfterFrame)
-                {
-                    Input.MouseHeld.Remove(button);
-                }
-                _releaseAfterFrame.Clear();
-                _releaseButtonsAfterFrame.Clear();
-            }
+            Input.Down.Clear();
+            Input.Held.Clear();
         }
 
         private static void ResetInput()
@@ -216,17 +135,8 @@ namespace UnityEngine
             lock (_pressedKeys)
             {
                 _pressedKeys.Clear();
-                _pressedButtons.Clear();
-                _releaseAfterFrame.Clear();
-                _releaseButtonsAfterFrame.Clear();
-                _holding.Clear();
                 Input.Held.Clear();
                 Input.Down.Clear();
-                Input.MouseHeld.Clear();
-                Input.MouseDown.Clear();
-                Input.Axes.Clear();
-                Input.Touches = new Touch[0];
-                Input.mousePosition = Vector3.zero;
             }
         }
     }

@@ -9,20 +9,8 @@ namespace UnityEngine.SceneManagement
         Additive
     }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
-        private static Scene _active = new Scene { name = string.Empty };
-
-        public static Scene GetActiveScene()
-        {
-            return _active;
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadSceneAsync(sceneName, LoadSceneMode.Single);
@@ -46,7 +34,6 @@ namespace UnityEngine.SceneManagement
                         go.DestroyNow();
                     }
                 }
-                _active = new Scene { name = sceneName };
             }
             operation.Complete();
         }
