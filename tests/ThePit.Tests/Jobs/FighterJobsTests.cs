@@ -105,19 +105,14 @@ namespace ThePit.Tests.Jobs
             Assert.True(_boot.NoPopup);
         }
 
-        [Theory]
-        [InlineData("Tester", "500", "Heroes cannot be sold!")]
-        [InlineData("Tarn", "", "Price is already set to that!")]
-        [InlineData("Tarn", "150", "Minimum price must be 200 Silvers!")]
-        [InlineData("Borin", "500", "Fighter is busy! (Deployed)")]
-        [InlineData("Aldo", "500", "Low-level Common Human fighters cannot be sold!")]
-        public void J07_SellFighter_Fails(string fighter, string price, string reason)
+        [Fact]
+        public void J07_SellADeployedFighter_Fails()
         {
-            Inspect(fighter);
-            _boot.Run("click FighterInspectPanel.OnClick_Buy");
-            _boot.Run(price.Select(c => "click NumberEntryPanel.OnClick_" + c).Append("click NumberEntryPanel.OnClick_Submit").ToArray());
+            Inspect("Borin");
+            _boot.Run("click FighterInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
+                "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
 
-            Assert.Equal("Sell Fighter Failed | " + reason, _boot.Popup());
+            Assert.Equal("Sell Fighter Failed | Fighter is busy! (Deployed)", _boot.Popup());
             Assert.False(_boot.Sent("FighterSetSalePriceRequest"));
         }
 

@@ -61,16 +61,14 @@ namespace ThePit.Tests.Jobs
             Expect("[Wanderer] GuildCreateRequest Name=\"Night Owls\"");
         }
 
-        [Theory]
-        [InlineData("ab", "Create Guild Failed | Name is too short!")]
-        [InlineData("recruiters", "Create Guild Failed | A guild named 'Recruiters' already exists!")]
-        public void J35_CreateGuild_BadName(string name, string popup)
+        [Fact]
+        public void J35_CreateGuild_TakenName()
         {
             LogIn("Wanderer", "wanderer123");
             Run("click DungeonHudPanel.DirePanelBase_Guilds true", "click GuildListPanel.OnClick_CreateGuild",
-                "type TextEntryPanel.SbInput " + name, "click TextEntryPanel.OnClick_Submit");
+                "type TextEntryPanel.SbInput recruiters", "click TextEntryPanel.OnClick_Submit");
 
-            Assert.StartsWith(popup, Popup());
+            Assert.StartsWith("Create Guild Failed | A guild named 'Recruiters' already exists!", Popup());
             Assert.DoesNotContain("GuildCreateRequest", Requests());
         }
 

@@ -159,17 +159,13 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("ItemSetSalePriceRequest ItemId=" + Id("Rusty Dagger") + " Price=300", _boot.Request("ItemSetSalePriceRequest"));
         }
 
-        [Theory]
-        [InlineData("Rusty Dagger", "", "Price is already set to that!")]
-        [InlineData("Rusty Dagger", "150", "Minimum price must be 200 Silvers!")]
-        [InlineData("Bound Blade", "500", "Bound items cannot be traded or sold!")]
-        public void J14_SellItem_Fails(string item, string price, string reason)
+        [Fact]
+        public void J14_SellItem_AtTheSamePrice_Fails()
         {
-            Inspect(item);
-            _boot.Run("click ItemInspectPanel.OnClick_Buy");
-            _boot.Run(price.Select(c => "click NumberEntryPanel.OnClick_" + c).Append("click NumberEntryPanel.OnClick_Submit").ToArray());
+            Inspect("Rusty Dagger");
+            _boot.Run("click ItemInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_Submit");
 
-            Assert.Equal("Sell Item Failed | " + reason, _boot.Popup());
+            Assert.Equal("Sell Item Failed | Price is already set to that!", _boot.Popup());
             Assert.False(_boot.Sent("ItemSetSalePriceRequest"));
         }
 

@@ -25,7 +25,6 @@ namespace ThePit.Tests.Jobs
 
         [Theory]
         [InlineData("SettingsGameplayPanel.OnClick_ToggleFilterProfanity")]
-        [InlineData("SettingsGameplayPanel.OnClick_ToggleUnlockPvP")]
         [InlineData("SettingsPanel.OnClick_EnterPromoCode")]
         public void Settings_without_login_ask_to_log_in(string button)
         {

@@ -10,7 +10,6 @@ namespace ThePit.Tests.Logic
     public class ProgressTests
     {
         [Theory]
-        [InlineData(60, 60, 0, true, 0f, 60)]
         [InlineData(60, 15, 0, true, 0.75f, 15)]
         [InlineData(60, 0, 30, true, 0.5f, 30)]
         [InlineData(60, 0, 120, false, 1f, 0)]

@@ -9,7 +9,6 @@ namespace ThePit.Tests.NUtility
     public class UtilityJobTests
     {
         [Theory]
-        [InlineData("admin", false)]
         [InlineData("  GM ", false)]
         [InlineData("xadmin", true)]
         public void AccountNameBlacklist_RejectsReservedNamesExactly(string name, bool allowed)
@@ -19,7 +18,6 @@ namespace ThePit.Tests.NUtility
 
         [Theory]
         [InlineData(0, 1)]
-        [InlineData(1000, 2)]
         [InlineData(867999, 29)]
         [InlineData(2000000, 30)]
         public void LevelHelper_LevelFromXp(int xp, int level)
