@@ -150,6 +150,7 @@ namespace ThePit.Tests.Jobs
         {
             Inspect("Tarn");
             _boot.Change(o => o.Money.Value = money);
+            var logged = SbLogManager.Instance.Entries.Count();
             try
             {
                 _boot.Run("click FighterInspectPanel.OnClick_Inspect");
@@ -165,6 +166,7 @@ namespace ThePit.Tests.Jobs
                 _boot.Run("click EditFighterHudPanel.OnClick_Cancel");
                 _boot.Change(o => o.Money.Value = 25000);
             }
+            Assert.DoesNotContain(SbLogManager.Instance.Entries.Skip(logged), o => o.stackTrace != null);
         }
 
         [Fact]
