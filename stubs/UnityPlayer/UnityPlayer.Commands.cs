@@ -11,6 +11,7 @@ using System.Threading;
 using Brarator.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public partial class UnityPlayer
@@ -69,7 +70,7 @@ public partial class UnityPlayer
             switch (parts[0].ToLowerInvariant())
             {
                 case "click":
-                    Click(target, rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    Click(target, rest.Replace(", ", ",").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     return null;
                 case "type":
                     TypeText(target, rest);
@@ -263,6 +264,16 @@ public partial class UnityPlayer
                 array.SetValue(ConvertValue(items[i], type.GetElementType()), i);
             }
             return array;
+        }
+        if (type == typeof(PointerEventData))
+        {
+            // "x, y[, button]": a press at that point with the Left (default), Right or Middle button
+            var parts = value.Split(',');
+            return new PointerEventData(EventSystem.current)
+            {
+                pressPosition = new Vector2(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture)),
+                button = parts.Length > 2 ? (PointerEventData.InputButton)ConvertValue(parts[2].Trim(), typeof(PointerEventData.InputButton)) : PointerEventData.InputButton.Left
+            };
         }
         if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false))
         {

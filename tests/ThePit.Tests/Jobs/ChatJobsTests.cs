@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Brarator.Unity;
+using TMPro;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -49,6 +52,21 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("/Wanderer  [PLAYER#" + Server.World.Wanderer.Id + "]", Input.InputControl.Text);
             Run("click " + Target<SbTextInput>(o => o == Input.InputControl) + ".Submit");
             Assert.True(Player.WaitUntil(() => DireChatManager.GetLastEvents(Input.Filters, 1).First().LinkObjects.Contains(ClientManager.Client.Players.Get(Server.World.Wanderer.Id)), 5f));
+        }
+
+        [Fact]
+        public void J30_ChatLinks_ClickedInTheLine_InspectThePlayerAndTheDungeon()
+        {
+            Run("click DungeonHudPanel.DirePanelBase_Chat false");
+            Say("[PLAYER#" + Server.World.Wanderer.Id + "] [DUNGEON#" + Server.World.Dungeon.Id + "]");
+            WaitForText("ChatPanel", "[The Pit]");
+            Func<ChatPanelLine, bool> sent = o => o.GetComponent<TextMeshProUGUI>().text.Contains("[The Pit]");
+            var shown = Regex.Replace(Object(sent).GetComponent<TextMeshProUGUI>().text, "<[^>]+>", string.Empty);
+
+            Run("click " + Target(sent) + ".OnPointerClick " + shown.IndexOf("[Wanderer]") + ", 0");
+            Assert.Contains("PlayerName: Wanderer", Player.Dump("PlayerInspectPanel"));
+            Run("click " + Target(sent) + ".OnPointerClick " + shown.IndexOf("[The Pit]") + ", 0");
+            Assert.Contains("TitleText: The Pit", Player.Dump("DungeonActionsPanel"));
         }
 
         [Fact]
