@@ -1,5 +1,5 @@
 // Stand-in for Unity's player (Unity engine): the input the player delivers, one command a line on standard
-// input (click, type, key, wait, dump, quit), and what it shows: every popup and the dump go to standard output.
+// input (click, type, key, wait, pause, dump, quit), and what it shows: every popup and the dump go to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -81,6 +81,9 @@ public partial class UnityPlayer
                 case "wait":
                     Wait(float.Parse(target, CultureInfo.InvariantCulture));
                     return null;
+                case "pause":
+                    EngineLoop.SendApplicationPause(target == "on");
+                    return null;
                 case "dump":
                     var dump = Dump(target);
                     Console.Write(dump);
@@ -90,7 +93,7 @@ public partial class UnityPlayer
                     RunFrames(1);
                     return null;
                 default:
-                    Console.WriteLine("error: unknown command " + parts[0] + " (click, type, key, wait, dump, quit)");
+                    Console.WriteLine("error: unknown command " + parts[0] + " (click, type, key, wait, pause, dump, quit)");
                     return null;
             }
         }

@@ -92,6 +92,21 @@ namespace ThePit.Tests.Client
             Assert.True(EngineLoop.HasQuit);
         }
 
+        [Fact]
+        public void J04_AppPaused_DisconnectsAfterTwoMinutes()
+        {
+            Boot();
+            LogIn("Tester", "tester123");
+            Run("pause on");
+            EngineLoop.RunFrame(119f);
+            Player.RunFrames(2);
+            Assert.NotNull(ClientManager.Client);
+            EngineLoop.RunFrame(2f);
+            // The game takes the long frames for a slow device and first lowers the quality settings.
+            Run("click PopupPanel.OnClick_Okay");
+            Assert.Equal("Disconnected | Connection to the server lost!\n\n(Reason: Inactive)", WaitForPopup("Disconnected"));
+        }
+
         [Theory]
         [InlineData("login", "a", "tester123", "Invalid Account Name")]
         [InlineData("login", "Tester", "short", "Invalid Password")]
