@@ -91,11 +91,13 @@ namespace ThePit.Stubs.Server
         }
 
         /// <summary>
-        /// Shows the node and the squads on it to this session; a permanent exploration is kept in the player's map.
+        /// Shows the node (after its portal's target dungeon) and the squads on it to this session; a permanent exploration
+        /// is kept in the player's map.
         /// </summary>
         public void Explore(DungeonNode node, bool explorePermanent, HashSet<ISbNetSendable> tested)
         {
             node.Dungeon.SendTo(this, tested);
+            node.PortalDestinationDungeon?.SendTo(this, tested);
             MyVisibleNodes.Add(node);
             Send(node.GetSetCommand(), tested);
 

@@ -39,6 +39,21 @@ namespace ThePit.Tests.Client
             Assert.Contains("AccountLoginRequest", Requests());
             Assert.Equal(me.Money.Value.ToString("#,0") + " Silvers", UiManager.Instance.StatusBarSilversText.text);
             Assert.True(Player.WaitUntil(() => !UiManager.IsLoadPending && Player.Dump(null).Contains("MyPlayerName: Tester"), 5f));
+
+            // A second account on the same server (Tester's guild hall entrance in The Pit): its log-in logs no exception.
+            Run("click DungeonHudPanel.DirePanelBase_LogOut false");
+            var log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                LogIn("Admin", "admin123");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("Exception", log.ToString());
         }
 
         [Fact]
