@@ -124,9 +124,10 @@ namespace ThePit.Stubs.Server
 
         #region SbServerSession
 
+        // A super-user's session owns every player and guild (PlayerSuperUserPanel shows and edits their money and caps).
         public override bool IsOwner(ISbNetSendable obj)
         {
-            return Player != null && (obj == Player || obj == Player.Guild);
+            return Player != null && (obj == Player || obj == Player.Guild || Player.SuperUser);
         }
 
         protected override void OnData(byte[] data)
