@@ -1,7 +1,7 @@
 // Stand-in for the game's server (stubs/PitServer), which can't be had and is not rebuilt.
 // It speaks the project's own protocol (PitRequestType's factory, ThePit's command classes), keeps
 // accounts in memory, sends a small world on log-in and answers read-only queries from it.
-// Every request is printed on one line; requests that change state are printed and not played.
+// Every request is printed on one line; requests that change state are printed and, but for a few (see the README), not played.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,6 @@
 using System.Linq;
 using Brarator.Unity;
 using ThePit.Logic.Fighters;
-using ThePit.Logic.Network.Commands;
 using Xunit;
 
 namespace ThePit.Tests.Jobs
@@ -28,9 +27,19 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + _boot.Button<FighterButton, FighterListPanel>(name) + ".OnClick");
         }
 
-        private void ShowNewFighter(string name)
+        /// <summary>Opens the hire from the hud and clicks on; a slot is freed first, as each hire fills the last one.</summary>
+        private void Hire(params string[] clicks)
         {
-            _boot.Server.Sessions[0].Send(ShowNewFighterCommand.Get(_boot.Server.World.Fighters[Mine(name).Id]));
+            _boot.Change(o => o.Caps.Fighters = o.Fighters.Count + 1);
+            _boot.Run(clicks.Prepend("click DungeonHudPanel.DirePanelBase_HireFighter false").ToArray());
+        }
+
+        /// <summary>Hires a normal fighter of that type and waits for NewFighterPanel.</summary>
+        private void HireNew(string type)
+        {
+            Hire("click SelectFighterTypePanel.OnClick_" + type);
+            Assert.StartsWith("Hire Normal Fighter | ", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
             Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewFighterPanel>().gameObject.activeSelf, 5f));
             _boot.Player.RunFrames(2);
         }
@@ -38,8 +47,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J05_HireFighter_HardcoreWarrior_ConfirmsThePrice_ThenSendsTheHire()
         {
-            _boot.Run("click DungeonHudPanel.DirePanelBase_HireFighter false", "click SelectFighterTypePanel.OnClick_ToggleHardcore",
-                "click SelectFighterTypePanel.OnClick_Warrior");
+            Hire("click SelectFighterTypePanel.OnClick_ToggleHardcore", "click SelectFighterTypePanel.OnClick_Warrior");
 
             Assert.StartsWith("Hire Hardcore Warrior | ", _boot.Popup());
             Assert.EndsWith("Costs 5,000 Silvers", _boot.Player.Popups.Last());
@@ -124,19 +132,19 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J08_AbandonTheNewFighter_Confirms_ThenSendsTheDismiss()
         {
-            ShowNewFighter("Aldo");
-            Assert.Contains("Aldo", _boot.Player.Dump("NewFighterPanel"));
+            HireNew("Warrior");
+            Assert.Contains("Initiate Human Warrior", _boot.Player.Dump("NewFighterPanel"));
 
             _boot.Run("click NewFighterPanel.OnClick_Dismiss");
             Assert.EndsWith("Do you want to abandon this fighter?", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("FighterDismissRequest FighterId=" + Mine("Aldo").Id, _boot.Request("FighterDismissRequest"));
+            Assert.Equal("FighterDismissRequest FighterId=" + ClientManager.MyPlayer.Fighters.Values.Max(o => o.Id), _boot.Request("FighterDismissRequest"));
         }
 
         [Fact]
         public void J08_AbandonANonHuman_Fails()
         {
-            ShowNewFighter("Tarn");
+            HireNew("Paladin");
             _boot.Run("click NewFighterPanel.OnClick_Dismiss");
 
             Assert.Equal("Abandon Fighter Failed | Cannot dismiss non-human fighters!", _boot.Popup());

@@ -44,6 +44,17 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + _boot.Button<FighterButton, P>(text) + ".OnClick");
         }
 
+        /// <summary>Alpha searches its node: the loot's silvers popup is read and closed, then NewItemPanel shows.</summary>
+        private void SearchWithAlpha()
+        {
+            _boot.ShowActions("Alpha");
+            _boot.Run("click SquadActionsPanel.OnClick_Search");
+            Assert.Equal("Loot Silvers | +50 Silvers!", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Okay");
+            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            _boot.Player.RunFrames(2);
+        }
+
         private void Money(int value)
         {
             _boot.Change(o => o.Money.Value = value);
@@ -59,12 +70,8 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("Transmute Failed | Only trinkets can be transmuted into a fighter pet!", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Okay");
 
-            _boot.Server.Sessions[0].Send(ShowNewItemCommand.Get(_boot.Server.World.Items[Id("Bone Amulet")], 120));
-            Assert.Equal("Loot Silvers | +120 Silvers!", _boot.Popup());
-            _boot.Run("click PopupPanel.OnClick_Okay");
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
-            _boot.Player.RunFrames(2);
-            Assert.Contains("Bone Amulet", _boot.Player.Dump("NewItemPanel"));
+            SearchWithAlpha();
+            Assert.Contains("Found Dagger", _boot.Player.Dump("NewItemPanel"));
         }
 
         [Fact]
@@ -182,12 +189,11 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click PopupPanel.OnClick_Accept");
             Assert.Equal("ItemScrapRequest ItemId=" + Id("Rusty Dagger"), _boot.Request("ItemScrapRequest"));
 
-            _boot.Server.Sessions[0].Send(ShowNewItemCommand.Get(_boot.Server.World.Items[Id("Leather Vest")], 0));
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            SearchWithAlpha();
             _boot.Run("click NewItemPanel.OnClick_Scrap");
-            Assert.StartsWith("Scrap Item | [Leather Vest]", _boot.Popup());
+            Assert.StartsWith("Scrap Item | [Found Dagger]", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("ItemScrapRequest ItemId=" + Id("Leather Vest"), _boot.Request("ItemScrapRequest"));
+            Assert.Equal("ItemScrapRequest ItemId=" + ClientManager.MyPlayer.Items.Values.Max(o => o.Id), _boot.Request("ItemScrapRequest"));
         }
 
         [Fact]

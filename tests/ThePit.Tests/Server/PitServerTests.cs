@@ -216,10 +216,11 @@ namespace ThePit.Tests.Server
         public void A_state_change_reaches_the_server_with_its_fields()
         {
             LogIn();
-            _client.Net.Send(FighterHireRequest.Get(FighterType.Archer, true));
+            PitItem item = _client.MyPlayer.Items.Values.First();
+            _client.Net.Send(ItemScrapRequest.Get(item));
 
-            WaitFor(() => Printed().Contains("FighterHireRequest"));
-            Assert.Contains("[Tester] FighterHireRequest Type=Archer IsHardcore=True", Printed());
+            WaitFor(() => Printed().Contains("ItemScrapRequest"));
+            Assert.Contains("[Tester] ItemScrapRequest ItemId=" + item.Id, Printed());
             Assert.Equal(25000, _server.World.Players[_client.MyPlayer.Id].Money.Value);
         }
     }
