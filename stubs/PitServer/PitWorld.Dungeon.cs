@@ -2,11 +2,13 @@
 // and the battle a squad of the player is fighting, built from the project's own classes. It plays no game rules.
 using System.Collections.Generic;
 using System.Linq;
+using NUtility.Shared;
 using ThePit.Logic;
 using ThePit.Logic.Battles;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
 using ThePit.Logic.Guilds;
+using ThePit.Logic.Items;
 using ThePit.Logic.Players;
 
 namespace ThePit.Stubs.Server
@@ -60,9 +62,9 @@ namespace ThePit.Stubs.Server
         #region Private Methods
 
         /// <summary>
-        /// Beside Alpha: the player's squads Bravo (by the relic, facing the Yellow King's goblins) and Charlie
-        /// (fighting the Yellow King's ratmen), a guild member's squad on Alpha's node and a spare fighter,
-        /// so three fighters are free to deploy. The fighter storage grows by what was added.
+        /// Beside Alpha: the player's squads Bravo (by the relic, facing the Yellow King's goblins; with Ash its veteran Orla,
+        /// Level 20 so free to ascend, in a worn axe) and Charlie (fighting the Yellow King's ratmen), a guild member's squad
+        /// on Alpha's node and a spare fighter, so three fighters are free to deploy. The fighter storage grows by what was added.
         /// </summary>
         private void AddDungeonSquads(PitPlayer player)
         {
@@ -71,10 +73,13 @@ namespace ThePit.Stubs.Server
             kingdom.Faction = DireFaction.TheYellowKing;
 
             var archer = CreateFighter(player, "Ash", FighterType.Archer, RaceType.WoodElf, 1500, RarityType.R2);
+            var veteran = CreateFighter(player, "Orla", FighterType.Warrior, RaceType.Human, LevelHelper.GetXp(20), RarityType.R2);
+            veteran.Equipment.MainHand = CreateWeapon(player, "Worn Axe", WeaponType.Handaxe, 1);
+            veteran.Equipment.MainHand.Condition = 40;
             var warrior = CreateFighter(player, "Wren", FighterType.Warrior, RaceType.Human, 1200, RarityType.R1);
             Equip(warrior, null);
             CreateFighter(player, "Sable", FighterType.Rogue, RaceType.DarkElf, 800, RarityType.R1);
-            player.Caps.Fighters += 3;
+            player.Caps.Fighters += 4;
             var scout = CreateFighter(member, "Pell", FighterType.Archer, RaceType.Halfling, 2000, RarityType.R1);
             var goblin = CreateFighter(kingdom, "Goblin", FighterType.Rogue, RaceType.Goblin, 1000, RarityType.R1);
             var ratman = CreateFighter(kingdom, "Ratman", FighterType.Warrior, RaceType.Kobold, 1000, RarityType.R1);
@@ -82,7 +87,7 @@ namespace ThePit.Stubs.Server
             goblin.AiType = FighterAiType.Minion;
             ratman.AiType = FighterAiType.Minion;
 
-            AddSquad(player, "Bravo", 11, archer);
+            AddSquad(player, "Bravo", 11, archer, veteran);
             AddSquad(kingdom, "Goblins", 11, goblin);
             AddSquad(member, "Scouts", 7, scout);
             int battleId = NextId();
@@ -97,11 +102,11 @@ namespace ThePit.Stubs.Server
             }
         }
 
-        private PitSquad AddSquad(PitPlayer player, string name, int x, PitFighter fighter)
+        private PitSquad AddSquad(PitPlayer player, string name, int x, params PitFighter[] fighters)
         {
-            CreateSquad(player, name, Dungeon.GetNode(x, 8), fighter);
-            PitSquad squad = fighter.Squad;
-            squad.AiType = fighter.AiType;
+            CreateSquad(player, name, Dungeon.GetNode(x, 8), fighters);
+            PitSquad squad = fighters[0].Squad;
+            squad.AiType = fighters[0].AiType;
             return squad;
         }
 

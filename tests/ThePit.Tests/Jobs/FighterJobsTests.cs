@@ -175,16 +175,24 @@ namespace ThePit.Tests.Jobs
             }
         }
 
+        [Theory]
+        [InlineData("Tarn", "Rename", "Generate a new random name for this fighter? | Costs 100 Silvers", "FighterRandomNameRequest")]
+        [InlineData("Orla", "Ascend", "all non-resist stats are increased by +0.1", "FighterAscendRequest")]
+        [InlineData("Orla", "RepairAll", "Repair 1 item? | Costs 12 Silvers", "FighterRepairRequest")]
+        public void J10_FighterActions_ConfirmTheCost_ThenSendTheRequest(string fighter, string action, string popup, string request)
+        {
+            Inspect(fighter);
+            _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_" + action);
+            Assert.EndsWith(popup, _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Accept");
+            Assert.Equal(request + " FighterId=" + Mine(fighter).Id, _boot.Request(request));
+        }
+
         [Fact]
-        public void J10_FighterActions_RenameConfirmsTheCost_AndTheHelmNeedsVanity()
+        public void J10_ToggleHelm_WithoutVanity_Fails()
         {
             Inspect("Tarn");
-            _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_Rename");
-            Assert.EndsWith("Generate a new random name for this fighter? | Costs 100 Silvers", _boot.Popup());
-            _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("FighterRandomNameRequest FighterId=" + Mine("Tarn").Id, _boot.Request("FighterRandomNameRequest"));
-
-            _boot.Run("click FighterActionsPanel.OnClick_ToggleHelm");
+            _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_ToggleHelm");
             Assert.Equal("Toggle Helm Failed | You must first turn on this fighter's vanity!", _boot.Popup());
         }
     }

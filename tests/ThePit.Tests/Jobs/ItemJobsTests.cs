@@ -286,17 +286,19 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + _boot.Button<DungeonSquadListButton, SquadListPanel>(name) + ".OnClick");
         }
 
-        [Fact]
-        public void J19_EnhanceAFighterWithTheRelic_BesideIt()
+        [Theory]
+        [InlineData("Fighter", "Ash", "Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper")]
+        [InlineData("Item", "Worn Axe", "Enhance Item | [Worn Axe]\nLevel 1 Uncommon 1-Hand Melee Weapon")]
+        public void J19_EnhanceWithTheRelic_BesideIt(string kind, string name, string popup)
         {
             SelectSquad("Bravo");
             var relic = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().First(o => o.name.StartsWith("Relic ")).gameObject;
             Assert.True(DireDungeonManager.Instance.OnDungeonGridSelected(relic, PointerEventData.InputButton.Left));
-            _boot.Run("click RelicActionsPanel.OnClick_EnhanceFighter");
-            Click<FighterListPanel>("Ash");
-            Assert.Equal("Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
+            _boot.Run("click RelicActionsPanel.OnClick_Enhance" + kind);
+            _boot.Run("click " + (kind == "Item" ? _boot.Button<ItemButton, ItemListPanel>(name) : _boot.Button<FighterButton, FighterListPanel>(name)) + ".OnClick");
+            Assert.Equal(popup + "\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.StartsWith("FighterEnhanceRequest FighterId=" + _boot.OnServer.Fighters.Values.First(o => o.Name == "Ash").Id + " RelicRarity=", _boot.Request("FighterEnhanceRequest"));
+            Assert.StartsWith(kind + "EnhanceRequest " + kind + "Id=" + (kind == "Item" ? Id(name) : FighterId(name)) + " RelicRarity=", _boot.Request(kind + "EnhanceRequest"));
         }
 
         [Fact]

@@ -146,7 +146,7 @@ namespace ThePit.Tests.Server
             Assert.False(me.SuperUser);
 
             PitFighter[] mine = _client.Fighters.Values.Where(o => o.Player == me).ToArray();
-            Assert.Equal(12, mine.Length);
+            Assert.Equal(13, mine.Length);
             Assert.Equal(7, mine.Select(o => o.Type).Distinct().Count());
             PitFighter hero = mine.Single(o => o.Type == FighterType.Hero);
             Assert.Equal(RaceType.Human, hero.Race);
