@@ -44,6 +44,17 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + _boot.Button<FighterButton, P>(text) + ".OnClick");
         }
 
+        /// <summary>Alpha searches its node: the loot's silvers popup is read and closed, then NewItemPanel shows.</summary>
+        private void SearchWithAlpha()
+        {
+            _boot.ShowActions("Alpha");
+            _boot.Run("click SquadActionsPanel.OnClick_Search");
+            Assert.Equal("Loot Silvers | +50 Silvers!", _boot.Popup());
+            _boot.Run("click PopupPanel.OnClick_Okay");
+            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            _boot.Player.RunFrames(2);
+        }
+
         private void Money(int value)
         {
             _boot.Change(o => o.Money.Value = value);
@@ -59,12 +70,8 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("Transmute Failed | Only trinkets can be transmuted into a fighter pet!", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Okay");
 
-            _boot.Server.Sessions[0].Send(ShowNewItemCommand.Get(_boot.Server.World.Items[Id("Bone Amulet")], 120));
-            Assert.Equal("Loot Silvers | +120 Silvers!", _boot.Popup());
-            _boot.Run("click PopupPanel.OnClick_Okay");
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
-            _boot.Player.RunFrames(2);
-            Assert.Contains("Bone Amulet", _boot.Player.Dump("NewItemPanel"));
+            SearchWithAlpha();
+            Assert.Contains("Found Dagger", _boot.Player.Dump("NewItemPanel"));
         }
 
         [Fact]
@@ -178,12 +185,11 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click PopupPanel.OnClick_Accept");
             Assert.Equal("ItemScrapRequest ItemId=" + Id("Rusty Dagger"), _boot.Request("ItemScrapRequest"));
 
-            _boot.Server.Sessions[0].Send(ShowNewItemCommand.Get(_boot.Server.World.Items[Id("Leather Vest")], 0));
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            SearchWithAlpha();
             _boot.Run("click NewItemPanel.OnClick_Scrap");
-            Assert.StartsWith("Scrap Item | [Leather Vest]", _boot.Popup());
+            Assert.StartsWith("Scrap Item | [Found Dagger]", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("ItemScrapRequest ItemId=" + Id("Leather Vest"), _boot.Request("ItemScrapRequest"));
+            Assert.Equal("ItemScrapRequest ItemId=" + ClientManager.MyPlayer.Items.Values.Max(o => o.Id), _boot.Request("ItemScrapRequest"));
         }
 
         [Fact]
@@ -276,17 +282,19 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + _boot.Button<DungeonSquadListButton, SquadListPanel>(name) + ".OnClick");
         }
 
-        [Fact]
-        public void J19_EnhanceAFighterWithTheRelic_BesideIt()
+        [Theory]
+        [InlineData("Fighter", "Ash", "Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper")]
+        [InlineData("Item", "Worn Axe", "Enhance Item | [Worn Axe]\nLevel 1 Uncommon 1-Hand Melee Weapon")]
+        public void J19_EnhanceWithTheRelic_BesideIt(string kind, string name, string popup)
         {
             SelectSquad("Bravo");
             var relic = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().First(o => o.name.StartsWith("Relic ")).gameObject;
             Assert.True(DireDungeonManager.Instance.OnDungeonGridSelected(relic, PointerEventData.InputButton.Left));
-            _boot.Run("click RelicActionsPanel.OnClick_EnhanceFighter");
-            Click<FighterListPanel>("Ash");
-            Assert.Equal("Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
+            _boot.Run("click RelicActionsPanel.OnClick_Enhance" + kind);
+            _boot.Run("click " + (kind == "Item" ? _boot.Button<ItemButton, ItemListPanel>(name) : _boot.Button<FighterButton, FighterListPanel>(name)) + ".OnClick");
+            Assert.Equal(popup + "\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.StartsWith("FighterEnhanceRequest FighterId=" + _boot.OnServer.Fighters.Values.First(o => o.Name == "Ash").Id + " RelicRarity=", _boot.Request("FighterEnhanceRequest"));
+            Assert.StartsWith(kind + "EnhanceRequest " + kind + "Id=" + (kind == "Item" ? Id(name) : FighterId(name)) + " RelicRarity=", _boot.Request(kind + "EnhanceRequest"));
         }
 
         [Fact]
