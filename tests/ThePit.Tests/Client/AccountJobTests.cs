@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Brarator.Unity;
@@ -112,7 +113,8 @@ namespace ThePit.Tests.Client
         {
             Boot();
             LogIn("Tester", "tester123");
-            Run("pause on");
+            Run("click DungeonHudPanel.DirePanelBase_MyFighters false", "pause on");
+            var logged = SbLogManager.Instance.Entries.Count();
             EngineLoop.RunFrame(119f);
             Player.RunFrames(2);
             Assert.NotNull(ClientManager.Client);
@@ -120,6 +122,9 @@ namespace ThePit.Tests.Client
             // The game takes the long frames for a slow device and first lowers the quality settings.
             Run("click PopupPanel.OnClick_Okay");
             Assert.Equal("Disconnected | Connection to the server lost!\n\n(Reason: Inactive)", WaitForPopup("Disconnected"));
+            // The panels of the game closed with the connection (they read the player every frame).
+            Assert.Null(Panel<FighterListPanel>());
+            Assert.DoesNotContain(SbLogManager.Instance.Entries.Skip(logged), o => o.stackTrace != null);
         }
 
         [Theory]
