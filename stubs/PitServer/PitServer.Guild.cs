@@ -23,7 +23,7 @@ namespace ThePit.Stubs.Server
             {
                 return;
             }
-            guild.SendTo(invitee.MySession, new HashSet<ISbNetSendable>());
+            invitee.MySession.Send(guild);
             invitee.MySession.Send(ShowGuildInviteCommand.Get(guild));
         }
 
@@ -34,15 +34,7 @@ namespace ThePit.Stubs.Server
             {
                 return;
             }
-            var tested = new HashSet<ISbNetSendable>();
-            PitDungeon dungeon = squad.MyDungeon;
-            session.Dungeon = dungeon;
-            dungeon.SendTo(session, tested);
-            session.Send(DungeonEnterCommand.Get(dungeon));
-            foreach (DungeonNode node in dungeon.Nodes.Where(o => !o.IsDisabled))
-            {
-                session.Explore(node, true, tested);
-            }
+            EnterDungeon(session, squad.MyDungeon, new HashSet<ISbNetSendable>());
         }
 
         private void SendGuildWorld(IServerSession session, PitPlayer player, HashSet<ISbNetSendable> tested)

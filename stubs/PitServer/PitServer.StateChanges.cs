@@ -1,8 +1,6 @@
 // Stand-in for the game server's state changes (stubs/PitServer): the requests that would change the
 // world reach these handlers after PitServer.Dispatch has printed them with their fields. They are not played, but for
 // a hire and a search of the player's squad: answered with the new fighter or the found item, as the client shows them.
-using System.Collections.Generic;
-using NUtility.Shared.Network;
 using ThePit.Logic;
 using ThePit.Logic.Dungeons;
 using ThePit.Logic.Fighters;
@@ -17,18 +15,16 @@ namespace ThePit.Stubs.Server
     {
         #region Hire and search (answered)
 
-        // The new fighter, the price paid and NewFighterPanel (J05).
+        // The new fighter (with its owner, so the price paid), then NewFighterPanel (J05).
         public void Execute(IServerSession session, FighterHireRequest request)
         {
             PitFighter fighter = _world.HireFighter(session.Player, request.Type, request.IsHardcore);
             session.Player.Money.Value -= request.IsHardcore ? SilverCost.HIRE_HARDCORE_FIGHTER : SilverCost.HIRE_NORMAL_FIGHTER;
-            var tested = new HashSet<ISbNetSendable>();
-            fighter.SendTo(session, tested);
-            session.Player.Money.SendTo(session, tested);
+            session.Send(fighter);
             session.Send(ShowNewFighterCommand.Get(fighter));
         }
 
-        // The item found, silvers by the dungeon's level and NewItemPanel (J49).
+        // The item found (with its owner, so the silvers found), then NewItemPanel (J49).
         public void Execute(IServerSession session, SquadSearchRequest request)
         {
             if (!_world.Squads.TryGetValue(request.SquadId, out PitSquad squad) || squad.Player != session.Player)
@@ -38,9 +34,7 @@ namespace ThePit.Stubs.Server
             PitItem item = _world.FindLoot(squad);
             int silvers = 10 * squad.MyDungeon.Level;
             session.Player.Money.Value += silvers;
-            var tested = new HashSet<ISbNetSendable>();
-            item.SendTo(session, tested);
-            session.Player.Money.SendTo(session, tested);
+            session.Send(item);
             session.Send(ShowNewItemCommand.Get(item, silvers));
         }
 

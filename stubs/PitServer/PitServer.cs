@@ -347,7 +347,18 @@ namespace ThePit.Stubs.Server
                 quest.SendTo(session, tested);
             }
 
-            PitDungeon dungeon = _world.Dungeon;
+            EnterDungeon(session, _world.Dungeon, tested);
+            SendGuildWorld(session, player, tested);
+
+            session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
+            SendMailboxPage(session, 0);
+        }
+
+        /// <summary>
+        /// The dungeon and its entering, then every room of it, explored for good.
+        /// </summary>
+        private static void EnterDungeon(IServerSession session, PitDungeon dungeon, HashSet<ISbNetSendable> tested)
+        {
             session.Dungeon = dungeon;
             dungeon.SendTo(session, tested);
             session.Send(DungeonEnterCommand.Get(dungeon));
@@ -355,10 +366,6 @@ namespace ThePit.Stubs.Server
             {
                 session.Explore(node, true, tested);
             }
-            SendGuildWorld(session, player, tested);
-
-            session.Send(ClearMailboxCommand.Get(player.ServerMailbox.NewMailCount));
-            SendMailboxPage(session, 0);
         }
 
         #endregion
@@ -443,8 +450,8 @@ namespace ThePit.Stubs.Server
 
         public void Execute(IServerSession session, SearchRequestFighters request)
         {
-            PitFighter[] values = Sort(_world.Fighters.Values.Where(o => o.SalePrice > 0 && request.IsValid(o)),
-                    request.Sort, o => o.Name, o => o.Level, o => o.SalePrice, o => o.Value)
+            PitFighter[] values = _world.Fighters.Values.Where(o => o.SalePrice > 0 && request.IsValid(o))
+                .OrderBy(o => o, request.Sort.GetCompareForFighters())
                 .Skip(request.Page * PAGE_SIZE).Take(PAGE_SIZE).ToArray();
             if (values.Length == 0)
             {
@@ -457,9 +464,9 @@ namespace ThePit.Stubs.Server
 
         public void Execute(IServerSession session, SearchRequestItems request)
         {
-            PitItem[] values = Sort(_world.Items.Values.Where(o => o.SalePrice > 0 && request.IsValid(o)
-                                                                   && (request.Category == ItemCategory.NULL || o.Category == request.Category)),
-                    request.Sort, o => o.Name, o => o.Level, o => o.SalePrice, o => o.Value)
+            PitItem[] values = _world.Items.Values.Where(o => o.SalePrice > 0 && request.IsValid(o)
+                                                          && (request.Category == ItemCategory.NULL || o.Category == request.Category))
+                .OrderBy(o => o, request.Sort.GetCompareForItems())
                 .Skip(request.Page * PAGE_SIZE).Take(PAGE_SIZE).ToArray();
             if (values.Length == 0)
             {
@@ -484,7 +491,7 @@ namespace ThePit.Stubs.Server
             }
             mail.IsNew = false;
             session.Player.ServerMailbox.OnChanged();
-            session.Send(ShowMailCommand.Get(mail.Id, _world.MailBodies[mail.Id]));
+            session.Send(ShowMailCommand.Get(mail.Id, mail.BodyTemp));
         }
 
         public void Execute(IServerSession session, ChatRequest request)
@@ -515,29 +522,6 @@ namespace ThePit.Stubs.Server
                 mail.AttachedItem?.SendTo(session, tested);
             }
             session.Send(command);
-        }
-
-        private static IEnumerable<T> Sort<T>(IEnumerable<T> values, SearchSortOrder sort, Func<T, string> name, Func<T, int> level, Func<T, int> price, Func<T, int> value)
-        {
-            switch (sort)
-            {
-                case SearchSortOrder.AlphaZ:
-                    return values.OrderByDescending(name);
-                case SearchSortOrder.LevelLow:
-                    return values.OrderBy(level);
-                case SearchSortOrder.LevelHigh:
-                    return values.OrderByDescending(level);
-                case SearchSortOrder.PriceLow:
-                    return values.OrderBy(price);
-                case SearchSortOrder.PriceHigh:
-                    return values.OrderByDescending(price);
-                case SearchSortOrder.ValueLow:
-                    return values.OrderBy(value);
-                case SearchSortOrder.ValueHigh:
-                    return values.OrderByDescending(value);
-                default:
-                    return values.OrderBy(name);
-            }
         }
 
         // The search results first, then the command that lists them (as the client looks each one up).

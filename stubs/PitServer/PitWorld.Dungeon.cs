@@ -64,7 +64,7 @@ namespace ThePit.Stubs.Server
         /// <summary>
         /// Beside Alpha: the player's squads Bravo (by the relic, facing the Yellow King's goblins; with Ash its veteran Orla,
         /// Level 20 so free to ascend, in a worn axe) and Charlie (fighting the Yellow King's ratmen), a guild member's squad
-        /// on Alpha's node and a spare fighter, so three fighters are free to deploy. The fighter storage grows by what was added.
+        /// on Alpha's node and a spare fighter, so three fighters are free to deploy.
         /// </summary>
         private void AddDungeonSquads(PitPlayer player)
         {
@@ -79,7 +79,6 @@ namespace ThePit.Stubs.Server
             var warrior = CreateFighter(player, "Wren", FighterType.Warrior, RaceType.Human, 1200, RarityType.R1);
             Equip(warrior, null);
             CreateFighter(player, "Sable", FighterType.Rogue, RaceType.DarkElf, 800, RarityType.R1);
-            player.Caps.Fighters += 4;
             var scout = CreateFighter(member, "Pell", FighterType.Archer, RaceType.Halfling, 2000, RarityType.R1);
             var goblin = CreateFighter(kingdom, "Goblin", FighterType.Rogue, RaceType.Goblin, 1000, RarityType.R1);
             var ratman = CreateFighter(kingdom, "Ratman", FighterType.Warrior, RaceType.Kobold, 1000, RarityType.R1);
@@ -104,8 +103,7 @@ namespace ThePit.Stubs.Server
 
         private PitSquad AddSquad(PitPlayer player, string name, int x, params PitFighter[] fighters)
         {
-            CreateSquad(player, name, Dungeon.GetNode(x, 8), fighters);
-            PitSquad squad = fighters[0].Squad;
+            PitSquad squad = CreateSquad(player, name, Dungeon.GetNode(x, 8), fighters);
             squad.AiType = fighters[0].AiType;
             return squad;
         }

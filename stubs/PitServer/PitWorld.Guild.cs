@@ -18,7 +18,6 @@ namespace ThePit.Stubs.Server
         private void AddGuildPlaces(PitPlayer player)
         {
             PitGuild guild = player.Guild;
-            guild.Money.Value = 40000;
             CreatePlayer(UniqueName("Dagny"), guild, GuildRankType.Commander);
             guild.Members.Values.First(o => o.GuildRank == GuildRankType.Member).Stats.LastOnlineDays = 9;
 
@@ -32,13 +31,12 @@ namespace ThePit.Stubs.Server
             // Its public entrance: a free room beside The Pit's corridor (each account's guild gets its own).
             DungeonNode entrance = Enumerable.Range(5, 7).Select(x => Dungeon.GetNode(x, 7)).First(o => o.IsDisabled);
             DungeonNode outside = entrance.Connect(Direction.N);
-            SetNode(entrance, MapType.Cellar);
+            entrance.SetAsGuildHall(MapType.Cellar);
             entrance.PortalDestination = corridor;
             exit.PortalDestination = outside;
 
-            // Its own fighter, so the free ones stay free to deploy (and the fighter storage keeps its free slot).
+            // Its own fighter, so the free ones stay free to deploy.
             CreateSquad(player, "Masons", center, CreateFighter(player, "Dunn", FighterType.Rogue, RaceType.Halfling, 900, RarityType.R1));
-            player.Caps.Fighters += 1;
         }
 
         #endregion

@@ -24,7 +24,6 @@ namespace ThePit.Stubs.Server
         public readonly Dictionary<int, PitGuild> Guilds = new Dictionary<int, PitGuild>();
         public readonly Dictionary<int, PitSquad> Squads = new Dictionary<int, PitSquad>();
         public readonly Dictionary<int, PitQuest> Quests = new Dictionary<int, PitQuest>();
-        public readonly Dictionary<int, string> MailBodies = new Dictionary<int, string>();
 
         public readonly PitDungeon Dungeon;
         public readonly DungeonNode Checkpoint;
@@ -45,11 +44,11 @@ namespace ThePit.Stubs.Server
             DungeonNode previous = null;
             for (int x = 5; x <= 11; x++)
             {
-                DungeonNode node = SetNode(Dungeon.GetNode(x, 8), maps[x % maps.Length]);
+                DungeonNode node = Dungeon.GetNode(x, 8).SetAsGuildHall(maps[x % maps.Length]);
                 previous?.Connect(Direction.E);
                 previous = node;
             }
-            SetNode(Dungeon.GetNode(8, 9), MapType.Tavern);
+            Dungeon.GetNode(8, 9).SetAsGuildHall(MapType.Tavern);
             Dungeon.GetNode(8, 8).Connect(Direction.N);
             Checkpoint = Dungeon.GetNode(5, 8);
             Checkpoint.Checkpoint = CheckpointType.QuickTravel;
@@ -96,17 +95,14 @@ namespace ThePit.Stubs.Server
         /// </summary>
         public PitPlayer CreateAccountPlayer(string name, bool staff)
         {
-            var guild = CreateGuild(name + " Guild", 12000);
+            var guild = CreateGuild(name + " Guild", 40000);
             guild.PublicMotd = "Welcome to the " + guild.Name + "!";
             guild.PrivateMotd = "Meet at the tavern.";
             var player = CreatePlayer(name, guild, GuildRankType.Leader);
             player.SuperUser = staff;
-            player.PvPUnlocked = true;
             player.Level = 3;
             player.Money.Value = 25000;
             player.Money.FreeBasicItems = 2;
-            player.Caps.Items = PlayerCaps.ITEM_STARTING_MAX;
-            player.Caps.Fighters = PlayerCaps.FIGHTER_STARTING_MAX;
             player.Stats.DbObj.HoursPlayed = 12;
             player.Stats.DbObj.WinningStreak = 2;
             player.Stats.DbObj.LongestWinningStreak = 5;
@@ -171,14 +167,6 @@ namespace ThePit.Stubs.Server
                 result = name + i;
             }
             return result;
-        }
-
-        private static DungeonNode SetNode(DungeonNode node, MapType map)
-        {
-            node.Map = map;
-            node.Weather = MapWeather.Normal;
-            node.Name = map.ToString();
-            return node;
         }
 
         private PitGuild CreateGuild(string name, int money)
@@ -277,7 +265,7 @@ namespace ThePit.Stubs.Server
             return AddItem(new ConsumableItem { Type = type }, owner, name, level, RarityType.R1);
         }
 
-        private void CreateSquad(PitPlayer player, string name, DungeonNode node, params PitFighter[] fighters)
+        private PitSquad CreateSquad(PitPlayer player, string name, DungeonNode node, params PitFighter[] fighters)
         {
             var squad = new PitSquad(true) { Id = NextId(), Name = name, Player = player };
             squad.SetDungeon(node.Dungeon);
@@ -289,6 +277,7 @@ namespace ThePit.Stubs.Server
                 fighter.Squad = squad;
             }
             Squads[squad.Id] = squad;
+            return squad;
         }
 
         private void CreateQuest(string name, PitQuestType type, PitDungeon dungeon, int silvers, string story)
@@ -326,7 +315,7 @@ namespace ThePit.Stubs.Server
                 mail.ItemId = item.Id;
                 mail.SetAttachedItem(item);
             }
-            MailBodies[mail.Id] = body;
+            mail.SetBody(body);
             to.ServerMailbox.Add(mail);
         }
 
