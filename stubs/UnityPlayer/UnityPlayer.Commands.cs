@@ -190,7 +190,9 @@ public partial class UnityPlayer
     // Each popup is printed once when it shows its text.
     private void ReportPanels()
     {
-        foreach (var panel in UnityEngine.Object.FindObjectsOfType<SbPanel>().Where(p => p.GetType().Name.Contains("Popup")))
+        // The game's own list of panels (a scene search each frame would cost more than the frame)
+        var panels = PanelManager.Instance == null ? Enumerable.Empty<SbPanel>() : PanelManager.Instance.GetAllPanels();
+        foreach (var panel in panels.Where(p => p.isActiveAndEnabled && p.GetType().Name.Contains("Popup")))
         {
             var text = string.Join(" | ", Texts(panel).Select(t => t.Text));
             _popupTexts.TryGetValue(panel, out var shown);
