@@ -126,181 +126,151 @@ namespace Brarator.Cloud.Server
 
         #region ISbCloudServer
 
-        public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestInit request)
+        // One request at a time: the sessions' network threads share the accounts and the boards.
+        internal SbCloudRequestResult Answer(CloudServerSession session, SbCloudRequest request)
         {
             lock (_lock)
             {
-                var account = Find(request.GameName, request.CloudKey);
-                if (account == null)
-                {
-                    account = new CloudAccount
-                    {
-                        GameName = request.GameName,
-                        Secret = request.Secret,
-                        Player = new SbCloudPlayer { Id = _nextPlayerId++, Name = request.PlayerName }
-                    };
-                    _accountsByKey[(request.GameName, request.CloudKey)] = account;
-                    _accountsById[account.Player.Id] = account;
-                }
-                else if (account.Secret != request.Secret)
-                {
-                    return new SbCloudResultFailed(request.RequestId, "Wrong secret for this cloud key");
-                }
-
-                ((CloudServerSession)session).Player = account.Player;
-                return new SbCloudResultGotPlayer(request.RequestId, account.Player);
+                return request.Execute(this, session);
             }
+        }
+
+        public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestInit request)
+        {
+            var account = Find(request.GameName, request.CloudKey);
+            if (account == null)
+            {
+                account = new CloudAccount
+                {
+                    GameName = request.GameName,
+                    Secret = request.Secret,
+                    Player = new SbCloudPlayer { Id = _nextPlayerId++, Name = request.PlayerName }
+                };
+                _accountsByKey[(request.GameName, request.CloudKey)] = account;
+                _accountsById[account.Player.Id] = account;
+            }
+            else if (account.Secret != request.Secret)
+            {
+                return new SbCloudResultFailed(request.RequestId, "Wrong secret for this cloud key");
+            }
+
+            ((CloudServerSession)session).Player = account.Player;
+            return new SbCloudResultGotPlayer(request.RequestId, account.Player);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestAddCloudKey request)
         {
-            lock (_lock)
-            {
-                var account = Authenticate(request.GameName, request.ExistingCloudKey, request.Secret);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
+            var account = Authenticate(request.GameName, request.ExistingCloudKey, request.Secret);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
 
-                var owner = Find(request.GameName, request.NewCloudKey);
-                if (owner != null && owner != account)
-                    return new SbCloudResultFailed(request.RequestId, "Cloud key belongs to another player");
+            var owner = Find(request.GameName, request.NewCloudKey);
+            if (owner != null && owner != account)
+                return new SbCloudResultFailed(request.RequestId, "Cloud key belongs to another player");
 
-                _accountsByKey[(request.GameName, request.NewCloudKey)] = account;
-                return new SbCloudResultSuccess(request.RequestId);
-            }
+            _accountsByKey[(request.GameName, request.NewCloudKey)] = account;
+            return new SbCloudResultSuccess(request.RequestId);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestPlayerByCloudKey request)
         {
-            lock (_lock)
-            {
-                var account = Find(request.GameName, request.CloudKey);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Unknown cloud key");
-                return new SbCloudResultGotPlayer(request.RequestId, account.Player);
-            }
+            var account = Find(request.GameName, request.CloudKey);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Unknown cloud key");
+            return new SbCloudResultGotPlayer(request.RequestId, account.Player);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestSetScore request)
         {
-            lock (_lock)
-            {
-                var account = Authenticate(request.GameName, request.CloudKey, request.Secret);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
+            var account = Authenticate(request.GameName, request.CloudKey, request.Secret);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
 
-                account.Scores[request.ScoreName] = new SbCloudPlayerScore { Player = account.Player, Value = request.Value, TimeUtc = DateTime.UtcNow };
-                return new SbCloudResultSuccess(request.RequestId);
-            }
+            account.Scores[request.ScoreName] = new SbCloudPlayerScore { Player = account.Player, Value = request.Value, TimeUtc = DateTime.UtcNow };
+            return new SbCloudResultSuccess(request.RequestId);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoreByPlayer request)
         {
-            lock (_lock)
-            {
-                var account = Find(request.GameName, request.PlayerId);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Unknown player");
-                return new SbCloudResultGotScore(request.RequestId, request.ScoreName, GetRankedScore(account, request.ScoreName));
-            }
+            var account = Find(request.GameName, request.PlayerId);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Unknown player");
+            return new SbCloudResultGotScore(request.RequestId, request.ScoreName, GetRankedScore(account, request.ScoreName));
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoreByCloudKey request)
         {
-            lock (_lock)
-            {
-                var account = Find(request.GameName, request.CloudKey);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Unknown cloud key");
-                return new SbCloudResultGotScore(request.RequestId, request.ScoreName, GetRankedScore(account, request.ScoreName));
-            }
+            var account = Find(request.GameName, request.CloudKey);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Unknown cloud key");
+            return new SbCloudResultGotScore(request.RequestId, request.ScoreName, GetRankedScore(account, request.ScoreName));
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoresByPlayer request)
         {
-            lock (_lock)
-            {
-                var account = Find(request.GameName, request.PlayerId);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Unknown player");
-                return GetScores(request.RequestId, account);
-            }
+            var account = Find(request.GameName, request.PlayerId);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Unknown player");
+            return GetScores(request.RequestId, account);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoresByCloudKey request)
         {
-            lock (_lock)
-            {
-                var account = Find(request.GameName, request.CloudKey);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Unknown cloud key");
-                return GetScores(request.RequestId, account);
-            }
+            var account = Find(request.GameName, request.CloudKey);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Unknown cloud key");
+            return GetScores(request.RequestId, account);
         }
 
         // a page is the ranks Index + 1 to Index + Count of the filtered board
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoreboardByPage request)
         {
-            lock (_lock)
-            {
-                var board = GetBoard(request.GameName, request.ScoreName, request.Filter);
-                var index = Math.Min(request.Index, board.Count);
-                var page = board.GetRange(index, Math.Min(request.Count, board.Count - index));
-                return new SbCloudResultGotScoreboard(request.RequestId, request.ScoreName, page);
-            }
+            var board = GetBoard(request.GameName, request.ScoreName, request.Filter);
+            var index = Math.Min(request.Index, board.Count);
+            var page = board.GetRange(index, Math.Min(request.Count, board.Count - index));
+            return new SbCloudResultGotScoreboard(request.RequestId, request.ScoreName, page);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoreboardByCloudKeys request)
         {
-            lock (_lock)
+            var ids = new HashSet<int>();
+            foreach (var key in request.CloudKeys)
             {
-                var ids = new HashSet<int>();
-                foreach (var key in request.CloudKeys)
-                {
-                    var account = Find(request.GameName, key);
-                    if (account != null)
-                        ids.Add(account.Player.Id);
-                }
-                return GetScoreboard(request.RequestId, request.GameName, request.ScoreName, ids);
+                var account = Find(request.GameName, key);
+                if (account != null)
+                    ids.Add(account.Player.Id);
             }
+            return GetScoreboard(request.RequestId, request.GameName, request.ScoreName, ids);
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestScoreboardByPlayers request)
         {
-            lock (_lock)
-            {
-                return GetScoreboard(request.RequestId, request.GameName, request.ScoreName, new HashSet<int>(request.PlayerIds));
-            }
+            return GetScoreboard(request.RequestId, request.GameName, request.ScoreName, new HashSet<int>(request.PlayerIds));
         }
 
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestSetBlob request)
         {
-            lock (_lock)
-            {
-                var account = Authenticate(request.GameName, request.CloudKey, request.Secret);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
+            var account = Authenticate(request.GameName, request.CloudKey, request.Secret);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
 
-                // the data stays compressed as the client sent it, and goes back so
-                var blob = new SbCloudBlob { Index = request.BlobIndex, Data = request.Blob, LastId = _nextBlobId++ };
-                account.Blobs[blob.Index] = blob;
-                return new SbCloudResultSetBlob(request.RequestId, blob.LastId);
-            }
+            // the data stays compressed as the client sent it, and goes back so
+            var blob = new SbCloudBlob { Index = request.BlobIndex, Data = request.Blob, LastId = _nextBlobId++ };
+            account.Blobs[blob.Index] = blob;
+            return new SbCloudResultSetBlob(request.RequestId, blob.LastId);
         }
 
         // Blob null: nothing at the index newer than the caller's last known blob
         public SbCloudRequestResult Execute(ISbCloudServerSession session, SbCloudRequestBlob request)
         {
-            lock (_lock)
-            {
-                var account = Authenticate(request.GameName, request.CloudKey, request.Secret);
-                if (account == null)
-                    return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
+            var account = Authenticate(request.GameName, request.CloudKey, request.Secret);
+            if (account == null)
+                return new SbCloudResultFailed(request.RequestId, "Wrong cloud key or secret");
 
-                SbCloudBlob blob;
-                if (!account.Blobs.TryGetValue(request.BlobIndex, out blob) || blob.LastId == request.LastKnownBlobId)
-                    return new SbCloudResultGotBlob(request.RequestId, null);
-                return new SbCloudResultGotBlob(request.RequestId, blob);
-            }
+            SbCloudBlob blob;
+            if (!account.Blobs.TryGetValue(request.BlobIndex, out blob) || blob.LastId == request.LastKnownBlobId)
+                return new SbCloudResultGotBlob(request.RequestId, null);
+            return new SbCloudResultGotBlob(request.RequestId, blob);
         }
 
         #endregion

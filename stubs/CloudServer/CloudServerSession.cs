@@ -45,7 +45,7 @@ namespace Brarator.Cloud.Server
                 if (Player == null && !(request is SbCloudRequestInit))
                     result = new SbCloudResultFailed(request.RequestId, "Brarator Cloud is not initialized!");
                 else
-                    result = request.Execute(_server, this);
+                    result = _server.Answer(this, request);
             }
             catch (Exception e)
             {
