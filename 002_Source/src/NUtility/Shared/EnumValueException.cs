@@ -10,9 +10,5 @@ namespace NUtility.Shared
         public EnumValueException() : base("Unexpected enum value!")
         {
         }
-
-        public EnumValueException(string message) : base(message)
-        {
-        }
     }
 }

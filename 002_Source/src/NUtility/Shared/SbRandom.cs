@@ -9,11 +9,6 @@ namespace NUtility.Shared
     {
         private readonly Random _random;
 
-        public SbRandom()
-        {
-            _random = new Random();
-        }
-
         public SbRandom(int seed)
         {
             _random = new Random(seed);

@@ -37,29 +37,18 @@ namespace NUtility.Shared.Network
             return command;
         }
 
-        /// <summary>The whole message of any command: the Cache of an SbNetCommand (built if null), else freshly written.</summary>
+        /// <summary>The whole message of a command: its Cache, written first if null.</summary>
         internal static byte[] GetMessage(ISbNetCommand command)
         {
-            var netCommand = command as SbNetCommand;
-            if (netCommand == null)
+            var netCommand = (SbNetCommand)command;
+            if (netCommand.Cache == null)
             {
-                return Write(command, 64);
+                var buffer = new BinaryBuffer(netCommand.GetCacheBufferSize() + 1);
+                buffer.Write(netCommand.TypeIdentityByte);
+                netCommand.Serialize(buffer);
+                netCommand.Cache = buffer.ToArray();
             }
-            byte[] cache = netCommand.Cache;
-            if (cache == null)
-            {
-                cache = Write(command, netCommand.GetCacheBufferSize() + 1);
-                netCommand.Cache = cache;
-            }
-            return cache;
-        }
-
-        private static byte[] Write(ISbNetCommand command, int capacity)
-        {
-            var buffer = new BinaryBuffer(capacity);
-            buffer.Write(command.TypeIdentityByte);
-            command.Serialize(buffer);
-            return buffer.ToArray();
+            return netCommand.Cache;
         }
     }
 }

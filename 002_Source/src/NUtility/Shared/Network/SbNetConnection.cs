@@ -82,19 +82,19 @@ namespace NUtility.Shared.Network
             SendFrame(FRAME_IV, RandomNumberGenerator.GetBytes(IV_SIZE), IV_SIZE);
         }
 
-        public bool Send(byte[] data, int length)
+        public void Send(byte[] data, int length)
         {
             if (!_isConnected)
             {
                 _logger.W(_owner, "Send", "Not connected to " + _remoteIdentity + ", message dropped");
-                return false;
+                return;
             }
             if (length > _maxMessageSize)
             {
                 _logger.E(_owner, "Send", "Message of " + length + " bytes refused, max is " + _maxMessageSize);
-                return false;
+                return;
             }
-            return SendFrame(FRAME_DATA, data, length);
+            SendFrame(FRAME_DATA, data, length);
         }
 
         public void Disconnect(SbNetDisconnectReason reason)
@@ -109,7 +109,7 @@ namespace NUtility.Shared.Network
             SendFrame(FRAME_PING, stamp, stamp.Length);
         }
 
-        private bool SendFrame(byte kind, byte[] payload, int length)
+        private void SendFrame(byte kind, byte[] payload, int length)
         {
             try
             {
@@ -119,12 +119,10 @@ namespace NUtility.Shared.Network
                     _sendHeader[4] = kind;
                     _socket.Send(new[] { new ArraySegment<byte>(_sendHeader), new ArraySegment<byte>(payload, 0, length) });
                 }
-                return true;
             }
             catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
             {
                 Close(SbNetDisconnectReason.Unknown, false);
-                return false;
             }
         }
 
