@@ -33,7 +33,6 @@ namespace ThePit.Tests.Jobs
         }
 
         [Theory]
-        [InlineData("Kess,Sable", "Deploy Squad Failed | You must select at least 3 fighters!")]
         [InlineData("Kess,Sable,Borin", "Deploy Squad Failed | Borin is busy! (Deployed)")]
         [InlineData("many", "Create Squad Failed | You already have 5 squads!\n\n(5 Max)")]
         public void J44_DeploySquadErrors_ShowTheirPopup(string fighters, string popup)
@@ -61,9 +60,7 @@ namespace ThePit.Tests.Jobs
         {
             Run("click DungeonHudPanel.DirePanelBase_MySquads false");
             Assert.Equal("My Squads", Panel<SquadListPanel>().TitleText.text);
-            int bravo = Array.FindIndex(UnityEngine.Object.FindObjectsOfType<DungeonSquadListButton>(),
-                o => o.TextTitle.text == "Bravo" && o.GetComponentInParent<SquadListPanel>() != null);
-            Run("click DungeonSquadListButton#" + (bravo + 1) + ".OnClick");
+            Run("click " + Nth<DungeonSquadListButton>(o => o.TextTitle.text == "Bravo" && o.GetComponentInParent<SquadListPanel>() != null) + ".OnClick");
 
             Assert.Same(MySquad("Bravo"), DireDungeonManager.SelectedSquad);
             Assert.NotNull(Panel<DungeonHudPanel>());

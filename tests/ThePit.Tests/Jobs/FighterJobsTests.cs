@@ -19,8 +19,6 @@ namespace ThePit.Tests.Jobs
             _boot.Start();
         }
 
-        private static PitFighter Mine(string name) => ClientManager.MyPlayer.Fighters.Values.First(o => o.Name == name);
-
         private void Inspect(string name)
         {
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
@@ -40,7 +38,7 @@ namespace ThePit.Tests.Jobs
             Hire("click SelectFighterTypePanel.OnClick_" + type);
             Assert.StartsWith("Hire Normal Fighter | ", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewFighterPanel>().gameObject.activeSelf, 5f));
+            Assert.True(_boot.Player.WaitUntil(() => _boot.Panel<NewFighterPanel>() != null, 5f));
             _boot.Player.RunFrames(2);
         }
 
@@ -105,11 +103,11 @@ namespace ThePit.Tests.Jobs
                 "click NumberEntryPanel.OnClick_0", "click NumberEntryPanel.OnClick_Submit");
             Assert.EndsWith("Set sale price to 500 Silvers?", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("FighterSetSalePriceRequest FighterId=" + Mine("Tarn").Id + " Price=500", _boot.Request("FighterSetSalePriceRequest"));
+            Assert.Equal("FighterSetSalePriceRequest FighterId=" + _boot.MyFighter("Tarn").Id + " Price=500", _boot.Request("FighterSetSalePriceRequest"));
 
             Inspect("Nyra");
             _boot.Run("click FighterInspectPanel.OnClick_Buy");
-            Assert.Equal("FighterSetSalePriceRequest FighterId=" + Mine("Nyra").Id + " Price=0", _boot.Request("FighterSetSalePriceRequest"));
+            Assert.Equal("FighterSetSalePriceRequest FighterId=" + _boot.MyFighter("Nyra").Id + " Price=0", _boot.Request("FighterSetSalePriceRequest"));
             Assert.True(_boot.NoPopup);
         }
 
@@ -162,7 +160,7 @@ namespace ThePit.Tests.Jobs
                 Assert.Equal("Costs 100 Silvers", PanelManager.GetPanel<PortraitBuilderPanel>().CostText.text);
                 _boot.Run("click PortraitBuilderPanel.OnClick_Accept");
 
-                Assert.StartsWith(string.Format(expected, Mine("Tarn").Id), money < 100 ? _boot.Popup() : _boot.Request("FighterSetPortraitRequest"));
+                Assert.StartsWith(string.Format(expected, _boot.MyFighter("Tarn").Id), money < 100 ? _boot.Popup() : _boot.Request("FighterSetPortraitRequest"));
             }
             finally
             {
@@ -182,7 +180,7 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_" + action);
             Assert.EndsWith(popup, _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal(request + " FighterId=" + Mine(fighter).Id, _boot.Request(request));
+            Assert.Equal(request + " FighterId=" + _boot.MyFighter(fighter).Id, _boot.Request(request));
         }
 
         [Fact]

@@ -13,25 +13,12 @@ namespace ThePit.Tests.Jobs
     /// </summary>
     public class GuildHallJobsTests : ClientBoot
     {
-        public GuildHallJobsTests() : base(true)
-        {
-        }
-
-        private PitGuild MyGuild => Server.World.FindPlayer("Tester").Guild;
-
-        // My squad's actions, as a tap on it in the dungeon HUD selects it (entering its dungeon) and a second tap inspects it.
-        private void ShowSquad(string name)
-        {
-            Run("click " + Nth<DungeonSquadListButton>(o => o.TextTitle, name) + ".OnClick");
-            Assert.True(Player.WaitUntil(() => DireDungeonManager.SelectedSquad?.Name == name, 5f), "not selected: " + name);
-            Run("click " + Nth<DungeonSquadListButton>(o => o.TextTitle, name) + ".OnClick");
-        }
+        private PitGuild MyGuild => OnServer.Guild;
 
         [Fact]
         public void J41_PlaceTheGuildHall_WhereMySquadStands()
         {
-            LogIn("Tester", "tester123");
-            ShowSquad("Alpha");
+            ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_DeployGuildHall");
 
             Assert.Equal("Place Guild Hall | The Pit [8 / 9]\nPlace your Guild Hall here?\n(Guild Silvers) | Costs 25,000 Silvers", Popup());
@@ -42,11 +29,10 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J41_PlaceTheGuildHall_WithoutEnoughGuildSilvers()
         {
-            LogIn("Tester", "tester123");
             MyGuild.Money.Value = 20000;
-            MyGuild.Money.SendTo((ISbServerSession) Server.World.FindPlayer("Tester").MySession, new HashSet<ISbNetSendable>());
+            MyGuild.Money.SendTo((ISbServerSession) OnServer.MySession, new HashSet<ISbNetSendable>());
             Assert.True(Player.WaitUntil(() => ClientManager.MyGuild.Money.Value == 20000, 5f));
-            ShowSquad("Alpha");
+            ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_DeployGuildHall");
 
             Assert.Equal("Place Guild Hall | Could not delpoy the Guild Hall!\n\nThat costs 25,000 Guild Silvers!\n\n<Tester Guild> only has 20,000 Guild Silvers!", Popup());
@@ -56,7 +42,6 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J42_RecallTheGuildHall()
         {
-            LogIn("Tester", "tester123");
             Run("click DungeonHudPanel.DirePanelBase_Guilds true");
             Run("click " + Nth<GuildButton>(o => o.Title, "Tester Guild") + ".OnClick");
             Assert.Contains("TextLocation: - The Pit [6 / 8] -", Player.Dump("GuildActionsPanel"));
@@ -70,8 +55,7 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J43_EditTheHall_OpenClosePathSwapDestroyBuild()
         {
-            LogIn("Tester", "tester123");
-            ShowSquad("Masons");
+            ShowActions("Masons");
             Run("click SquadActionsPanel.OnClick_BuildGuildRoom");
             string at = "[Tester] GuildHallEditRequest DungeonId=" + MyGuild.GuildHallDungeon.Id + " NodeX=8 NodeY=8 ";
             var edits = new[]
@@ -102,14 +86,13 @@ namespace ThePit.Tests.Jobs
         [Fact]
         public void J43_EditAHallThatIsNotMine()
         {
-            LogIn("Tester", "tester123");
             // My squad Masons walks (on the server) into the Recruiters' hall before it is selected there.
             PitSquad masons = Server.World.Squads.Values.First(o => o.Player.Name == "Tester" && o.Name == "Masons");
             PitDungeon theirs = Server.World.Rival.Guild.GuildHallDungeon;
             masons.Node = null;
             masons.SetDungeon(theirs);
             masons.Node = theirs.GetCenterNode();
-            ShowSquad("Masons");
+            ShowActions("Masons");
             Run("click SquadActionsPanel.OnClick_BuildGuildRoom", "click ModifyGuildHallPanel.OnClick_OpenPath", "click SelectDirectionPanel.OnClick_W");
 
             Assert.Equal("Edit Guild Hall Failed | Toggle Path West\nThis is not your Guild Hall!", Popup());

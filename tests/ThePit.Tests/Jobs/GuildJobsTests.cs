@@ -28,7 +28,7 @@ namespace ThePit.Tests.Jobs
         {
             ShowGuild(guild);
             Run("click GuildActionsPanel.OnClick_Members");
-            Assert.True(Player.WaitUntil(() => Player.Dump("PlayerListPanel").Contains("Title: " + member), 5f));
+            WaitForText("PlayerListPanel", "Title: " + member);
             Run("click " + Nth<PlayerButton>(o => o.Title, member) + ".OnClick");
         }
 
@@ -45,7 +45,7 @@ namespace ThePit.Tests.Jobs
 
             Assert.Contains("TextTitle: <Recruiters>", Player.Dump("GuildActionsPanel"));
             Expect("InspectGuildMembersRequest GuildId=" + Server.World.FindPlayer("Rival").Guild.Id);
-            Assert.True(Player.WaitUntil(() => Player.Dump("PlayerListPanel").Contains("Title: Rival"), 5f));
+            WaitForText("PlayerListPanel", "Title: Rival");
             Assert.Contains("Members of Recruiters", Player.Dump("PlayerListPanel"));
         }
 

@@ -26,8 +26,6 @@ namespace ThePit.Tests.Jobs
         private static int Id(string name) => ClientManager.MyPlayer.Items.Values.Concat(ClientManager.MyPlayer.Fighters.Values.SelectMany(o => o.Equipment.GetAll()))
             .First(o => o.Name == name).Id;
 
-        private static int FighterId(string name) => ClientManager.MyPlayer.Fighters.Values.First(o => o.Name == name).Id;
-
         /// <summary>My Items, then the item's inspect panel and, if asked, its actions.</summary>
         private void Inspect(string item, bool actions = false)
         {
@@ -51,7 +49,7 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click SquadActionsPanel.OnClick_Search");
             Assert.Equal("Loot Silvers | +50 Silvers!", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Okay");
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<NewItemPanel>().gameObject.activeSelf, 5f));
+            Assert.True(_boot.Player.WaitUntil(() => _boot.Panel<NewItemPanel>() != null, 5f));
             _boot.Player.RunFrames(2);
         }
 
@@ -134,13 +132,13 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + _boot.Button<ItemButton, ItemListPanel>("Bone Amulet") + ".OnClick");
             Assert.StartsWith("Bind Item Warning | ", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("ItemEquipSwapRequest ItemId=" + Id("Bone Amulet") + " FighterId=" + FighterId("Tarn") + " Slot=Trinket",
+            Assert.Equal("ItemEquipSwapRequest ItemId=" + Id("Bone Amulet") + " FighterId=" + _boot.MyFighter("Tarn").Id + " Slot=Trinket",
                 _boot.Request("ItemEquipSwapRequest"));
 
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
             Click<FighterListPanel>("Ilsa");
             _boot.Run("click " + _boot.Button<ItemButton, FighterInspectPanel>("Oak Staff") + ".OnClick", "click ItemInspectPanel.OnClick_Unequip");
-            Assert.Equal("ItemUnequipRequest FighterId=" + FighterId("Ilsa") + " Slot=MainHandWeapon", _boot.Request("ItemUnequipRequest"));
+            Assert.Equal("ItemUnequipRequest FighterId=" + _boot.MyFighter("Ilsa").Id + " Slot=MainHandWeapon", _boot.Request("ItemUnequipRequest"));
         }
 
         [Fact]
@@ -261,7 +259,7 @@ namespace ThePit.Tests.Jobs
 
             Assert.Equal("Use Item | Use XP Potion on Tarn?", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.Equal("ItemConsumeRequest ItemId=" + Id("XP Potion") + " TargetId=" + FighterId("Tarn"), _boot.Request("ItemConsumeRequest"));
+            Assert.Equal("ItemConsumeRequest ItemId=" + Id("XP Potion") + " TargetId=" + _boot.MyFighter("Tarn").Id, _boot.Request("ItemConsumeRequest"));
         }
 
         [Fact]
@@ -294,7 +292,7 @@ namespace ThePit.Tests.Jobs
             _boot.Run("click " + (kind == "Item" ? _boot.Button<ItemButton, ItemListPanel>(name) : _boot.Button<FighterButton, FighterListPanel>(name)) + ".OnClick");
             Assert.Equal(popup + "\n\nApply Relic Bonus of +0.1 Attack? | Costs 10 Silvers", _boot.Popup());
             _boot.Run("click PopupPanel.OnClick_Accept");
-            Assert.StartsWith(kind + "EnhanceRequest " + kind + "Id=" + (kind == "Item" ? Id(name) : FighterId(name)) + " RelicRarity=", _boot.Request(kind + "EnhanceRequest"));
+            Assert.StartsWith(kind + "EnhanceRequest " + kind + "Id=" + (kind == "Item" ? Id(name) : _boot.MyFighter(name).Id) + " RelicRarity=", _boot.Request(kind + "EnhanceRequest"));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace ThePit.Tests.Jobs
     {
         private MailItem Mail(string subject)
         {
-            return Server.World.FindPlayer("Tester").ServerMailbox.Values.First(o => o.Subject == subject);
+            return OnServer.ServerMailbox.Values.First(o => o.Subject == subject);
         }
 
         private string Button(string subject)
@@ -83,7 +83,7 @@ namespace ThePit.Tests.Jobs
             Run("click PopupPanel.OnClick_Okay");
             Assert.Equal("Send Guild Mail | Send message to <Tester Guild>\nMinimum Guild Rank: Member\n\nExpire in 7 Day(s) | Costs 50 Silvers", Popup());
             Run("click PopupPanel.OnClick_Accept");
-            var guild = Server.World.FindPlayer("Tester").Guild;
+            var guild = OnServer.Guild;
             Assert.Equal("MailSendGuildRequest GuildId=" + guild.Id + " Subject=\"Meeting\" Body=\"Tavern at dusk.\" MinRank=Member ExpireInDays=7",
                 Request("MailSendGuildRequest"));
         }

@@ -48,7 +48,7 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("SearchRequestFighters Type=Warrior Rarity=NULL NonHumansOnly=False Hardcore=False Sort=AlphaA MinLvl=1 MaxLvl=20 MinPrice=1 MaxPrice=999999999 Page=0",
                 _boot.Request("SearchRequestFighters").Split(" SearchId=")[0]);
             Assert.False(PanelManager.GetPanel<MarketPanelFighters>().SubmitButton.activeSelf);
-            Assert.True(_boot.Player.WaitUntil(() => PanelManager.GetPanel<FighterListPanel>().gameObject.activeSelf, 5f));
+            Assert.True(_boot.Player.WaitUntil(() => _boot.Panel<FighterListPanel>() != null, 5f));
             _boot.Player.RunFrames(2);
             Assert.Equal("Search Results", PanelManager.GetPanel<FighterListPanel>().TitleText.text);
             Assert.Contains("Brakka", _boot.Player.Dump("FighterListPanel"));
@@ -108,12 +108,11 @@ namespace ThePit.Tests.Jobs
         public void J23_BuyAFighter_Fails(string type, string fighter, string popup)
         {
             int cap = _boot.OnServer.Caps.Fighters;
-            _boot.Change(o => o.Caps.Fighters = o.Fighters.Count);
             try
             {
-                if (!popup.StartsWith("Add"))
+                if (popup.StartsWith("Add"))
                 {
-                    _boot.Change(o => o.Caps.Fighters = cap);
+                    _boot.Change(o => o.Caps.Fighters = o.Fighters.Count);
                 }
                 SearchFighters(type);
                 Open<FighterButton>(fighter);

@@ -36,7 +36,7 @@ namespace ThePit.Tests.Jobs
         }
 
         // A Google Play receipt whose purchase json is signed with the key.
-        private static string SignedReceipt(RSA key, string orderId)
+        internal static string SignedReceipt(RSA key, string orderId)
         {
             var json = JsonSerializer.Serialize(new Dictionary<string, string>
             {

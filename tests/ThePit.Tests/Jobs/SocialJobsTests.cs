@@ -44,7 +44,7 @@ namespace ThePit.Tests.Jobs
             Assert.Equal("<Recruiters>", Panel<PlayerInspectPanel>().GuildTitle.text);
 
             Run("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_Titles");
-            var me = Server.World.FindPlayer("Tester");
+            var me = OnServer;
             Assert.Equal("InspectPlayerRequest PlayerId=" + me.Id, Request("InspectPlayerRequest"));
             Run("click " + Target<DireButton>(o => o.ButtonTextNoSubtitle.text == "Pit Fighter") + ".OnClick");
             Assert.Equal("SetTitleRequest PlayerId=" + me.Id + " Title=\"Pit Fighter\"", Request("SetTitleRequest"));
@@ -80,7 +80,7 @@ namespace ThePit.Tests.Jobs
         {
             if (fullList)
             {
-                var me = Server.World.FindPlayer("Tester");
+                var me = OnServer;
                 while (!me.Social.IsFriendsFull)
                 {
                     me.Social.SetIsFriend(new PitPlayer(true) { Id = Server.World.NextId(), Name = "Fan" + me.Social.Friends.Count() }, true);

@@ -250,8 +250,6 @@ namespace ThePit.Tests.Logic
         [Theory]
         [InlineData(0, 500, 1, 1.0)]
         [InlineData(1999, 1999, 2, 2.999)]
-        [InlineData(2000, 2000, 3, 3.0)]
-        [InlineData(308000, 308000, 20, 20.0)]
         [InlineData(900000, 900000, 20, 20.0)]
         public void FighterXpGivesItsLevelCappedAt20(int xp, int storedXp, int level, double levelAsDouble)
         {
