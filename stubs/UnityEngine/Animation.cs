@@ -1,13 +1,12 @@
-// Stand-in for UnityEngine.Animator, Animation, AudioSource and AudioClip (Unity engine): parameters,
-// the clip asked for and the playing state are kept; nothing is animated and no sound is played.
+// Stand-in for UnityEngine.Animator, Animation, AudioSource and AudioClip (Unity engine): float parameters,
+// the audio clip and its playing state are kept; nothing is animated and no sound is played.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public sealed class Animator : Behaviour
     {
-        private readonly Dictionary<int, object> _parameters = new Dictionary<int, object>();
-        private readonly HashSet<int> _triggers = new HashSet<int>();
+        private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
 
         public static int StringToHash(string name)
         {
@@ -23,32 +22,36 @@ namespace UnityEngine
             }
         }
 
-        public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) ? (float)v : 0f;
+        public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
 
-        public void SetFloat(int id, float value) => _parameters[id] = value;
+        public void SetFloat(int id, float value) => _floats[id] = value;
 
-        public void SetBool(int id, bool value) => _parameters[id] = value;
+        public void SetBool(int id, bool value)
+        {
+        }
 
-        public void SetInteger(int id, int value) => _parameters[id] = value;
+        public void SetInteger(int id, int value)
+        {
+        }
 
-        public void SetTrigger(int id) => _triggers.Add(id);
+        public void SetTrigger(int id)
+        {
+        }
 
-        public void ResetTrigger(int id) => _triggers.Remove(id);
+        public void ResetTrigger(int id)
+        {
+        }
     }
 
     public sealed class Animation : Behaviour
     {
-        private string _playing;
-
         public bool Play(string animation)
         {
-            _playing = animation;
             return true;
         }
 
         public void CrossFade(string animation)
         {
-            _playing = animation;
         }
     }
 

@@ -145,11 +145,8 @@ namespace UnityEngine
     {
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
 
-        private static int _qualityLevel;
-
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            _qualityLevel = index;
         }
     }
 

@@ -47,10 +47,10 @@ namespace UnityEngine
 
         public WaitForSecondsRealtime(float time)
         {
-            _waitUntil = Time.realtimeSinceStartup + time;
+            _waitUntil = Time.unscaledTime + time;
         }
 
-        public override bool keepWaiting => Time.realtimeSinceStartup < _waitUntil;
+        public override bool keepWaiting => Time.unscaledTime < _waitUntil;
     }
 
     public class AsyncOperation : YieldInstruction

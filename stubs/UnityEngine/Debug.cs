@@ -24,8 +24,6 @@ namespace UnityEngine
     {
         ILogHandler logHandler { get; set; }
 
-        bool logEnabled { get; set; }
-
         void Log(LogType logType, object message);
 
         void Log(LogType logType, object message, Object context);
@@ -40,8 +38,6 @@ namespace UnityEngine
 
         public ILogHandler logHandler { get; set; }
 
-        public bool logEnabled { get; set; } = true;
-
         public void Log(LogType logType, object message)
         {
             Log(logType, message, null);
@@ -49,26 +45,17 @@ namespace UnityEngine
 
         public void Log(LogType logType, object message, Object context)
         {
-            if (logEnabled)
-            {
-                logHandler.LogFormat(logType, context, "{0}", message == null ? "Null" : message.ToString());
-            }
+            logHandler.LogFormat(logType, context, "{0}", message == null ? "Null" : message.ToString());
         }
 
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
         {
-            if (logEnabled)
-            {
-                logHandler.LogFormat(logType, context, format, args);
-            }
+            logHandler.LogFormat(logType, context, format, args);
         }
 
         public void LogException(Exception exception, Object context)
         {
-            if (logEnabled)
-            {
-                logHandler.LogException(exception, context);
-            }
+            logHandler.LogException(exception, context);
         }
     }
 

@@ -46,8 +46,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)Components[0];
 
-        public GameObject gameObject => this;
-
         public int layer { get; set; }
 
         /// <summary>The tag; Camera.main is the camera tagged "MainCamera".</summary>
@@ -199,11 +197,6 @@ namespace UnityEngine
         internal T[] GetComponents<T>()
         {
             return Components.Where(c => c is T && c).Cast<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive)

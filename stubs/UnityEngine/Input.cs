@@ -78,14 +78,13 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition => Vector3.zero;
 
         public static int touchCount => 0;
 
-        public static bool GetKey(KeyCode key) => Held.Contains(key);
+        public static bool GetKey(KeyCode key) => Down.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
 
@@ -119,7 +118,6 @@ namespace UnityEngine
             lock (_pressedKeys)
             {
                 Input.Down.UnionWith(_pressedKeys);
-                Input.Held.UnionWith(_pressedKeys);
                 _pressedKeys.Clear();
             }
         }
@@ -127,7 +125,6 @@ namespace UnityEngine
         private static void EndInputFrame()
         {
             Input.Down.Clear();
-            Input.Held.Clear();
         }
 
         private static void ResetInput()
@@ -135,7 +132,6 @@ namespace UnityEngine
             lock (_pressedKeys)
             {
                 _pressedKeys.Clear();
-                Input.Held.Clear();
                 Input.Down.Clear();
             }
         }

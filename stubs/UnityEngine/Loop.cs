@@ -61,7 +61,7 @@ namespace UnityEngine
             }
             // FixedUpdate as often as fixed steps fit into the time passed (at most a third of a second's worth per frame, as in Unity).
             _fixedTimeDue = Math.Min(_fixedTimeDue + Time.deltaTime, 1f / 3f);
-            while (Time.fixedDeltaTime > 0f && _fixedTimeDue >= Time.fixedDeltaTime)
+            while (_fixedTimeDue >= Time.fixedDeltaTime)
             {
                 _fixedTimeDue -= Time.fixedDeltaTime;
                 Send("FixedUpdate");
@@ -233,33 +233,24 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime { get; private set; }
+        /// <summary>Nothing scales time, so the unscaled clock is the loop's own (frames advance it): waits are the same in a slow test run.</summary>
+        public static float unscaledTime => time;
 
-        public static float unscaledDeltaTime { get; private set; }
-
-        public static float timeScale { get; set; } = 1f;
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime => 0.02f;
 
         public static int frameCount { get; private set; }
-
-        /// <summary>The loop's unscaled clock (frames advance it), so waits are the same in a slow test run.</summary>
-        public static float realtimeSinceStartup => unscaledTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
         }
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            time = deltaTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 }

@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public byte[] Data { get; private set; }
 
-        public long ResponseCode { get; private set; }
-
         public string Error { get; private set; }
 
         public bool IsDone => Task.IsCompleted;
@@ -75,7 +73,6 @@ namespace UnityEngine
                 if (cachePath != null && File.Exists(cachePath))
                 {
                     Data = File.ReadAllBytes(cachePath);
-                    ResponseCode = 200;
                     return;
                 }
                 await Fetch(postData, timeoutSeconds);
@@ -98,7 +95,6 @@ namespace UnityEngine
                 if (uri.IsFile)
                 {
                     Data = File.ReadAllBytes(uri.LocalPath);
-                    ResponseCode = 200;
                     return;
                 }
                 using (var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri))
@@ -115,7 +111,6 @@ namespace UnityEngine
                     }
                     using (var response = await _http.SendAsync(request, cancel.Token))
                     {
-                        ResponseCode = (long)response.StatusCode;
                         Data = await response.Content.ReadAsByteArrayAsync();
                         if (!response.IsSuccessStatusCode)
                         {

@@ -49,26 +49,14 @@ namespace UnityEngine
             shape = new ShapeModule();
         }
 
-        private bool _isPlaying;
-
         public ShapeModule shape { get; }
 
         public void Play(bool withChildren)
         {
-            SetPlaying(true, withChildren);
         }
 
         public void Stop(bool withChildren)
         {
-            SetPlaying(false, withChildren);
-        }
-
-        private void SetPlaying(bool value, bool withChildren)
-        {
-            foreach (var ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
-            {
-                ps._isPlaying = value;
-            }
         }
 
         // A class here (a struct in Unity that writes through to the system), so that setting a member keeps it.

@@ -55,13 +55,10 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            storeSpecificId = id;
             this.type = type;
         }
 
         public string id { get; }
-
-        public string storeSpecificId { get; }
 
         public ProductType type { get; }
     }
@@ -74,8 +71,6 @@ namespace UnityEngine.Purchasing
         }
 
         public ProductDefinition definition { get; }
-
-        public bool availableToPurchase => true;
 
         public string receipt { get; internal set; }
 
@@ -124,17 +119,10 @@ namespace UnityEngine.Purchasing
         ProductCollection products { get; }
 
         void InitiatePurchase(Product product, string payload);
-
-        void ConfirmPendingPurchase(Product product);
-    }
-
-    public interface IStoreExtension
-    {
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
     }
 
     public class StandardPurchasingModule : IPurchasingModule
@@ -231,15 +219,6 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(Product product, string payload)
             {
                 EngineLoop.Post(() => Answer(product, payload));
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-            }
-
-            public T GetExtension<T>() where T : IStoreExtension
-            {
-                return default(T);
             }
 
             private void Answer(Product product, string payload)

@@ -316,16 +316,6 @@ namespace UnityEngine
             this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            foreach (var p in source._properties)
-            {
-                _properties[p.Key] = p.Value;
-            }
-        }
-
         public Shader shader { get; set; }
 
         /// <summary>A property exists once it has been set (no shader source here says which it declares).</summary>
@@ -403,11 +393,18 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in FindObjectsOfType<Camera>())
+                foreach (var go in GameObject.AllLive)
                 {
-                    if (c.gameObject.tag == "MainCamera")
+                    if (go.tag != "MainCamera" || !go.activeInHierarchy)
                     {
-                        return c;
+                        continue;
+                    }
+                    foreach (var c in go.Components)
+                    {
+                        if (c is Camera camera && camera.enabled)
+                        {
+                            return camera;
+                        }
                     }
                 }
                 return null;
@@ -468,8 +465,6 @@ namespace UnityEngine
     public sealed class LightmapData
     {
         public Texture2D lightmapLight { get; set; }
-
-        public Texture2D lightmapDir { get; set; }
     }
 
     public static class LightmapSettings

@@ -120,10 +120,6 @@ namespace UnityEngine
             localPosition = other.localPosition;
             localRotation = other.localRotation;
             localScale = other.localScale;
-            if (this is RectTransform rt && other is RectTransform ort)
-            {
-                rt.CopyRectFrom(ort);
-            }
         }
 
         #endregion
@@ -219,11 +215,5 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        internal void CopyRectFrom(RectTransform other)
-        {
-            sizeDelta = other.sizeDelta;
-            pivot = other.pivot;
-        }
     }
 }
