@@ -299,6 +299,7 @@ namespace ThePit.Tests.Jobs
         public void ShowActions(string mySquad, string squad = null)
         {
             ClickSquad(mySquad);
+            Assert.True(Player.WaitUntil(() => DireDungeonManager.SelectedSquad == MySquad(mySquad), 5f));
             ClickSquad(squad ?? mySquad);
             Assert.NotNull(Panel<SquadActionsPanel>());
         }

@@ -51,6 +51,7 @@ namespace ThePit.Tests.Jobs
             Assert.EndsWith("Costs 5,000 Silvers", _boot.Player.Popups.Last());
             _boot.Run("click PopupPanel.OnClick_Accept");
             Assert.Equal("FighterHireRequest Type=Warrior IsHardcore=True", _boot.Request("FighterHireRequest"));
+            Assert.True(_boot.Player.WaitUntil(() => _boot.Panel<NewFighterPanel>() != null, 5f));
         }
 
         [Theory]
