@@ -118,7 +118,7 @@ public class GuildListPanel : DirePanelBase {
             i++;
         }
 
-        for (int j = _page * BUTTONS_PER_PAGE; i < BUTTONS_PER_PAGE && j < _lastValues.Length; j++) {
+        for (int j = _page * BUTTONS_PER_PAGE; j < (_page + 1) * BUTTONS_PER_PAGE && j < _lastValues.Length; j++) {
             PitGuild obj = _lastValues[j];
 
             // don't double me
