@@ -12,6 +12,7 @@ public class DireAssetBundleIndex : ScriptableObject
         List<string> requiredBundles = new List<string>();
 
         requiredBundles.AddRange(fighterBundleConfig.GetRequiredBundleNames());
+        requiredBundles.AddRange(dungeonNodesBundleConfig.GetRequiredBundleNames());
 
         return requiredBundles.Distinct().ToArray();
     }
