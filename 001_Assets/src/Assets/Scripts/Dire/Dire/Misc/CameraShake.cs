@@ -8,18 +8,23 @@ public class CameraShake : MonoBehaviour
     public float Magnitude = 0.1f;
 
     private Vector3 originalPos;
+    private bool isShaking;
 
     public void PlayShake()
     {
         StopCoroutine("Shake");
 
+        if (isShaking)
+            transform.position = originalPos;
         originalPos = transform.position;
+        isShaking = true;
         StartCoroutine("Shake");
     }
 
     public void StopShake()
     {
         StopCoroutine("Shake");
+        isShaking = false;
     }
 
     private IEnumerator Shake()
@@ -47,5 +52,6 @@ public class CameraShake : MonoBehaviour
         }
 
         transform.position = originalPos;
+        isShaking = false;
     }
 }
