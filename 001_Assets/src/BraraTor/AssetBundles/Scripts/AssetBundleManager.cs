@@ -97,6 +97,7 @@ namespace Brarator.Unity.AssetBundles
                 Debug.Log(SbUnityLogger.LogFormat("AssetBundleManager.Reset_Coroutine", "Init is in progress, stopping."));
                 StopCoroutine(_initCoroutine);
                 _initCoroutine = null;
+                _initIsRunning = false;
             }
 
             myJobQueue.Stop(true);
@@ -112,7 +113,10 @@ namespace Brarator.Unity.AssetBundles
             myManifest = null;
             status = AssetBundleManagerStatus.NotInitialized;
             manifestStatus = AssetBundleManagerManifestStatus.NotInitialized;
-            myAssetBundles.Clear();
+            if (null != myAssetBundles)
+            {
+                myAssetBundles.Clear();
+            }
 
             Debug.Log(Caching.spaceFree > 0 ? SbUnityLogger.LogFormat("Before Clear", "Space free before clear: " + (Caching.spaceFree / 1000000f).ToString("N") + " MB") : SbUnityLogger.LogFormat("Before Clear", "Space free before clear: 0.0 MB"));
             Debug.Log(Caching.spaceOccupied > 0 ? SbUnityLogger.LogFormat("Before Clear", "Space occupied: " + (Caching.spaceOccupied / 1000000f).ToString("N") + " MB") : SbUnityLogger.LogFormat("Before Clear", "Space occupied: 0.0 MB"));
