@@ -145,10 +145,11 @@ namespace Brarator.Unity.AssetBundles
         //------------------------------------------------------------------------
         private static void DecRefCount(AssetBundleRef bundleRef, bool unloadAssets)
         {
-            if (0 < bundleRef.refCount)
+            if (0 >= bundleRef.refCount)
             {
-                --bundleRef.refCount;
+                return;
             }
+            --bundleRef.refCount;
             Debug.Log(SbUnityLogger.LogFormat("AssetBundleRef.DecRefCount", bundleRef.name + ":" + bundleRef.refCount));
 
             if (0 == bundleRef.refCount)
@@ -220,6 +221,7 @@ namespace Brarator.Unity.AssetBundles
                 _myBundle = null;
             }
             refCount = 0;
+            state = AssetBundleStatus.NotLoaded;
         }
     }
 }
