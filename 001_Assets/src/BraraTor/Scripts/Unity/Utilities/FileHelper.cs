@@ -65,15 +65,14 @@ namespace Brarator.Unity.Utilities {
                 var alpha = mid.a;
                 var alphaInv = 1 - mid.a;
                 var outA = alpha + alphaInv * bot.a;
-                var outC = (mid * alpha + bot * bot.a * alphaInv) / outA;
+                var outC = outA > 0f ? (mid * alpha + bot * bot.a * alphaInv) / outA : Color.clear;
                 outC.a = outA;
 
                 alpha = top1.a;
                 alphaInv = 1 - top1.a;
                 outA = alpha + alphaInv * outC.a;
-                var cA = outC.a;
-                outC = (top1 * alpha + outC * outC.a * alphaInv) / outA;
-                outC.a = cA;
+                outC = outA > 0f ? (top1 * alpha + outC * outC.a * alphaInv) / outA : Color.clear;
+                outC.a = outA;
 
                 comboColors[i] = outC;
             }
