@@ -13,7 +13,7 @@ public class InstantiatePrefabsOnAwake : MonoBehaviour {
             var item = Instantiate(prefabs[i]);
             var pos = item.transform.localPosition;
             if (null != prefabRoot) {
-                item.transform.parent = transform;
+                item.transform.parent = prefabRoot.transform;
                 item.transform.localPosition = pos;
             }
         }
