@@ -92,8 +92,9 @@ public class DirePortraitManager : SbManager<DirePortraitManager>
 
             var logger = SbLogManager.GetLogger();
 
-            var urlPath = loadFromFile ? "file:///" + localFilePath : Url;
-            var www = new WWW(urlPath.ToLower());
+            var urlPath = loadFromFile ? "file:///" + localFilePath : Url.ToLower();
+            var www = new WWW(urlPath);
+            Texture2D t2d = null;
 
             yield return www;
 
@@ -105,7 +106,7 @@ public class DirePortraitManager : SbManager<DirePortraitManager>
                 Unload(true);
             }
             // Handle Texture Error
-            else if (www.texture == null)
+            else if ((t2d = www.texture) == null)
             {
                 Debug.LogError("PortraitCache.Load: Load Failed! Texture was NULL! (" + _fileName + ")");
                 if (loadFromFile) NFileHelper.TryDeleteFile(logger, localFilePath);
@@ -113,8 +114,6 @@ public class DirePortraitManager : SbManager<DirePortraitManager>
             }
             else
             {
-                var t2d = www.texture;
-
                 var isTooBig = t2d.width > 256 || t2d.height > 256;
                 if (isTooBig)
                 {
