@@ -205,7 +205,7 @@ public class PetMovement : MonoBehaviour
                     GetComponent<Animation>().CrossFade(_move);
                     transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation((_flyToPos + _wanderAmount) - transform.position), TurnSpeed * Time.deltaTime);
                     transform.position += transform.forward * Speed * Time.deltaTime;
-                    float distanceToWander = Vector3.Distance((_flyToPos + _wanderAmount) - transform.position, transform.position);
+                    float distanceToWander = Vector3.Distance(_flyToPos + _wanderAmount, transform.position);
                     if (distanceToWander <= 2)
                     {
                         _wandering = false;
