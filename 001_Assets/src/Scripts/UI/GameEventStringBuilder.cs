@@ -242,7 +242,7 @@ public class GameEventStringBuilder : IGameEventStringBuilder, IChatLinkHandler
 
     public void OnUrl(string url, int linkTextIndex, int linkTextLength)
     {
-        url = url.ToLower().Trim();
+        url = url.Trim();
         while (url.Contains("https://https://"))
         { url = url.Replace("https://https://", "https://"); }
         while (url.Contains("http://http://"))
