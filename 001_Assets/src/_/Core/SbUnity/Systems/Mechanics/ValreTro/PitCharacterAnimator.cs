@@ -592,7 +592,7 @@ public class PitCharacterAnimator : SbBehaviour
 		if (localX <= 0)
 			localX = 0.1f;
 
-		_animator.SetFloat(MOVEMENT_SCALE, (speed * moveTime / 90f) / localX);
+		_animator.SetFloat(MOVEMENT_SCALE, (90f / speed / moveTime) / localX);
 		_animator.SetInteger(IMPULSE_DIRECTION, impulse);
 	}
 
@@ -818,6 +818,9 @@ public class PitCharacterAnimator : SbBehaviour
 
 			case CharacterWeaponCategory.TwoHandedMelee:
 				return STANCE_TwoHanded;
+
+			case CharacterWeaponCategory.Polearm:
+				return STANCE_Polearm;
 
 			case CharacterWeaponCategory.TwoHandedMagic:
 				return STANCE_Staff;
