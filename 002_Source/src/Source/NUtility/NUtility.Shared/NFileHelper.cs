@@ -152,7 +152,14 @@ namespace NUtility.Shared
             var parameters = (object[])input;
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
-            DeleteFile(logger, filePath);
+            try
+            {
+                DeleteFile(logger, filePath);
+            }
+            catch (Exception)
+            {
+                // already logged; no caller to receive it on a background thread
+            }
         }
 
         static void BeginDeleteFolder(object input)
@@ -161,7 +168,14 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var targetFolder = (string)parameters[1];
             var recursive = (bool)parameters[2];
-            DeleteFolder(logger, targetFolder, recursive);
+            try
+            {
+                DeleteFolder(logger, targetFolder, recursive);
+            }
+            catch (Exception)
+            {
+                // already logged; no caller to receive it on a background thread
+            }
         }
 
         static void DeleteFile(IBraratorLogger logger, string filePath)
@@ -349,7 +363,14 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var sourceFile = (string)parameters[1];
             var targetFile = (string)parameters[2];
-            CopyFile(logger, sourceFile, targetFile);
+            try
+            {
+                CopyFile(logger, sourceFile, targetFile);
+            }
+            catch (Exception)
+            {
+                // already logged; no caller to receive it on a background thread
+            }
         }
 
         static void CopyFile(IBraratorLogger logger, string sourceFile, string targetFile)
@@ -386,7 +407,14 @@ namespace NUtility.Shared
             var deleteTargetFolder = (bool)parameters[3];
             var recursive = (bool)parameters[4];
             var overwrite = (bool)parameters[5];
-            CopyFolder(logger, sourceFolder, targetFolder, deleteTargetFolder, recursive, overwrite);
+            try
+            {
+                CopyFolder(logger, sourceFolder, targetFolder, deleteTargetFolder, recursive, overwrite);
+            }
+            catch (Exception ex)
+            {
+                if (logger != null) logger.E(TAG, "CopyFolderFromThread", ex, true);
+            }
         }
 
         static void CopyFolder(IBraratorLogger logger, string sourceFolder, string targetFolder, bool deleteTargetFolder, bool recursive, bool overwrite)
@@ -553,7 +581,14 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
             var lines = (string[])parameters[2];
-            SaveLines(logger, filePath, lines);
+            try
+            {
+                SaveLines(logger, filePath, lines);
+            }
+            catch (Exception)
+            {
+                // already logged; no caller to receive it on a background thread
+            }
         }
 
         static void SaveLines(IBraratorLogger logger, string filePath, string[] lines)
@@ -587,7 +622,14 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
             var data = (byte[])parameters[2];
-            SaveBytes(logger, filePath, data);
+            try
+            {
+                SaveBytes(logger, filePath, data);
+            }
+            catch (Exception)
+            {
+                // already logged; no caller to receive it on a background thread
+            }
         }
 
         static void SaveBytes(IBraratorLogger logger, string filePath, byte[] byteData)
@@ -621,7 +663,14 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
             var strData = (string)parameters[2];
-            SaveString(logger, filePath, strData);
+            try
+            {
+                SaveString(logger, filePath, strData);
+            }
+            catch (Exception)
+            {
+                // already logged; no caller to receive it on a background thread
+            }
         }
 
         static void SaveString(IBraratorLogger logger, string filePath, string strData)
