@@ -70,6 +70,7 @@ namespace Brarator.Cloud.Library
                 _requestsById.Clear();
                 _isConnecting = false;
                 _init = null;
+                _lastHash = 0;
             }
         }
 
@@ -134,6 +135,11 @@ namespace Brarator.Cloud.Library
             _logger.I(this, "Connected", "Connected to " + socket.RemoteEndPoint);
             lock (_netLock)
             {
+                if (_init == null)
+                {
+                    socket.Close();
+                    return;
+                }
                 _session = new SbCloudClientSession(_logger, socket, this);
                 _isConnecting = false;
                 Send(_init);
@@ -353,7 +359,7 @@ namespace Brarator.Cloud.Library
         public SbCloudRequestSetBlob SetBlob(int blobIndex, byte[] blob)
         {
             blob = _compression.Compress(blob);
-            var h = Arrays.ComputeHash(blob);
+            var h = unchecked(Arrays.ComputeHash(blob) * 31 + blobIndex);
 
             lock (_netLock)
             {

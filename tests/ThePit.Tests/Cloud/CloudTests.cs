@@ -175,13 +175,14 @@ namespace ThePit.Tests.Cloud
         }
 
         [Fact]
-        public void SetBlob_OfTheLastDataSent_IsIgnored_OnAnyIndex()
+        public void SetBlob_OfTheLastDataSent_IsIgnored_OnItsIndexOnly()
         {
             var alice = Connect("key-a", "Alice");
             var data = Encoding.UTF8.GetBytes("level=7");
             Assert.Equal(SbCloudRequestStatus.Success, Wait(alice, alice.SetBlob(0, data)).Status);
-            Assert.Equal(SbCloudRequestStatus.Ignored, alice.SetBlob(1, data).Status);
-            Assert.Null(Wait(alice, alice.TryGetBlob(1, 0)).Result.Blob);
+            Assert.Equal(SbCloudRequestStatus.Ignored, alice.SetBlob(0, data).Status);
+            Assert.Equal(SbCloudRequestStatus.Success, Wait(alice, alice.SetBlob(1, data)).Status);
+            Assert.Equal(data, Wait(alice, alice.TryGetBlob(1, 0)).Result.Blob.Data);
         }
     }
 }
