@@ -58,7 +58,7 @@ namespace ThePit.Tests.Jobs
         public void J30_ChatLinks_ClickedInTheLine_InspectThePlayerAndTheDungeon()
         {
             Run("click DungeonHudPanel.DirePanelBase_Chat false");
-            Say("[PLAYER#" + Server.World.Wanderer.Id + "] [DUNGEON#" + Server.World.Dungeon.Id + "]");
+            Say("[PLAYER#" + Server.World.Wanderer.Id + "] [DUNGEON#" + Server.World.Dungeon.Id + "] https://pit.example/Guide?Id=7");
             WaitForText("ChatPanel", "[The Pit]");
             Func<ChatPanelLine, bool> sent = o => o.GetComponent<TextMeshProUGUI>().text.Contains("[The Pit]");
             var shown = Regex.Replace(Object(sent).GetComponent<TextMeshProUGUI>().text, "<[^>]+>", string.Empty);
@@ -67,6 +67,8 @@ namespace ThePit.Tests.Jobs
             Assert.Contains("PlayerName: Wanderer", Player.Dump("PlayerInspectPanel"));
             Run("click " + Target(sent) + ".OnPointerClick " + shown.IndexOf("[The Pit]") + ", 0");
             Assert.Contains("TitleText: The Pit", Player.Dump("DungeonActionsPanel"));
+            Run("click " + Target(sent) + ".OnPointerClick " + shown.IndexOf("[LINK") + ", 0");
+            Assert.Equal("https://pit.example/Guide?Id=7", Panel<WebBrowserPanel>().Url);
         }
 
         [Fact]

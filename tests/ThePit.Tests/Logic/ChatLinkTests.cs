@@ -44,7 +44,7 @@ namespace ThePit.Tests.Logic
         [InlineData("[ITEM#x] [ITEM#7]", false, "")]
         [InlineData("[ITEM#1][ITEM#2][ITEM#3][ITEM#4][ITEM#5][ITEM#6][ITEM#7][ITEM#8][ITEM#9]", false,
             "item 1 @0+8|item 2 @8+8|item 3 @16+8|item 4 @24+8|item 5 @32+8|item 6 @40+8|item 7 @48+8|item 8 @56+8")]
-        [InlineData("go to https://pit.example/x now [ITEM#2]", true, "url HTTPS://PIT.EXAMPLE/X @6+21|item 2 @32+8")]
+        [InlineData("go to https://pit.example/x now [ITEM#2]", true, "url https://pit.example/x @6+21|item 2 @32+8")]
         [InlineData("go to https://pit.example/x now", false, "")]
         public void DiscoverFindsUpToEightLinksAndOptionallyUrls(string text, bool testUrls, string found)
         {

@@ -42,7 +42,7 @@ namespace ThePit.Logic.Events
                     url = ExtractNextUrl(urlHeader, modifiedText, tagIndex, out tagIndex, out tagLength);
                     while (!string.IsNullOrEmpty(url))
                     {
-                        handler.OnUrl(url, tagIndex - tagLength, tagLength);
+                        handler.OnUrl(originalText.Substring(tagIndex - tagLength, tagLength), tagIndex - tagLength, tagLength);
                         url = ExtractNextUrl(urlHeader, modifiedText, tagIndex, out tagIndex, out tagLength);
                     }
                 }
