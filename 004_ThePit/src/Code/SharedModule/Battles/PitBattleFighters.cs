@@ -37,6 +37,8 @@ namespace ThePit.Logic.Battles
             _fightersByTeamId.Clear();
             _fightersByPlayer.Clear();
             _fightersById.Clear();
+            _fightersBySquad.Clear();
+            _squadsByTeamId.Clear();
 
             foreach (var o in _values)
             {
