@@ -305,6 +305,7 @@ namespace ThePit.Logic.Fighters
 			_portraitVersion = other._portraitVersion;
 			_pedestal = other._pedestal;
 			_pose = other._pose;
+			_portraitBackground = other._portraitBackground;
 
 			OnChanged();
 		}
