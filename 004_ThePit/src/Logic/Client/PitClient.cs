@@ -2515,6 +2515,12 @@ namespace ThePit.Logic.Client
 
             while (!net.IsConnected)
             {
+                if (_disconnected)
+                {
+                    _logger.I(this, nameof(OnConnectionSuccess), "...No IV");
+                    net.Disconnect(SbNetDisconnectReason.ConnectTimeout);
+                    return;
+                }
                 System.Threading.Thread.Sleep(20);
             }
             _logger.I(this, nameof(OnConnectionSuccess), "...Got IV");
