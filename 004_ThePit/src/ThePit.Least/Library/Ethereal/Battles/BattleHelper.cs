@@ -361,6 +361,7 @@ namespace ThePit.Logic.Battles
 
         private static IEnumerable<BattleAction> GetBattleActions(FighterInstance fighter, HashSet<BattleNode> excluded)
         {
+            excluded = new HashSet<BattleNode>(excluded);
             var src = fighter.MyLoc;
             var facing = fighter.Facing;
             var myTeamId = fighter.TeamId;
