@@ -89,6 +89,11 @@ namespace ThePit.Logic.Client
 			_byName[PrepareName(value.Name)] = value;
 		}
 
+		protected override void OnRemove(PitPlayer value)
+		{
+			_byName.Remove(PrepareName(value.Name));
+		}
+
 		public static string PrepareName(string name)
 		{
 			return name.ToLower().Trim();
