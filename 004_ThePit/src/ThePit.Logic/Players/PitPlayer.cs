@@ -242,7 +242,7 @@ namespace ThePit.Logic.Players
             }
 
             int fee = receiver.StaffMember ? 0 : (item == null ? 10 : 50);
-            int total = silvers + fee;
+            long total = (long)silvers + fee;
             if( total > Money.Value )
             {
                 errorMsg = "You do not have enough Silvers!";
