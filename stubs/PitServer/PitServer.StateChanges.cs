@@ -15,7 +15,7 @@ namespace ThePit.Stubs.Server
     {
         #region Hire and search (answered)
 
-        // The new fighter (with its owner, so the price paid), then NewFighterPanel (J05).
+        // The new fighter (with its owner, so the price paid), then NewFighterPanel.
         public void Execute(IServerSession session, FighterHireRequest request)
         {
             PitFighter fighter = _world.HireFighter(session.Player, request.Type, request.IsHardcore);
@@ -24,7 +24,7 @@ namespace ThePit.Stubs.Server
             session.Send(ShowNewFighterCommand.Get(fighter));
         }
 
-        // The item found (with its owner, so the silvers found), then NewItemPanel (J49).
+        // The item found (with its owner, so the silvers found), then NewItemPanel.
         public void Execute(IServerSession session, SquadSearchRequest request)
         {
             if (!_world.Squads.TryGetValue(request.SquadId, out PitSquad squad) || squad.Player != session.Player)

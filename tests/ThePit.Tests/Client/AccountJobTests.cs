@@ -13,7 +13,7 @@ using Xunit;
 namespace ThePit.Tests.Client
 {
     /// <summary>
-    /// The account jobs J01–J04 from the client's start: the Unity player's boot scene, driven by its commands,
+    /// The account jobs from the client's start: the Unity player's boot scene, driven by its commands,
     /// against the stand-in game server on a free loopback port.
     /// </summary>
     public class AccountJobTests : ClientBoot
@@ -23,7 +23,7 @@ namespace ThePit.Tests.Client
         }
 
         [Fact]
-        public void J01_LogIn_ShowsTheEulaFirst_ThenTheGameWithNameAndSilvers()
+        public void LogIn_ShowsTheEulaFirst_ThenTheGameWithNameAndSilvers()
         {
             Boot();
 
@@ -58,7 +58,7 @@ namespace ThePit.Tests.Client
         }
 
         [Fact]
-        public void J02_CreateAccount_FillsTheLoginFieldsAndTheAccountLogsIn()
+        public void CreateAccount_FillsTheLoginFieldsAndTheAccountLogsIn()
         {
             Boot();
 
@@ -76,7 +76,7 @@ namespace ThePit.Tests.Client
         }
 
         [Fact]
-        public void J03_ResetPassword_ShowsTheServersAnswer()
+        public void ResetPassword_ShowsTheServersAnswer()
         {
             Boot();
 
@@ -88,7 +88,7 @@ namespace ThePit.Tests.Client
         }
 
         [Fact]
-        public void J04_RememberedPassword_LogOutBackToTheMotd_ThenExit()
+        public void RememberedPassword_LogOutBackToTheMotd_ThenExit()
         {
             Boot();
             SubmitLogIn("Tester", "tester123");
@@ -109,7 +109,7 @@ namespace ThePit.Tests.Client
         }
 
         [Fact]
-        public void J04_AppPaused_DisconnectsAfterTwoMinutes()
+        public void AppPaused_DisconnectsAfterTwoMinutes()
         {
             Boot();
             LogIn("Tester", "tester123");

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace ThePit.Tests.Cloud
 {
-    /// <summary>The cloud library's jobs (J67–J72) through SbCloudClient against the stand-in server.</summary>
+    /// <summary>The cloud library's jobs through SbCloudClient against the stand-in server.</summary>
     public class CloudTests : IDisposable
     {
         private const int WAIT_MS = 5000;

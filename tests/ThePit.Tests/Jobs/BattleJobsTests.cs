@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ThePit.Tests.Jobs
 {
-    /// <summary>The battle jobs J52–J54: Charlie's battle against the Ratmen, Wren's turn first.</summary>
+    /// <summary>The battle jobs: Charlie's battle against the Ratmen, Wren's turn first.</summary>
     public class BattleJobsTests : ClientBoot
     {
         public BattleJobsTests()
@@ -26,7 +26,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("squad")]
         [InlineData("prompt")]
-        public void J52_JoinBattle_FromTheSquadOrTheServersPrompt_EntersTheBattleWithMyFighterToAct(string from)
+        public void JoinBattle_FromTheSquadOrTheServersPrompt_EntersTheBattleWithMyFighterToAct(string from)
         {
             if (from == "squad")
             {
@@ -50,7 +50,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J53_BattleTurn_StepRight()
+        public void BattleTurn_StepRight()
         {
             JoinCharliesBattle();
             Run("click BattleHudPanel.OnClick_Right");
@@ -62,7 +62,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Forward", false)]
         [InlineData("Right", true)]
-        public void J53_BattleTurn_OntoTheRockOrOutOfTurn_SendsNothing(string button, bool ratmanActs)
+        public void BattleTurn_OntoTheRockOrOutOfTurn_SendsNothing(string button, bool ratmanActs)
         {
             JoinCharliesBattle();
             if (ratmanActs)
@@ -77,7 +77,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J54_LeaveBattle_AfterTheConfirm_ShowsTheReportOfItsFighters()
+        public void LeaveBattle_AfterTheConfirm_ShowsTheReportOfItsFighters()
         {
             JoinCharliesBattle();
             Run("click BattleHudPanel.DirePanelBase_Settings false", "click SettingsBattlePanel.OnClick_BattleExit");
@@ -96,7 +96,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData(false, "Give Up | Abandon this battle?\n\nGear will be damaged and no XP is gained!")]
         [InlineData(true, "Give Up Failed | You cannot give up with a living hardcore fighter!")]
-        public void J54_GiveUp_IsRefusedWhileAHardcoreFighterLives(bool hardcore, string popup)
+        public void GiveUp_IsRefusedWhileAHardcoreFighterLives(bool hardcore, string popup)
         {
             Server.World.Fighters.Values.First(o => o.Id == MyFighter("Wren").Id).IsHardcore = hardcore;
             JoinCharliesBattle();

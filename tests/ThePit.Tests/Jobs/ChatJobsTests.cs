@@ -9,7 +9,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// Chat jobs J29–J30 from the client's start: the stand-in echoes each line as ShowChat.
+    /// Chat jobs from the client's start: the stand-in echoes each line as ShowChat.
     /// </summary>
     public class ChatJobsTests : ClientBoot
     {
@@ -22,7 +22,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J29_Chat_OnTheGuildChannel_ShowsTheEchoedLine()
+        public void Chat_OnTheGuildChannel_ShowsTheEchoedLine()
         {
             Run("click DungeonHudPanel.DirePanelBase_Chat false");
             Run("click ChatInputBar.OnClick_SelectChannel", "click SelectChatChannelPanel.OnClick_Guild");
@@ -35,7 +35,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J30_PrivateChat_FromThePlayerList_ThenReplyAndLink()
+        public void PrivateChat_FromThePlayerList_ThenReplyAndLink()
         {
             Run("click DungeonHudPanel.DirePanelBase_Chat false");
             WaitForText("ChatPanel", "PlayerNameText: Wanderer");
@@ -55,7 +55,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J30_ChatLinks_ClickedInTheLine_InspectThePlayerAndTheDungeon()
+        public void ChatLinks_ClickedInTheLine_InspectThePlayerAndTheDungeon()
         {
             Run("click DungeonHudPanel.DirePanelBase_Chat false");
             Say("[PLAYER#" + Server.World.Wanderer.Id + "] [DUNGEON#" + Server.World.Dungeon.Id + "] https://pit.example/Guide?Id=7");

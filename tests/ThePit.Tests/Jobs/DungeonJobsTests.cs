@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ThePit.Tests.Jobs
 {
-    /// <summary>The dungeon jobs J44–J51 and their error paths.</summary>
+    /// <summary>The dungeon jobs and their error paths.</summary>
     public class DungeonJobsTests : ClientBoot
     {
         public DungeonJobsTests()
@@ -16,7 +16,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J44_DeploySquad_ThreeFightersPickedAtTheCheckpoint_AreSentAfterTheConfirm()
+        public void DeploySquad_ThreeFightersPickedAtTheCheckpoint_AreSentAfterTheConfirm()
         {
             Run("click DungeonHudPanel.DirePanelBase_CreateSquad false", "click CheckpointButton.OnClick");
             Assert.Equal("Send Fighters to The Pit", Panel<BuildSquadPanel>().TitleText.text);
@@ -35,7 +35,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Kess,Sable,Borin", "Deploy Squad Failed | Borin is busy! (Deployed)")]
         [InlineData("many", "Create Squad Failed | You already have 5 squads!\n\n(5 Max)")]
-        public void J44_DeploySquadErrors_ShowTheirPopup(string fighters, string popup)
+        public void DeploySquadErrors_ShowTheirPopup(string fighters, string popup)
         {
             if (fighters == "many")
             {
@@ -56,7 +56,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J45_SelectSquad_FromMySquads_ShowsItsNodeAndInspectsItsFighters()
+        public void SelectSquad_FromMySquads_ShowsItsNodeAndInspectsItsFighters()
         {
             Run("click DungeonHudPanel.DirePanelBase_MySquads false");
             Assert.Equal("My Squads", Panel<SquadListPanel>().TitleText.text);
@@ -75,7 +75,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J46_MoveSquad_ByTheHudTheRelicAndANodeTap_ThenStop()
+        public void MoveSquad_ByTheHudTheRelicAndANodeTap_ThenStop()
         {
             ClickSquad("Bravo");
             Run("click DungeonRelicListButton.OnClick", "click RelicActionsPanel.OnClick_ToggleMoveRelic", "click DungeonHudPanel.OnClick_West");
@@ -91,7 +91,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J46_MoveSquad_ToNoNodeNextToIt_SendsNothing()
+        public void MoveSquad_ToNoNodeNextToIt_SendsNothing()
         {
             ClickSquad("Alpha");
             Run("click DungeonHudPanel.OnClick_North");
@@ -101,7 +101,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J47_FollowSquad_PicksAGuildSquad()
+        public void FollowSquad_PicksAGuildSquad()
         {
             ShowActions("Bravo");
             Run("click SquadActionsPanel.OnClick_ToggleFollow", "click DireButton#3.OnClick");
@@ -114,7 +114,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J48_AttackSquad_TheGoblinsBesideBravo()
+        public void AttackSquad_TheGoblinsBesideBravo()
         {
             ShowActions("Bravo", "Goblins");
             Run("click SquadActionsPanel.OnClick_Attack");
@@ -124,7 +124,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J48_AttackSquad_AFriend_Fails()
+        public void AttackSquad_AFriend_Fails()
         {
             ShowActions("Alpha", "Scouts");
             Run("click SquadActionsPanel.OnClick_Attack");
@@ -137,7 +137,7 @@ namespace ThePit.Tests.Jobs
         [InlineData("Search", "SquadSearchRequest")]
         [InlineData("Guard", "SquadGuardRequest")]
         [InlineData("ExitDungeon", "SquadExitRequest")]
-        public void J49_J50_J51_SearchGuardOrLeave_WithAnIdleSquad(string action, string request)
+        public void SearchGuardOrLeave_WithAnIdleSquad(string action, string request)
         {
             ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_" + action);
@@ -148,7 +148,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Search", "Search Failed | Your squad is busy!\nFighting")]
         [InlineData("ExitDungeon", "Exit Failed | Your squad is busy!\nFighting")]
-        public void J49_J51_SearchOrLeave_WithAFightingSquad_Fails(string action, string popup)
+        public void SearchOrLeave_WithAFightingSquad_Fails(string action, string popup)
         {
             ShowActions("Charlie");
             Run("click SquadActionsPanel.OnClick_" + action);
@@ -157,7 +157,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J50_Guard_WithoutPvP_OpensTheUnlockPvPPanel()
+        public void Guard_WithoutPvP_OpensTheUnlockPvPPanel()
         {
             Me.PvPUnlocked = false;
             ShowActions("Alpha");

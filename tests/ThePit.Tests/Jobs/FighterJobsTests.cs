@@ -6,7 +6,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// The fighter jobs J05–J10 from the client's start (the player's boot scene, logged in as Tester) against the
+    /// The fighter jobs from the client's start (the player's boot scene, logged in as Tester) against the
     /// stand-in server: the request each sends, or the popup that stops it.
     /// </summary>
     public class FighterJobsTests : IClassFixture<ClientBoot>
@@ -43,7 +43,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J05_HireFighter_HardcoreWarrior_ConfirmsThePrice_ThenSendsTheHire()
+        public void HireFighter_HardcoreWarrior_ConfirmsThePrice_ThenSendsTheHire()
         {
             Hire("click SelectFighterTypePanel.OnClick_ToggleHardcore", "click SelectFighterTypePanel.OnClick_Warrior");
 
@@ -57,13 +57,17 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("storage full", "Add Fighter Failed | You already own ")]
         [InlineData("not enough silvers", "Hire Fighter | That costs 1,000 Silvers!\n(You only have 999)")]
-        public void J05_HireFighter_Fails(string why, string popup)
+        public void HireFighter_Fails(string why, string popup)
         {
             int money = _boot.OnServer.Money.Value, cap = _boot.OnServer.Caps.Fighters;
             _boot.Change(o =>
             {
                 if (why == "storage full") o.Caps.Fighters = o.Fighters.Count;
-                else o.Money.Value = 999;
+                else
+                {
+                    o.Caps.Fighters = o.Fighters.Count + 1; // room for one, so only the price fails
+                    o.Money.Value = 999;
+                }
             });
             try
             {
@@ -83,7 +87,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J06_BrowseAndInspect_ShowsTheFighter_AndTheOwnersFightersAreAskedFor()
+        public void BrowseAndInspect_ShowsTheFighter_AndTheOwnersFightersAreAskedFor()
         {
             Inspect("Ilsa");
             var panel = PanelManager.GetPanel<FighterInspectPanel>();
@@ -97,7 +101,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J07_SellFighter_ConfirmsThePrice_AndCancellingASaleSendsZeroAtOnce()
+        public void SellFighter_ConfirmsThePrice_AndCancellingASaleSendsZeroAtOnce()
         {
             Inspect("Tarn");
             _boot.Run("click FighterInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
@@ -113,7 +117,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J07_SellADeployedFighter_Fails()
+        public void SellADeployedFighter_Fails()
         {
             Inspect("Borin");
             _boot.Run("click FighterInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_5", "click NumberEntryPanel.OnClick_0",
@@ -124,7 +128,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J08_AbandonTheNewFighter_Confirms_ThenSendsTheDismiss()
+        public void AbandonTheNewFighter_Confirms_ThenSendsTheDismiss()
         {
             HireNew("Warrior");
             Assert.Contains("Initiate Human Warrior", _boot.Player.Dump("NewFighterPanel"));
@@ -136,7 +140,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J08_AbandonANonHuman_Fails()
+        public void AbandonANonHuman_Fails()
         {
             HireNew("Paladin");
             _boot.Run("click NewFighterPanel.OnClick_Dismiss");
@@ -148,7 +152,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData(25000, "FighterSetPortraitRequest FighterId={0} Data=byte[")]
         [InlineData(99, "Set Portrait | That costs 100 Silvers!")]
-        public void J09_SetPortrait_FromTheFighterEditor(int money, string expected)
+        public void SetPortrait_FromTheFighterEditor(int money, string expected)
         {
             Inspect("Tarn");
             _boot.Change(o => o.Money.Value = money);
@@ -175,7 +179,7 @@ namespace ThePit.Tests.Jobs
         [InlineData("Tarn", "Rename", "Generate a new random name for this fighter? | Costs 100 Silvers", "FighterRandomNameRequest")]
         [InlineData("Orla", "Ascend", "all non-resist stats are increased by +0.1", "FighterAscendRequest")]
         [InlineData("Orla", "RepairAll", "Repair 1 item? | Costs 12 Silvers", "FighterRepairRequest")]
-        public void J10_FighterActions_ConfirmTheCost_ThenSendTheRequest(string fighter, string action, string popup, string request)
+        public void FighterActions_ConfirmTheCost_ThenSendTheRequest(string fighter, string action, string popup, string request)
         {
             Inspect(fighter);
             _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_" + action);
@@ -185,7 +189,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J10_ToggleHelm_WithoutVanity_Fails()
+        public void ToggleHelm_WithoutVanity_Fails()
         {
             Inspect("Tarn");
             _boot.Run("click FighterInspectPanel.OnClick_ShowActions", "click FighterActionsPanel.OnClick_ToggleHelm");

@@ -9,14 +9,14 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// The guild-hall jobs J41–J43 from the client's start, and their error popups.
+    /// The guild-hall jobs from the client's start, and their error popups.
     /// </summary>
     public class GuildHallJobsTests : ClientBoot
     {
         private PitGuild MyGuild => OnServer.Guild;
 
         [Fact]
-        public void J41_PlaceTheGuildHall_WhereMySquadStands()
+        public void PlaceTheGuildHall_WhereMySquadStands()
         {
             ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_DeployGuildHall");
@@ -27,7 +27,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J41_PlaceTheGuildHall_WithoutEnoughGuildSilvers()
+        public void PlaceTheGuildHall_WithoutEnoughGuildSilvers()
         {
             MyGuild.Money.Value = 20000;
             MyGuild.Money.SendTo((ISbServerSession) OnServer.MySession, new HashSet<ISbNetSendable>());
@@ -40,7 +40,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J42_RecallTheGuildHall()
+        public void RecallTheGuildHall()
         {
             Run("click DungeonHudPanel.DirePanelBase_Guilds true");
             Run("click " + Nth<GuildButton>(o => o.Title, "Tester Guild") + ".OnClick");
@@ -53,7 +53,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J43_EditTheHall_OpenClosePathSwapDestroyBuild()
+        public void EditTheHall_OpenClosePathSwapDestroyBuild()
         {
             ShowActions("Masons");
             Run("click SquadActionsPanel.OnClick_BuildGuildRoom");
@@ -84,7 +84,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J43_EditAHallThatIsNotMine()
+        public void EditAHallThatIsNotMine()
         {
             // My squad Masons walks (on the server) into the Recruiters' hall before it is selected there.
             PitSquad masons = Server.World.Squads.Values.First(o => o.Player.Name == "Tester" && o.Name == "Masons");

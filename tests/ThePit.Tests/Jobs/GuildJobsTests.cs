@@ -10,7 +10,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// The guild jobs J34–J40 from the client's start, and their error popups.
+    /// The guild jobs from the client's start, and their error popups.
     /// </summary>
     public class GuildJobsTests : ClientBoot
     {
@@ -33,7 +33,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J34_BrowseGuilds_RecruitingOnly_ThenTheMembersOfOne()
+        public void BrowseGuilds_RecruitingOnly_ThenTheMembersOfOne()
         {
             LogIn("Tester", "tester123");
             Run("click DungeonHudPanel.DirePanelBase_Guilds true", "click GuildListPanel.OnClick_RelicsOnlyToggle");
@@ -50,7 +50,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J35_CreateGuild_ConfirmsTheCost()
+        public void CreateGuild_ConfirmsTheCost()
         {
             LogIn("Wanderer", "wanderer123");
             Run("click DungeonHudPanel.DirePanelBase_Guilds true", "click GuildListPanel.OnClick_CreateGuild",
@@ -62,7 +62,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J35_CreateGuild_TakenName()
+        public void CreateGuild_TakenName()
         {
             LogIn("Wanderer", "wanderer123");
             Run("click DungeonHudPanel.DirePanelBase_Guilds true", "click GuildListPanel.OnClick_CreateGuild",
@@ -73,7 +73,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J36_JoinARecruitingGuild()
+        public void JoinARecruitingGuild()
         {
             LogIn("Wanderer", "wanderer123");
             ShowGuild("Recruiters");
@@ -85,7 +85,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J36_LeaveMyGuild()
+        public void LeaveMyGuild()
         {
             LogIn("Tester", "tester123");
             ShowGuild("Tester Guild");
@@ -99,7 +99,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Tester", "tester123", "join", "Join Guild Failed | You are already in a guild!")]
         [InlineData("Wanderer", "wanderer123", "leave", "Leave Guild Failed | You are not in a guild!")]
-        public void J36_JoinWhileInAGuild_LeaveWithNone(string account, string password, string action, string popup)
+        public void JoinWhileInAGuild_LeaveWithNone(string account, string password, string action, string popup)
         {
             LogIn(account, password);
             if (action == "join")
@@ -118,7 +118,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J37_InviteReachesTheInvitee_WhoAccepts_ThenBlockInvites()
+        public void InviteReachesTheInvitee_WhoAccepts_ThenBlockInvites()
         {
             var invitee = new Invitee();
             var wanderer = new PitClient(new SbConsoleLogger(), invitee, "127.0.0.1", Server.Port);
@@ -158,7 +158,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J38_PromoteToLeader_PurgeTheInactive()
+        public void PromoteToLeader_PurgeTheInactive()
         {
             LogIn("Tester", "tester123");
             InspectMember("Tester Guild", "Dagny");
@@ -178,7 +178,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("OnClick_GuildPromote", "Promote Failed | Rival is already the highest rank!")]
         [InlineData("OnClick_GuildDemote", "Demote Failed | Leaders cannot be demoted!\nThey must promote someone else to leader!")]
-        public void J38_PromotePastTheTop_DemoteTheLeader(string button, string popup)
+        public void PromotePastTheTop_DemoteTheLeader(string button, string popup)
         {
             LogIn("Admin", "admin123");
             InspectMember("Recruiters", "Rival");
@@ -190,7 +190,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J39_SetTheMotd_OpenRecruitment()
+        public void SetTheMotd_OpenRecruitment()
         {
             LogIn("Tester", "tester123");
             ShowGuild("Tester Guild");
@@ -206,7 +206,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J40_DonateSilvers_TypedOnTheKeys()
+        public void DonateSilvers_TypedOnTheKeys()
         {
             LogIn("Tester", "tester123");
             ShowGuild("Tester Guild");
@@ -224,7 +224,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("", null)]
         [InlineData("99999", "Guild Deposit Failed | That costs 99,999 Silvers!\n(You only have 25,000) | Costs 99,999 Silvers")]
-        public void J40_DonateNothing_OrMoreThanIHave(string digits, string popup)
+        public void DonateNothing_OrMoreThanIHave(string digits, string popup)
         {
             LogIn("Tester", "tester123");
             ShowGuild("Tester Guild");

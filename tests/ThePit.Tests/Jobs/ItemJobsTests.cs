@@ -10,7 +10,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// The item jobs J11–J20 from the client's start (the player's boot scene, logged in as Tester) against the
+    /// The item jobs from the client's start (the player's boot scene, logged in as Tester) against the
     /// stand-in server: the request each sends, or the popup that stops it.
     /// </summary>
     public class ItemJobsTests : IClassFixture<ClientBoot>
@@ -59,7 +59,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J11_BrowseAndInspect_ListsMyItems_AndNewLootShowsWithItsSilvers()
+        public void BrowseAndInspect_ListsMyItems_AndNewLootShowsWithItsSilvers()
         {
             Inspect("Rusty Dagger", true);
             Assert.Equal("Rusty Dagger", PanelManager.GetPanel<ItemInspectPanel>().ItemName.text);
@@ -73,7 +73,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J12_CraftBasicItem_PicksTheWeaponAndLevel_ThenSendsItFree()
+        public void CraftBasicItem_PicksTheWeaponAndLevel_ThenSendsItFree()
         {
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemListPanel.OnClick_CraftItem");
             _boot.Run("click " + _boot.Button<DireButton, SelectTextListPanel>("Melee Weapon") + ".OnClick");
@@ -87,7 +87,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J12_CraftBasicItem_WithTheInventoryFull_Fails()
+        public void CraftBasicItem_WithTheInventoryFull_Fails()
         {
             // The server hands Tester potions up to the storage cap, as loot would, and takes them back after.
             var world = _boot.Server.World;
@@ -124,7 +124,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J13_EquipFromTheFighter_WarnsOfTheBind_AndUnequipSendsAtOnce()
+        public void EquipFromTheFighter_WarnsOfTheBind_AndUnequipSendsAtOnce()
         {
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyFighters false");
             Click<FighterListPanel>("Tarn");
@@ -142,7 +142,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J13_EquipFromTheItem_BelowItsLevel_Fails()
+        public void EquipFromTheItem_BelowItsLevel_Fails()
         {
             Inspect("Bound Blade", true);
             _boot.Run("click ItemActionsPanel.OnClick_UseItem");
@@ -153,7 +153,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J14_SellItem_ConfirmsThePrice()
+        public void SellItem_ConfirmsThePrice()
         {
             Inspect("Rusty Dagger");
             _boot.Run("click ItemInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_3", "click NumberEntryPanel.OnClick_0",
@@ -165,7 +165,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J14_SellItem_AtTheSamePrice_Fails()
+        public void SellItem_AtTheSamePrice_Fails()
         {
             Inspect("Rusty Dagger");
             _boot.Run("click ItemInspectPanel.OnClick_Buy", "click NumberEntryPanel.OnClick_Submit");
@@ -175,7 +175,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J15_Scrap_FromTheActionsAndFromNewLoot_ShowsTheSilversGained()
+        public void Scrap_FromTheActionsAndFromNewLoot_ShowsTheSilversGained()
         {
             Inspect("Rusty Dagger", true);
             _boot.Run("click ItemActionsPanel.OnClick_Scrap");
@@ -191,7 +191,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J16_Unbind_ConfirmsTheCost()
+        public void Unbind_ConfirmsTheCost()
         {
             Inspect("Bound Blade", true);
             _boot.Run("click ItemActionsPanel.OnClick_Unbind");
@@ -205,7 +205,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Rusty Dagger", "Unbind Item Failed | Item is not bound to any account!")]
         [InlineData("Bound Blade", "Unbind Item Failed | That costs ")]
-        public void J16_Unbind_Fails(string item, string popup)
+        public void Unbind_Fails(string item, string popup)
         {
             Money(10);
             try
@@ -223,7 +223,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J17_Repair_WithSilversOrWithAKit()
+        public void Repair_WithSilversOrWithAKit()
         {
             Inspect("Rusty Dagger", true);
             _boot.Run("click ItemActionsPanel.OnClick_RepairWithSilvers");
@@ -239,7 +239,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J17_Repair_AFullyRepairedItem_Fails()
+        public void Repair_AFullyRepairedItem_Fails()
         {
             Inspect("Leather Vest", true);
             _boot.Run("click ItemActionsPanel.OnClick_RepairWithSilvers");
@@ -249,7 +249,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J18_UseConsumable_OnAPickedFighter()
+        public void UseConsumable_OnAPickedFighter()
         {
             Inspect("XP Potion", true);
             _boot.Run("click ItemActionsPanel.OnClick_UseItem");
@@ -263,7 +263,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J18_UseConsumable_OnAFighterForSale_Fails()
+        public void UseConsumable_OnAFighterForSale_Fails()
         {
             Inspect("XP Potion", true);
             _boot.Run("click ItemActionsPanel.OnClick_UseItem", "click PopupPanel.OnClick_Okay");
@@ -283,7 +283,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Fighter", "Ash", "Enhance Fighter | Ash\nApprentice Level 2 Wood Elf Sniper")]
         [InlineData("Item", "Worn Axe", "Enhance Item | [Worn Axe]\nLevel 1 Uncommon 1-Hand Melee Weapon")]
-        public void J19_EnhanceWithTheRelic_BesideIt(string kind, string name, string popup)
+        public void EnhanceWithTheRelic_BesideIt(string kind, string name, string popup)
         {
             SelectSquad("Bravo");
             var relic = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().First(o => o.name.StartsWith("Relic ")).gameObject;
@@ -296,7 +296,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J19_EnhanceWithTheRelic_AwayFromIt_Fails()
+        public void EnhanceWithTheRelic_AwayFromIt_Fails()
         {
             SelectSquad("Alpha");
             // What the camera's click on the relic of the map does (DireCameraManager).
@@ -313,7 +313,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J20_RaiseStorageCaps_ForItemsAndFighters()
+        public void RaiseStorageCaps_ForItemsAndFighters()
         {
             _boot.Run("click DungeonHudPanel.DirePanelBase_MyItems false", "click ItemListPanel.OnClick_IncreaseCap");
             Assert.Equal("Increase Item Max | Increase your item storage max to 19? | Costs 1,000 Silvers", _boot.Popup());
@@ -329,7 +329,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("at max", "Increase Max Failed | Item storage cap is already at max! (123)")]
         [InlineData("not enough silvers", "Increase Item Max | That costs 1,000 Silvers!")]
-        public void J20_RaiseStorageCaps_Fails(string why, string popup)
+        public void RaiseStorageCaps_Fails(string why, string popup)
         {
             int cap = _boot.OnServer.Caps.Items;
             _boot.Change(o =>

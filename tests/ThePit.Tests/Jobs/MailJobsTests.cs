@@ -6,7 +6,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// Mail jobs J24–J28 from the client's start, and the errors of sending mail.
+    /// Mail jobs from the client's start, and the errors of sending mail.
     /// </summary>
     public class MailJobsTests : ClientBoot
     {
@@ -35,7 +35,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J24_Mailbox_PagesThroughAndReadsAMail()
+        public void Mailbox_PagesThroughAndReadsAMail()
         {
             OpenMailbox();
             Assert.Contains("My Mailbox (19 New)", Player.Dump("MailListPanel"));
@@ -55,7 +55,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J25_SendMail_ReplyWithSilvers_IsSentOnAccept()
+        public void SendMail_ReplyWithSilvers_IsSentOnAccept()
         {
             Read("Your winnings");
             Run("click ReadMailPanel.OnClick_Reply");
@@ -72,7 +72,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J26_GuildMail_ToFullMembers_IsSentOnAccept()
+        public void GuildMail_ToFullMembers_IsSentOnAccept()
         {
             Run("click DungeonHudPanel.DirePanelBase_MyPlayer false", "click PlayerInspectPanel.OnClick_Guild", "click GuildActionsPanel.OnClick_MailGuild",
                 "type CreateMailPanel.SbInputSubject Meeting", "type CreateMailPanel.SbInputBody Tavern at dusk.", "click CreateMailPanel.OnClick_MinGuildRank");
@@ -89,7 +89,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J27_TakeAttachment_ClearsItAndShortensTheExpiry()
+        public void TakeAttachment_ClearsItAndShortensTheExpiry()
         {
             OpenMailbox();
             Run("click " + Button("Your winnings") + ".OnClick_TakeAttachment");
@@ -102,7 +102,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J28_DeleteMail_WithAnItem_AsksFirst()
+        public void DeleteMail_WithAnItem_AsksFirst()
         {
             OpenMailbox();
             Run("click " + Button("A gift") + ".OnClick_Delete");

@@ -5,7 +5,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// The market jobs J21–J23 from the client's start (the player's boot scene, logged in as Tester) against the
+    /// The market jobs from the client's start (the player's boot scene, logged in as Tester) against the
     /// stand-in server, which answers the searches from Rival's fighters and items for sale.
     /// </summary>
     public class MarketJobsTests : IClassFixture<ClientBoot>
@@ -41,7 +41,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J21_SearchFighters_ListsTheResults_AndWaitsBeforeTheNextSearch()
+        public void SearchFighters_ListsTheResults_AndWaitsBeforeTheNextSearch()
         {
             SearchFighters("Warrior");
 
@@ -55,7 +55,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J21_SearchFighters_WithNoResult_SaysSo()
+        public void SearchFighters_WithNoResult_SaysSo()
         {
             SearchFighters("Healer");
 
@@ -63,7 +63,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J22_SearchItems_ListsTheCategory_AndPagesOn()
+        public void SearchItems_ListsTheCategory_AndPagesOn()
         {
             SearchItems("Melee Weapon");
             Assert.Contains(" Category=MeleeWeapon ", _boot.Request("SearchRequestItems"));
@@ -76,7 +76,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J22_SearchItems_WithNoCategory_Fails()
+        public void SearchItems_WithNoCategory_Fails()
         {
             _boot.Run("click DungeonHudPanel.DirePanelBase_Market false", "click MarketPanelMain.OnClick_PlayerItems", "click MarketPanelItems.OnClick_Submit");
 
@@ -85,7 +85,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J23_BuyAFighterAndAnItem_ConfirmsThePrice()
+        public void BuyAFighterAndAnItem_ConfirmsThePrice()
         {
             SearchFighters("Warrior");
             Open<FighterButton>("Brakka");
@@ -105,7 +105,7 @@ namespace ThePit.Tests.Jobs
         [Theory]
         [InlineData("Archer", "Sylvi", "Hire Fighter | That costs 900,000 Silvers!")]
         [InlineData("Warrior", "Brakka", "Add Fighter Failed | You already own ")]
-        public void J23_BuyAFighter_Fails(string type, string fighter, string popup)
+        public void BuyAFighter_Fails(string type, string fighter, string popup)
         {
             int cap = _boot.OnServer.Caps.Fighters;
             try
@@ -128,7 +128,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J15_ScrapSomeoneElsesItem_Fails()
+        public void ScrapSomeoneElsesItem_Fails()
         {
             SearchItems("Melee Weapon");
             Open<ItemButton>("Sharp Katana");

@@ -14,7 +14,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// J60 buy silvers and J61 process a store receipt, against the billing stand-in, which answers unpaid
+    /// Buying silvers and processing a store receipt, against the billing stand-in, which answers unpaid
     /// unless the test itself sets a paid purchase.
     /// </summary>
     public class PurchaseJobsTests

@@ -5,7 +5,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// Quest job J55 from the client's start: the quest list by kind, under way and done, and a story asked of the server once.
+    /// The quest job from the client's start: the quest list by kind, under way and done, and a story asked of the server once.
     /// </summary>
     public class QuestJobsTests : ClientBoot
     {
@@ -15,7 +15,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J55_QuestsByKind_AndAStoryAskedOnce()
+        public void QuestsByKind_AndAStoryAskedOnce()
         {
             Run("click DungeonHudPanel.DirePanelBase_MyQuests false");
             Assert.Equal(new[] { "Clear the Cellar" }, Listed());

@@ -5,7 +5,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// J56–J59 from the client start: gameplay settings, unlock PvP, local settings and help links, promo code.
+    /// The settings jobs from the client start: gameplay settings, unlock PvP, local settings and help links, promo code.
     /// </summary>
     public class SettingsJobsTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// Social jobs J31–J33 from the client's start, and their errors.
+    /// Social jobs from the client's start, and their errors.
     /// </summary>
     public class SocialJobsTests : ClientBoot
     {
@@ -28,7 +28,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J31_FindPlayers_ByName_ListsThem()
+        public void FindPlayers_ByName_ListsThem()
         {
             Search("wan");
 
@@ -38,7 +38,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J32_InspectAPlayer_AndSetMyTitle()
+        public void InspectAPlayer_AndSetMyTitle()
         {
             Inspect("Rival");
             Assert.Equal("<Recruiters>", Panel<PlayerInspectPanel>().GuildTitle.text);
@@ -51,7 +51,7 @@ namespace ThePit.Tests.Jobs
         }
 
         [Fact]
-        public void J33_FriendAndIgnore_AndTheFriendsList()
+        public void FriendAndIgnore_AndTheFriendsList()
         {
             Inspect("Rival");
             Run("click PlayerInspectPanel.OnClick_ToggleWatched", "click PlayerInspectPanel.OnClick_ToggleIgnore");

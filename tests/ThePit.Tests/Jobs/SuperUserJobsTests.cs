@@ -5,7 +5,7 @@ using Xunit;
 namespace ThePit.Tests.Jobs
 {
     /// <summary>
-    /// J62–J66 from the client start as the stand-in's staff account (Admin); the same buttons as a normal player (Tester).
+    /// The super-user jobs from the client start as the stand-in's staff account (Admin); the same buttons as a normal player (Tester).
     /// </summary>
     public class SuperUserJobsTests
     {
