@@ -21,7 +21,7 @@ namespace Brarator.Cloud.Library
 
         void Disconnect();
         void Disconnect(SbNetDisconnectReason reason);
-        SbCloudRequestInit Init(string hostnamep, int port, string myCloudKey, string myPlayerName, string mySecret);
+        SbCloudRequestInit Init(string hostname, int port, string myCloudKey, string myPlayerName, string mySecret);
         SbCloudRequestPlayerByCloudKey GetPlayer(string cloudKey);
         SbCloudRequestScoresByCloudKey GetAllScores(string cloudKey);
         SbCloudRequestScoresByPlayer GetAllScores(SbCloudPlayer player);

@@ -2,7 +2,7 @@ namespace ThePit.Logic
 {
     public static class Grammar
     {
-        public static string GetIndefinateArticle(string word)
+        public static string GetIndefiniteArticle(string word)
         {
             if (string.IsNullOrEmpty(word))
                 return "a";

@@ -95,7 +95,7 @@ public class PitCharacterAnimator : SbBehaviour
 	public static readonly int DO_SET_WEAPON_STANCE     = Animator.StringToHash("SetWeaponStance");
 	public static readonly int DO_IS_DEAD               = Animator.StringToHash("isDead");
 	public static readonly int DO_IS_HIT                = Animator.StringToHash("isHit");
-	public static readonly int DO_DOGE                  = Animator.StringToHash("isDodge");
+	public static readonly int DO_DODGE                 = Animator.StringToHash("isDodge");
 	public static readonly int DO_PARRY                 = Animator.StringToHash("isParry");
 	public static readonly int DO_BLOCK                 = Animator.StringToHash("isBlock");
 
@@ -498,7 +498,7 @@ public class PitCharacterAnimator : SbBehaviour
 		ResetAllTriggers(true);
 
 		_animator.SetFloat(VARIANT_MOVEMENT, variant);
-		_animator.SetTrigger(DO_DOGE);
+		_animator.SetTrigger(DO_DODGE);
 	}
 
 	public void DoParry()
@@ -746,7 +746,7 @@ public class PitCharacterAnimator : SbBehaviour
 		_animator.ResetTrigger(DO_ATTACK_MAIN);
 		_animator.ResetTrigger(DO_ATTACK_OFFHAND);
 		_animator.ResetTrigger(DO_BLOCK);
-		_animator.ResetTrigger(DO_DOGE);
+		_animator.ResetTrigger(DO_DODGE);
 		_animator.ResetTrigger(DO_IS_HIT);
 		_animator.ResetTrigger(DO_PARRY);
 		_animator.ResetTrigger(DO_SET_WEAPON_STANCE);

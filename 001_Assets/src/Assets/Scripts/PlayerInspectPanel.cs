@@ -106,7 +106,7 @@ public class PlayerInspectPanel : DirePanelBase
 		PlayerName.text = _player.Name;
 		Subtitle.text = _player.MyTitle;
 		RefreshGuildInfo();
-		RefeshStatus(myPlayer);
+		RefreshStatus(myPlayer);
 
 		SuperUserButton.SetEnabled(myPlayer.SuperUser);
 		SuperUserStatus.SetEnabled(_player.StaffMember);
@@ -202,7 +202,7 @@ public class PlayerInspectPanel : DirePanelBase
 		}
 	}
 
-	private void RefeshStatus(PitPlayer myPlayer)
+	private void RefreshStatus(PitPlayer myPlayer)
 	{
 		if (_player == myPlayer)
 		{

@@ -506,7 +506,7 @@ namespace NUtility.Shared
 
         #region Write
 
-        public static void TrySaveFile(IBraratorLogger logger, string filePath, byte[] data, bool asnyc = false)
+        public static void TrySaveFile(IBraratorLogger logger, string filePath, byte[] data, bool async = false)
         {
             if (string.IsNullOrEmpty(filePath))
             {
@@ -518,7 +518,7 @@ namespace NUtility.Shared
                 throw new ArgumentNullException(nameof(data));
             }
 
-            if (asnyc)
+            if (async)
             {
                 var thread = new Thread(SaveBytesThread);
                 thread.Start(new object[] { logger, filePath, data });
@@ -529,7 +529,7 @@ namespace NUtility.Shared
             }
         }
 
-        public static void TrySaveFile(IBraratorLogger logger, string filePath, string data, bool asnyc)
+        public static void TrySaveFile(IBraratorLogger logger, string filePath, string data, bool async)
         {
             if (string.IsNullOrEmpty(filePath))
             {
@@ -541,7 +541,7 @@ namespace NUtility.Shared
                 throw new ArgumentNullException(nameof(data));
             }
 
-            if (asnyc)
+            if (async)
             {
                 var thread = new Thread(SaveStringThread);
                 thread.Start(new object[] { logger, filePath, data });
@@ -552,7 +552,7 @@ namespace NUtility.Shared
             }
         }
 
-        public static void TrySaveFile(IBraratorLogger logger, string filePath, string[] lines, bool asnyc)
+        public static void TrySaveFile(IBraratorLogger logger, string filePath, string[] lines, bool async)
         {
             if (string.IsNullOrEmpty(filePath))
             {
@@ -564,7 +564,7 @@ namespace NUtility.Shared
                 throw new ArgumentNullException(nameof(lines));
             }
 
-            if (asnyc)
+            if (async)
             {
                 var thread = new Thread(SaveLinesThread);
                 thread.Start(new object[] { logger, filePath, lines });

@@ -71,12 +71,12 @@ namespace ThePit.Logic.Battles
                 var squad = fighter.Squad;
                 if (squad != null)
                 {
-                    if (!_fightersBySquad.TryGetValue(squad, out var squadFIghters))
+                    if (!_fightersBySquad.TryGetValue(squad, out var squadFighters))
                     {
-                        squadFIghters = new HashSet<FighterInstance>();
-                        _fightersBySquad[squad] = squadFIghters;
+                        squadFighters = new HashSet<FighterInstance>();
+                        _fightersBySquad[squad] = squadFighters;
                     }
-                    squadFIghters.Add(o);
+                    squadFighters.Add(o);
 
                     if (!_squadsByTeamId.TryGetValue(teamId, out var teamSquads))
                     {

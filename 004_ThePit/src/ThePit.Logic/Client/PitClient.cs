@@ -472,18 +472,18 @@ namespace ThePit.Logic.Client
 
         public bool DoMailSend(PitPlayer receiver, string subject, string body, int silvers, PitItem item)
         {            
-            int feeFree = (receiver.StaffMember ? 0 : item == null ? 10 : 50);
-            int fee = silvers + feeFree;
+            int fee = (receiver.StaffMember ? 0 : item == null ? 10 : 50);
+            int total = silvers + fee;
 
-            if (fee > MyPlayer.Money.Value)
+            if (total > MyPlayer.Money.Value)
             {
                 if (silvers > 0)
                 {
-                    ShowNotEnoughMoney("Send Mail Failed", fee, "(+" + feeFree + " Silvers fee)");
+                    ShowNotEnoughMoney("Send Mail Failed", total, "(+" + fee + " Silvers fee)");
                 }
                 else
                 {
-                    ShowNotEnoughMoney("Send Mail Failed", fee);
+                    ShowNotEnoughMoney("Send Mail Failed", total);
                 }
                 return false;
             }
@@ -512,7 +512,7 @@ namespace ThePit.Logic.Client
                 text = "Send message to " + receiver.Name + "?";
             }
             
-            text += "\n\n(" + feeFree + " Silvers fee)";
+            text += "\n\n(" + fee + " Silvers fee)";
 
             subject = PitUtility.PrepareMailSubject(subject);
             body = PitUtility.PrepareMailBody(body);
@@ -523,7 +523,7 @@ namespace ThePit.Logic.Client
             }
 
             var request = MailSendRequest.Get(receiver, subject, body, silvers, item);
-            ShowAcceptDecline(fee, "Send Mail", text, request);
+            ShowAcceptDecline(total, "Send Mail", text, request);
             return true;
         }
 
@@ -596,13 +596,13 @@ namespace ThePit.Logic.Client
                 return null;
             }
 
-            ClientPlayerMailbox clientMalibox = MyPlayer.ClientMailbox;
-            MailItem[] items = clientMalibox.GetPage(page);
+            ClientPlayerMailbox clientMailbox = MyPlayer.ClientMailbox;
+            MailItem[] items = clientMailbox.GetPage(page);
 
             if (items == null)
             {
                 items = new MailItem[0];
-                clientMalibox.SetPage(page, items);
+                clientMailbox.SetPage(page, items);
 
                 var request = MailGetPageRequest.Get(page);
                 _net.Send(request);
@@ -617,17 +617,17 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            ClientPlayerMailbox clientMalibox = MyPlayer.ClientMailbox;
+            ClientPlayerMailbox clientMailbox = MyPlayer.ClientMailbox;
             if (mail.IsNew)
             {
                 mail.IsNew = false;
-                if (clientMalibox.NewMailCount > 0)
+                if (clientMailbox.NewMailCount > 0)
                 {
-                    clientMalibox.NewMailCount--;
+                    clientMailbox.NewMailCount--;
                 }
             }
 
-            string body = clientMalibox.GetBody(mail.Id);
+            string body = clientMailbox.GetBody(mail.Id);
             if (string.IsNullOrEmpty(body))
             {
                 if (mail.BodyTemp == "Loading...")
@@ -664,13 +664,13 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            ClientPlayerMailbox clientMalibox = MyPlayer.ClientMailbox;
+            ClientPlayerMailbox clientMailbox = MyPlayer.ClientMailbox;
             if (mail.IsNew)
             {
                 mail.IsNew = false;
-                if (clientMalibox.NewMailCount > 0)
+                if (clientMailbox.NewMailCount > 0)
                 {
-                    clientMalibox.NewMailCount--;
+                    clientMailbox.NewMailCount--;
                 }
             }
 

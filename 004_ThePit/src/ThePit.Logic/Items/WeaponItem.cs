@@ -105,7 +105,7 @@ namespace ThePit.Logic.Items
         {
             var name = mType.GetName(Enchant);
             var full = name + " of " + Rarity.GetItemName() + " quality";
-            return Grammar.GetIndefinateArticle(name).ToUpper() + " " + full.ToLower();
+            return Grammar.GetIndefiniteArticle(name).ToUpper() + " " + full.ToLower();
         }
 
         public override string GetCategoryDescription() { return mType.GetWeaponCategory(Enchant).GetName(); }

@@ -105,7 +105,7 @@ namespace ThePit.Logic.Network {
 			CommandBattleFighterWait = 125,
 			CommandBattleFighterRest = 127,
 			CommandBattleFighterGuard = 129,
-			CommadBattleFighterExit = 133;
+			CommandBattleFighterExit = 133;
 
 		/// <exception cref="Exception">typeByte not recognized</exception>
 		public static SbNetCommand CreateFromByte(byte typeByte) {
@@ -281,7 +281,7 @@ namespace ThePit.Logic.Network {
 					return new BattleFighterGuardCommand();
 				case CommandBattleFighterRest:
 					return new BattleFighterRestCommand();
-				case CommadBattleFighterExit:
+				case CommandBattleFighterExit:
 					return new BattleFighterExitCommand();
 				case CommandSetBattleActiveFighter:
 					return new SetBattleActiveFighterCommand();

@@ -22,7 +22,7 @@ namespace Brarator.Unity.AssetBundles
             Ready
         }
 
-        public const string BUNDLE_NAME_PREFIX_NOT_MANDITORY = "nm";
+        public const string BUNDLE_NAME_PREFIX_NOT_MANDATORY = "nm";
 
         public static string BackupManifestFilePath { get { return UnityEngine.Application.persistentDataPath + Path.DirectorySeparatorChar + SbConfigManager.PlatformName + ".bytes"; } }
 
@@ -158,7 +158,7 @@ namespace Brarator.Unity.AssetBundles
             var request = new DownloadAllAssetBundlesRequest();
             for (int i = 0; i < allBundleNames.Length; ++i)
             {
-                if (BundleNameHasPrefix(allBundleNames[i], BUNDLE_NAME_PREFIX_NOT_MANDITORY))
+                if (BundleNameHasPrefix(allBundleNames[i], BUNDLE_NAME_PREFIX_NOT_MANDATORY))
                 {
                     continue;
                 }

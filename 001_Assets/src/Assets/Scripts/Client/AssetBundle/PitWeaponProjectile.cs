@@ -86,10 +86,10 @@ public class PitWeaponProjectile : SbBehaviour {
 
 		// so we can't Instantiate and Dispose all up in a single frame because we have no delta time
 		// to work with and we never seem to die so..
-		var pfo = (PitWeaponProjectile)UnityEngine.Object.Instantiate(this, start, Quaternion.identity);
-		var project = projectileAddPrefab == null ? null : (GameObject) UnityEngine.Object.Instantiate(projectileAddPrefab, start, Quaternion.identity);
-		pfo.Begin(start, target, project, onConnectedCallback);
-		return pfo;
+		var projectile = (PitWeaponProjectile)UnityEngine.Object.Instantiate(this, start, Quaternion.identity);
+		var projectileAdd = projectileAddPrefab == null ? null : (GameObject) UnityEngine.Object.Instantiate(projectileAddPrefab, start, Quaternion.identity);
+		projectile.Begin(start, target, projectileAdd, onConnectedCallback);
+		return projectile;
 	}
 	void Begin(Vector3 start, GameObject target, GameObject projectileAdd, Action onConnectedCallback) {
 		_onConnectCallback = onConnectedCallback;

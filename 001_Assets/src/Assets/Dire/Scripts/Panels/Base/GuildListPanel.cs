@@ -88,19 +88,19 @@ public class GuildListPanel : DirePanelBase {
         UiManager.SetUiToggleButton(RecruitingOnlyForeground, RecruitingOnlyText, _showRecruitingOnly);
         UiManager.SetUiToggleButton(RelicsOnlyForeground, RelicsOnlyText, _showRelicsOnly);
 
-        IEnumerable<PitGuild> iEn;
-        var jEn = client.Guilds.Values;
+        IEnumerable<PitGuild> shown;
+        var guilds = client.Guilds.Values;
 
         if (_showRecruitingOnly && _showRelicsOnly)
-            iEn = jEn.Where(o => !o.IsAI && o.OpenRecruitment && o.Stats.RelicCount > 0);
+            shown = guilds.Where(o => !o.IsAI && o.OpenRecruitment && o.Stats.RelicCount > 0);
         else if (_showRecruitingOnly)
-            iEn = jEn.Where(o => !o.IsAI && o.OpenRecruitment);
+            shown = guilds.Where(o => !o.IsAI && o.OpenRecruitment);
         else if (_showRelicsOnly)
-            iEn = jEn.Where(o => !o.IsAI && o.Stats.RelicCount > 0);
+            shown = guilds.Where(o => !o.IsAI && o.Stats.RelicCount > 0);
         else
-            iEn = jEn.Where(o => !o.IsAI);
+            shown = guilds.Where(o => !o.IsAI);
 
-        _lastValues = iEn.OrderByDescending(o => o.Stats.Level).ThenBy(o => o.Stats.MemberCount).ToArray();
+        _lastValues = shown.OrderByDescending(o => o.Stats.Level).ThenBy(o => o.Stats.MemberCount).ToArray();
 
         while (_listElements.Count < BUTTONS_PER_PAGE + 1) {
             var button = Instantiate(GuildButtonPrefab);
