@@ -53,7 +53,7 @@ namespace ThePit.Stubs.Server
             session.Battle = null;
 
             DungeonNode node = battle.Fighters.Values.Select(o => o.MyFighter.Squad?.Node).FirstOrDefault(o => o != null);
-            var report = new BattleReport { BattleName = battle.Name, DungeonId = node?.Dungeon.Id ?? 0, NodeX = (byte) (node?.X ?? 0), NodeY = (byte) (node?.Y ?? 0) };
+            var report = new BattleReport { BattleName = battle.Name, DungeonId = node?.Dungeon.Id ?? 0, NodeX = node?.X ?? 0, NodeY = node?.Y ?? 0 };
             foreach (FighterInstance fighter in battle.Fighters.Values)
             {
                 if (!report.PlayerReports.TryGetValue(fighter.Player.Id, out BattleReportPlayer player))

@@ -33,7 +33,7 @@ namespace ThePit.Stubs.Server
         /// </summary>
         public PitItem FindLoot(PitSquad squad)
         {
-            return CreateWeapon(squad.Player, "Found Dagger", WeaponType.Dagger, (byte) squad.MyDungeon.Level);
+            return CreateWeapon(squad.Player, "Found Dagger", WeaponType.Dagger, squad.MyDungeon.Level);
         }
 
         #endregion

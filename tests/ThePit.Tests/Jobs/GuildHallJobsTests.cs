@@ -30,7 +30,7 @@ namespace ThePit.Tests.Jobs
         public void PlaceTheGuildHall_WithoutEnoughGuildSilvers()
         {
             MyGuild.Money.Value = 20000;
-            MyGuild.Money.SendTo((ISbServerSession) OnServer.MySession, new HashSet<ISbNetSendable>());
+            MyGuild.Money.SendTo(OnServer.MySession, new HashSet<ISbNetSendable>());
             Assert.True(Player.WaitUntil(() => ClientManager.MyGuild.Money.Value == 20000, 5f));
             ShowActions("Alpha");
             Run("click SquadActionsPanel.OnClick_DeployGuildHall");

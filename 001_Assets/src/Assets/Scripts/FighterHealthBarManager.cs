@@ -233,7 +233,7 @@ public class FighterHealthBarManager : SbManager<FighterHealthBarManager>
         public int CompareTo(BattleDistanceSortObj other)
         {
             // Sort largest to smallest
-            return DistToCamera > other.DistToCamera ? (int) -1 : (int) +1;
+            return DistToCamera > other.DistToCamera ? -1 : +1;
         }
     }
 }

@@ -31,7 +31,7 @@ public class FloatingTextEvent : IComparable<FloatingTextEvent>
     public int CompareTo(FloatingTextEvent other)
     {
         // Sort largest to smallest
-        return DistToCamera > other.DistToCamera ? (int)-1 : +1;
+        return DistToCamera > other.DistToCamera ? -1 : +1;
     }
 }
 

@@ -311,7 +311,7 @@ public class PitCharacterAnimator : SbBehaviour
 	{
 		if (mainHandPrefab != null)
 		{
-			_mainHandWeapon = (PitCharacterWeapon) Instantiate(mainHandPrefab);
+			_mainHandWeapon = Instantiate(mainHandPrefab);
 
 			GameObject parent = _mainHandWeapon.IsBow ?
 				_character.MP_LeftHand:
@@ -322,7 +322,7 @@ public class PitCharacterAnimator : SbBehaviour
 
 		if (offhandPrefab != null)
 		{
-			_offhandWeapon = (PitCharacterWeapon) Instantiate(offhandPrefab);
+			_offhandWeapon = Instantiate(offhandPrefab);
 
 			GameObject parent;
 			if (_offhandWeapon.IsShield)

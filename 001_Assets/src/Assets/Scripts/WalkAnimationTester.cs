@@ -45,7 +45,7 @@ public class WalkAnimationTester : MonoBehaviour {
 		}
 
 		_lastPrefab = Prefab;
-		_instance = (PitCharacter) Object.Instantiate(Prefab);
+		_instance = Object.Instantiate(Prefab);
 		_instance.transform.SetParent(transform, false);
 		_animator = _instance.Animator;
 

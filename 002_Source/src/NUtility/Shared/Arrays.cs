@@ -29,7 +29,7 @@ namespace NUtility.Shared
         unchecked {
             int hash = (int)2166136261;
             for (int i = 0; i < data.Length; i++) {
-                hash = (hash ^ data[i]) * (int)16777619;
+                hash = (hash ^ data[i]) * 16777619;
             }
 
                 hash = hash + (hash << 13);

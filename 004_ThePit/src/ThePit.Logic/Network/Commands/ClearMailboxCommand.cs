@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandClearMailbox; }
+            get { return PitCommandType.CommandClearMailbox; }
         }
 
         protected override int GetCacheBufferSize()

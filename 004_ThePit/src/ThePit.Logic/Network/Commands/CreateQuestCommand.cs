@@ -23,7 +23,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandCreateQuest; }
+            get { return PitCommandType.CommandCreateQuest; }
         }
 
         protected override int GetCacheBufferSize()

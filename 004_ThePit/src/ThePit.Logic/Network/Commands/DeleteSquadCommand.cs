@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandDeleteSquad; }
+            get { return PitCommandType.CommandDeleteSquad; }
         }
 
         protected override int GetCacheBufferSize()

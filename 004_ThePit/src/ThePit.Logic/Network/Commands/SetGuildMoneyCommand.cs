@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandSetGuildMoney; }
+            get { return PitCommandType.CommandSetGuildMoney; }
         }
 
         protected override int GetCacheBufferSize()

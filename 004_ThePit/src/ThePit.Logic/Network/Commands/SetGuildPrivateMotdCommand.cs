@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandSetGuildPrivateMotd; }
+            get { return PitCommandType.CommandSetGuildPrivateMotd; }
         }
 
         protected override int GetCacheBufferSize()

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandSetMailboxPage; }
+            get { return PitCommandType.CommandSetMailboxPage; }
         }
 
         protected override int GetCacheBufferSize()

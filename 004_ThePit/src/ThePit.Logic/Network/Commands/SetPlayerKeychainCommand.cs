@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandSetPlayerKeychain; }
+            get { return PitCommandType.CommandSetPlayerKeychain; }
         }
 
         protected override int GetCacheBufferSize()

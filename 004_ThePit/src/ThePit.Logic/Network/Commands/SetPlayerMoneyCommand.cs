@@ -50,7 +50,7 @@ namespace ThePit.Logic.Network.Commands
 
             var money = player.Money;
 
-            int oldValue = ((SbMutable)money).LastChangedId <= 0 ? -1 : money.Value;
+            int oldValue = money.LastChangedId <= 0 ? -1 : money.Value;
 
             money.Value = Value;
             money.FreeBasicItems = FreeBasicItems;

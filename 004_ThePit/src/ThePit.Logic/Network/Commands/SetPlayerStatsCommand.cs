@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandSetPlayerStats; }
+            get { return PitCommandType.CommandSetPlayerStats; }
         }
 
         protected override int GetCacheBufferSize()

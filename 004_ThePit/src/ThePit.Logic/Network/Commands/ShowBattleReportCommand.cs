@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandShowBattleReport; }
+            get { return PitCommandType.CommandShowBattleReport; }
         }
 
         protected override int GetCacheBufferSize()

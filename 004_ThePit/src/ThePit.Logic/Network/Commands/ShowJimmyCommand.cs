@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandShowJimmy; }
+            get { return PitCommandType.CommandShowJimmy; }
         }
 
         protected override int GetCacheBufferSize()

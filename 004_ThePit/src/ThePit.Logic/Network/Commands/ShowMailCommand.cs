@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandShowMail; }
+            get { return PitCommandType.CommandShowMail; }
         }
 
         protected override int GetCacheBufferSize()

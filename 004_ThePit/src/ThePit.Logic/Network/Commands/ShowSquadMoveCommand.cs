@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return (byte) PitCommandType.CommandShowSquadMove; }
+            get { return PitCommandType.CommandShowSquadMove; }
         }
 
         protected override int GetCacheBufferSize()

@@ -138,7 +138,7 @@ public class PitCharacterWeapon : MonoBehaviour {
 		}
 
 		// assign the new enchant into place
-		Enchant = (PitCharacterWeaponEnchant)GameObject.Instantiate(enchantPrefab);
+		Enchant = GameObject.Instantiate(enchantPrefab);
 		Enchant.transform.SetParent(transform, false);
 
 		//------------------------------------------------------

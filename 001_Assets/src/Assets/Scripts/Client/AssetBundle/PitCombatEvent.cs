@@ -133,7 +133,7 @@ public class PitCombatEvent {
 		if(IsMiss == false) {
 			var basePrefab = enchant.GetImpactBasePrefab(Weapon, IsCritical);
 			if(basePrefab != null) {
-				var impactEffect = (GameObject)GameObject.Instantiate(basePrefab);
+				var impactEffect = GameObject.Instantiate(basePrefab);
 				impactEffect.transform.position = location;
 			}
 		}
@@ -141,7 +141,7 @@ public class PitCombatEvent {
 		// consume any ADD effect if it exists - projectiles will return null here but instantaneous weapons won't
 		var addMagicPrefab = enchant.GetImpactAddMagicPrefab(Weapon.IsTwoHanded, IsCritical);
 		if(addMagicPrefab != null) {
-			var addMagicEffect = (GameObject)GameObject.Instantiate(addMagicPrefab);
+			var addMagicEffect = GameObject.Instantiate(addMagicPrefab);
 			addMagicEffect.transform.position = location;
 		}
 	}

@@ -13,7 +13,7 @@ public class PitPetController : MonoBehaviour {
 	void Awake() {
 		// create N pets
 		foreach(var pf in PetPrefabs) {
-			GameObject pet = (GameObject)GameObject.Instantiate(pf, transform.position, Quaternion.identity);
+			GameObject pet = GameObject.Instantiate(pf, transform.position, Quaternion.identity);
 			_pets.Add(pet);
 		}
 	}

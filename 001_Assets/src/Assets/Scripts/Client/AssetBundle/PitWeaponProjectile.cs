@@ -86,8 +86,8 @@ public class PitWeaponProjectile : SbBehaviour {
 
 		// so we can't Instantiate and Dispose all up in a single frame because we have no delta time
 		// to work with and we never seem to die so..
-		var projectile = (PitWeaponProjectile)UnityEngine.Object.Instantiate(this, start, Quaternion.identity);
-		var projectileAdd = projectileAddPrefab == null ? null : (GameObject) UnityEngine.Object.Instantiate(projectileAddPrefab, start, Quaternion.identity);
+		var projectile = UnityEngine.Object.Instantiate(this, start, Quaternion.identity);
+		var projectileAdd = projectileAddPrefab == null ? null : UnityEngine.Object.Instantiate(projectileAddPrefab, start, Quaternion.identity);
 		projectile.Begin(start, target, projectileAdd, onConnectedCallback);
 		return projectile;
 	}
