@@ -50,7 +50,7 @@ namespace Brarator.Cloud.Example
             var watch = Stopwatch.StartNew();
             while (request.Status == SbCloudRequestStatus.Pending && watch.ElapsedMilliseconds < 5000)
                 Thread.Sleep(10);
-            var synced = client.IsConnected; // the client sets Status, then Result, under this lock
+            _ = client.IsConnected; // the client sets Status, then Result, under this lock
 
             var result = request.GetType().GetProperty("Result");
             Console.WriteLine(">> " + what + ": " + request.Status

@@ -51,7 +51,7 @@ namespace ThePit.Tests.Cloud
             var watch = Stopwatch.StartNew();
             while (request.Status == SbCloudRequestStatus.Pending && watch.ElapsedMilliseconds < WAIT_MS)
                 Thread.Sleep(5);
-            var synced = client.IsConnected; // the client sets Status, then Result, under this lock
+            _ = client.IsConnected; // the client sets Status, then Result, under this lock
             return request;
         }
 

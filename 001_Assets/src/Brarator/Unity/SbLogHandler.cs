@@ -19,8 +19,7 @@ namespace Brarator.Unity {
         }
 
         public IEnumerable<SbLogEntry> GetLogEntries() {
-            var listCopy = new List<SbLogEntry>(_logHistory);
-            return listCopy.AsEnumerable();
+            return new List<SbLogEntry>(_logHistory).AsEnumerable();
         }
 
         // This function is called when a log should be emitted.

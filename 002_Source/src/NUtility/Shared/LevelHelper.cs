@@ -123,14 +123,13 @@ namespace NUtility.Shared
         {
             int lvlInt = GetLevelAsInt(xp);
             if(lvlInt >= MAX_LEVEL)
-                return 30;
+                return MAX_LEVEL;
 
             double min = GetXp(lvlInt);
             double max = GetXp(lvlInt+1);
             double delta = max - min;
             double deltaFromPrev = xp - min;
-            double retVal = lvlInt + deltaFromPrev / delta;
-            return retVal;
+            return lvlInt + deltaFromPrev / delta;
         }
 
         public static int GetXp(int level)

@@ -45,8 +45,7 @@ namespace ThePit.Logic.Battles
                     PathfindTest(node.W, node, start);
                 }
 
-                var result = start.Parent;
-                return result;
+                return start.Parent;
             }
             finally
             {

@@ -118,8 +118,7 @@ namespace ThePit.Logic.Battles
         {
             if (player == null) return false;
 
-            var set = GetFightersByPlayer(player);
-            return set?.Any(o => o.IsCombatActive) == true;
+            return GetFightersByPlayer(player)?.Any(o => o.IsCombatActive) == true;
         }
 
         public HashSet<PitPlayer> GetPlayersOnTeam(PitPlayer player)

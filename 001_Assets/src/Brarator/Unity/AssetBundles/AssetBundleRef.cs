@@ -48,8 +48,7 @@ namespace Brarator.Unity.AssetBundles
                     return false;
                 }
 
-                var check = _myDependencies.All(d => d.Value.isLoaded && d.Value.isReady);
-                return check;
+                return _myDependencies.All(d => d.Value.isLoaded && d.Value.isReady);
             }
         }
 

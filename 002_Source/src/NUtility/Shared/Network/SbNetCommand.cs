@@ -31,8 +31,7 @@ namespace NUtility.Shared.Network
 
         public static SbNetCommand Create(ISbCommandFactory factory, IBinaryBuffer buffer)
         {
-            byte typeByte = buffer.GetByte();
-            SbNetCommand command = factory.Create(typeByte);
+            SbNetCommand command = factory.Create(buffer.GetByte());
             command.Deserialize(buffer);
             return command;
         }
