@@ -14,7 +14,7 @@ public class AuthFailedCommand : ServerCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 3; }
+		get { return PitCommandType.CommandAuthFailed; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 5; }
+            get { return PitCommandType.CommandAuthSuccess; }
         }
 
         protected override int GetCacheBufferSize()

@@ -23,7 +23,7 @@ namespace ThePit.Logic.Network.Commands
 		public Direction TargetFacing;
 
 
-		public override byte TypeIdentityByte => 113;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleAttackDamagedTarget;
 
 		protected override int GetCacheBufferSize()
 		{ return 62; }

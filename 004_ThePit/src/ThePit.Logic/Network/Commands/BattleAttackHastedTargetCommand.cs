@@ -38,7 +38,7 @@ namespace ThePit.Logic.Network.Commands
 		public int AttackerActionTime;
         public int TargetActionTime;
 
-        public override byte TypeIdentityByte => 111;
+        public override byte TypeIdentityByte => PitCommandType.CommandBattleAttackHastedTarget;
 		protected override int GetCacheBufferSize()
 		{
 			return 34;

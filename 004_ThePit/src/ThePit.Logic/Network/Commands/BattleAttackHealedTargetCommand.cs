@@ -21,7 +21,7 @@ namespace ThePit.Logic.Network.Commands
 		public int TargetHealth;
 
 
-		public override byte TypeIdentityByte => 109;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleAttackHealedTarget;
 
 		protected override int GetCacheBufferSize()
 		{ return 34; }

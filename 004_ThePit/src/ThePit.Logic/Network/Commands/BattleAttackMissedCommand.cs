@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Commands
 		public bool MainHandWeapon;
 
 
-		public override byte TypeIdentityByte => 105;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleAttackMissed;
 
 		protected override int GetCacheBufferSize()
 		{ return 2 * 4 + 1; }

@@ -20,7 +20,7 @@ namespace ThePit.Logic.Network.Commands
 			DefenseMod, EvasionMod, ResistMod;
 
 
-		public override byte TypeIdentityByte => 107;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleAttackMissedTarget;
 
 		protected override int GetCacheBufferSize()
 		{ return 44; }

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
   public class BattleEnterCommand : ServerCommand
 	{
 		private static readonly BattleEnterCommand _cache = new BattleEnterCommand();
-    public override byte TypeIdentityByte => 89;
+    public override byte TypeIdentityByte => PitCommandType.CommandBattleEnter;
     protected override int GetCacheBufferSize() => 1;
 
     public override void Serialize(IBinaryBuffer data)

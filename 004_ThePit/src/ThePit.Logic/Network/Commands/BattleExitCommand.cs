@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
 	    }
 
 	    private static readonly BattleExitCommand _cache = new BattleExitCommand();
-        public override byte TypeIdentityByte => 91;
+        public override byte TypeIdentityByte => PitCommandType.CommandBattleExit;
 		protected override int GetCacheBufferSize()
 		{
 			return 1;

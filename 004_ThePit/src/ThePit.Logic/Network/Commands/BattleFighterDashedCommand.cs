@@ -32,7 +32,7 @@ namespace ThePit.Logic.Network.Commands
 	    public int ActionTime;
 	    public FighterAction Action;
 
-        public override byte TypeIdentityByte => 121;
+        public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterDashed;
 		protected override int GetCacheBufferSize()
 		{
 			return 16;

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
     public bool GaveUp;
     public bool Hide;
 		private static readonly BattleFighterExitCommand _cache = new BattleFighterExitCommand();
-    public override byte TypeIdentityByte => 133;
+    public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterExit;
 	  protected override int GetCacheBufferSize() => 6;
 
     public override void Serialize(IBinaryBuffer data)

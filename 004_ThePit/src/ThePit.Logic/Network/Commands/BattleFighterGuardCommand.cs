@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
     public int FighterId;
     public int ActionTime;
 		private static readonly BattleFighterGuardCommand _cache = new BattleFighterGuardCommand();
-    public override byte TypeIdentityByte => 129;
+    public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterGuard;
 
 		protected override int GetCacheBufferSize()=> 8;
 		public override void Serialize(IBinaryBuffer data)

@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Commands
 		public byte TargetX, TargetY;
 
 
-		public override byte TypeIdentityByte => 119;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterKnockback;
 
 		protected override int GetCacheBufferSize()
 		{ return 2 * 4 + 1 + 2; }

@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
 		public int ActionTime;
 
 
-		public override byte TypeIdentityByte => 115;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterMoved;
 
 		protected override int GetCacheBufferSize()
 		{ return 4 + 1 + 1 + 2 + 4; }

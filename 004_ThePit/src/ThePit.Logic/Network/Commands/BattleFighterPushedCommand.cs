@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 		public byte X, Y;
 
 
-		public override byte TypeIdentityByte => 123;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterPushed;
 
 		protected override int GetCacheBufferSize()
 		{ return 2 * 4 + 2; }

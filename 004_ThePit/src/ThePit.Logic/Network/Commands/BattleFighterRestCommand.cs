@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
     public int Healed;
     public int FighterHealth;
 		private static readonly BattleFighterRestCommand _cache = new BattleFighterRestCommand();
-    public override byte TypeIdentityByte => 127;
+    public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterRest;
 	  protected override int GetCacheBufferSize() => 16;
 		public override void Serialize(IBinaryBuffer data)
 		{

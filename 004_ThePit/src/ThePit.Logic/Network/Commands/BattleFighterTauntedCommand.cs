@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
         public byte TargetActionTime;
         public Direction TargetFacing;
 
-        public override byte TypeIdentityByte => 114;
+        public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterTaunted;
 
         protected override int GetCacheBufferSize()
             => sizeof(int) * 2 + (5 * sizeof(byte));

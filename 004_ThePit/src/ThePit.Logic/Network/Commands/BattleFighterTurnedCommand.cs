@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 		public int ActionTime;
 
 
-		public override byte TypeIdentityByte => 117;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterTurned;
 
 		protected override int GetCacheBufferSize()
 		{ return 4 + 1 + 1 + 4; }

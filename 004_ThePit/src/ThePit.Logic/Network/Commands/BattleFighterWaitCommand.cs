@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
 		public int FighterId, ActionTime;
 
 
-		public override byte TypeIdentityByte => 125;
+		public override byte TypeIdentityByte => PitCommandType.CommandBattleFighterWait;
 
 		protected override int GetCacheBufferSize()
 		{ return 2 * 4; }

@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 57; }
+            get { return PitCommandType.CommandCreateArmorItem; }
         }
 
         public void Set(ArmorItem value)

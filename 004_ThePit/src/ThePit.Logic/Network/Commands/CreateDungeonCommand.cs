@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 		public int GuildId;
 		public string Region;
 		public bool BlockGuildHalls;
-    public override byte TypeIdentityByte => 35;
+    public override byte TypeIdentityByte => PitCommandType.CommandCreateDungeon;
     protected override int GetCacheBufferSize() => 3 + Name.Length + 1 + 4 + 3 + Region.Length + 1;
 		public void Set(PitDungeon value)
 		{

@@ -22,7 +22,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 49; }
+            get { return PitCommandType.CommandCreateFighter; }
         }
 
         protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
         public int GuildHallDungeonId;
         public string PublicMotd;
 
-        public override byte TypeIdentityByte => 51;
+        public override byte TypeIdentityByte => PitCommandType.CommandCreateGuild;
 
         protected override int GetCacheBufferSize()
         {

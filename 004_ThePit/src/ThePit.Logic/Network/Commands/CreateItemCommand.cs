@@ -104,7 +104,7 @@ namespace ThePit.Logic.Network.Commands
 
   public class CreateConsumableItemCommand : CreateItemCommand
 	{
-    public override byte TypeIdentityByte => 61;
+    public override byte TypeIdentityByte => PitCommandType.CommandCreateConsumableItem;
     public ConsumableType Type;
 		public void Set(ConsumableItem value)
 		{

@@ -24,7 +24,7 @@ namespace ThePit.Logic.Network.Commands
         
         public override byte TypeIdentityByte
         {
-            get { return 37; }
+            get { return PitCommandType.CommandCreatePlayer; }
         }
 
         protected override int GetCacheBufferSize()

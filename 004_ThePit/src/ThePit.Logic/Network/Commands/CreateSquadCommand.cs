@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
 		public RaceType LeaderRace;
 		public SexType LeaderSex;
 		public string DisplayNameOverride;
-    public override byte TypeIdentityByte => 39;
+    public override byte TypeIdentityByte => PitCommandType.CommandCreateSquad;
     protected override int GetCacheBufferSize() => 3 + Name.Length + 4 + 4 + 1 + 1 + 1 + 4 + DisplayNameOverride.Length;
 		public void Set(PitSquad value)
 		{

@@ -13,7 +13,7 @@ public class CreateTrinketItemCommand : CreateEquipmentItemCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 59; }
+		get { return PitCommandType.CommandCreateTrinketItem; }
 	}
 
 	public void Set(TrinketItem value)

@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 55; }
+            get { return PitCommandType.CommandCreateWeaponItem; }
         }
 
         public void Set(WeaponItem value)

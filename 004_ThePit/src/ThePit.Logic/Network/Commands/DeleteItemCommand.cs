@@ -15,7 +15,7 @@ public class DeleteItemCommand : ServerCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 65; }
+		get { return PitCommandType.CommandDeleteItem; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
   public class DungeonEnterCommand : ServerCommand
 	{
 		private static readonly Dictionary<int, DungeonEnterCommand> _cache = new Dictionary<int, DungeonEnterCommand>();
-    public override byte TypeIdentityByte => 93;
+    public override byte TypeIdentityByte => PitCommandType.CommandDungeonEnter;
     protected override int GetCacheBufferSize() => 4;
     public int DungeonId;
 

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Commands
   public class DungeonExitCommand : ServerCommand
 	{
 		private static readonly DungeonExitCommand _cache = new DungeonExitCommand();
-    public override byte TypeIdentityByte => 95;
+    public override byte TypeIdentityByte => PitCommandType.CommandDungeonExit;
     protected override int GetCacheBufferSize() => 1;
 
     public override void Serialize(IBinaryBuffer data)

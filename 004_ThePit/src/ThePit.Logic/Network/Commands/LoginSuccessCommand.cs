@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
         
         public override byte TypeIdentityByte
         {
-            get { return 7; }
+            get { return PitCommandType.CommandLoginSuccess; }
         }
 
         protected override int GetCacheBufferSize()

@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
 		public byte Page;
 	    public int[] FighterIds;
 
-        public override byte TypeIdentityByte => 141;
+        public override byte TypeIdentityByte => PitCommandType.CommandSearchResultFighters;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + FighterIds.Length*4;

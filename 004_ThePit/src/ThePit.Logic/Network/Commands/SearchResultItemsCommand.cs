@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
 		public byte Page;
 	    public int[] ItemIds;
 
-        public override byte TypeIdentityByte => 139;
+        public override byte TypeIdentityByte => PitCommandType.CommandSearchResultItems;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + ItemIds.Length * 4;

@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Commands
 		private static readonly Dictionary<byte, SearchResultNullCommand> _cache = new Dictionary<byte, SearchResultNullCommand>();
 		public byte Page;
 
-        public override byte TypeIdentityByte => 143;
+        public override byte TypeIdentityByte => PitCommandType.CommandSearchResultNull;
 		protected override int GetCacheBufferSize()
 		{
 			return 1;

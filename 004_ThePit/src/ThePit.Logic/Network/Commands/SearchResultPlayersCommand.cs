@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
     public byte Page;
     public byte MaxPage;
     public int[] PlayerIds;
-    public override byte TypeIdentityByte => 137;
+    public override byte TypeIdentityByte => PitCommandType.CommandSearchResultPlayers;
     protected override int GetCacheBufferSize() => 1 + 1 + 1 + (PlayerIds == null || PlayerIds.Length == 0 ? 0 : PlayerIds.Length * 4);
     
     public static SearchResultPlayersCommand Get(byte page, byte maxPage, IEnumerable<PitPlayer> values)

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         public float ActivePlayerShotClock;
         public byte SpecialActionsRemaining;
 
-        public override byte TypeIdentityByte => 135;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetBattleActiveFighter;
 
         protected override int GetCacheBufferSize()
         {

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 		public string Name;
 		public bool IsTutorial;
 		public BattleMap Map;
-    public override byte TypeIdentityByte => 85;
+    public override byte TypeIdentityByte => PitCommandType.CommandSetBattle;
 	  protected override int GetCacheBufferSize() => 1 + 4 + Name.Length + 1 + 412;
 	  public void Set(PitBattle battle)
 		{

@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 		public int ActiveFighterId = int.MinValue;
 		public byte FighterCount;
 		public FighterInstanceData[] Fighters;
-    public override byte TypeIdentityByte => 87;
+    public override byte TypeIdentityByte => PitCommandType.CommandSetBattleFighters;
     protected override int GetCacheBufferSize() => 9 + Fighters.Length * 100;
     public void Set(PitBattle battle)
 		{

@@ -50,7 +50,7 @@ namespace ThePit.Logic.Network.Commands
 
         public DungeonPortalType DefaultPortalType;
 
-        public override byte TypeIdentityByte { get { return 145; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandSetDungeonNode; } }
 
         protected override int GetCacheBufferSize()
         {

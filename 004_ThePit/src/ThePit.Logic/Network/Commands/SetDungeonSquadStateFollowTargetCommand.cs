@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Commands
         public int SquadId;
         public int TargetId;
 
-        public override byte TypeIdentityByte => 42;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetSquadStateFollowTarget;
 
         protected override int GetCacheBufferSize()
             => (sizeof(int) * 2);

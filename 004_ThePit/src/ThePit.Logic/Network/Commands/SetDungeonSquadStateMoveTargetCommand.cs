@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         public byte NodeX;
         public byte NodeY;
 
-        public override byte TypeIdentityByte => 44;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetSquadStateMoveTarget;
 
         protected override int GetCacheBufferSize()
             => (sizeof(int) * 2) + 1 + (sizeof(byte) * 2);

@@ -18,7 +18,7 @@ public class SetEquipmentStatsCommand : ServerCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 97; }
+		get { return PitCommandType.CommandSetEquipmentStats; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 13; } }
+            { get { return PitCommandType.CommandSetFighterEquipment; } }
 
         protected override int GetCacheBufferSize()
         {

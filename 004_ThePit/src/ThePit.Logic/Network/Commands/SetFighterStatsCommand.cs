@@ -19,7 +19,7 @@ public class SetFighterStatsCommand : ServerCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 99; }
+		get { return PitCommandType.CommandSetFighterStats; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 11; } }
+            { get { return PitCommandType.CommandSetFighterVisuals; } }
 
         protected override int GetCacheBufferSize()
         {

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
         public int GuildId;
         public QuestProgress[] Values;
 
-        public override byte TypeIdentityByte => 50;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetGuildQuestTracker;
 
         protected override int GetCacheBufferSize()
             => sizeof(int) + sizeof(byte) + (Values.Length * QuestProgress.SERIALIZED_BYTE_COUNT);

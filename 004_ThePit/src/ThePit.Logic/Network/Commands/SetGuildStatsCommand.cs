@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 53; } }
+            { get { return PitCommandType.CommandSetGuildStats; } }
 
 
         protected override int GetCacheBufferSize()

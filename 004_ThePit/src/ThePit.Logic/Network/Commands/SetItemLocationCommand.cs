@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
         public ItemLocationType Value;
         public int LocId;
 
-        public override byte TypeIdentityByte => 56;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetItemLocation;
 
         protected override int GetCacheBufferSize()
             => sizeof(int) + 1 + sizeof(int);

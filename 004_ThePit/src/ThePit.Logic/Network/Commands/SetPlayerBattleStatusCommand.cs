@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Commands
         public int PlayerId;
         public int BattleId;
 
-        public override byte TypeIdentityByte => 27;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetPlayerBattleStatus;
 
         protected override int GetCacheBufferSize()
         {

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
 		public byte IncreaseCountItems;
 		public byte IncreaseCountFighters;
 
-        public override byte TypeIdentityByte => 31;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetPlayerCaps;
 		protected override int GetCacheBufferSize()
 		{
 			return 8;

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 25; } }
+            { get { return PitCommandType.CommandSetPlayerMap; } }
 
         protected override int GetCacheBufferSize()
         {

@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Commands
 		public bool Banned;
 	    public DireRewardTier RewardTier;
 
-        public override byte TypeIdentityByte => 33;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetPlayerModStatus;
 		protected override int GetCacheBufferSize()
 		{
 			return 6;

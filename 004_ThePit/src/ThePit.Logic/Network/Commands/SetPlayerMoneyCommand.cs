@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 15; }
+            get { return PitCommandType.CommandSetPlayerMoney; }
         }
 
         protected override int GetCacheBufferSize()

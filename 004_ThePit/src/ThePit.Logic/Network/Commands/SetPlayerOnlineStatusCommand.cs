@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Commands
         public int PlayerId;
         public bool IsOnline;
 
-        public override byte TypeIdentityByte => 29;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetPlayerOnlineStatus;
 
         protected override int GetCacheBufferSize()
         {

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
         public int PlayerId;
         public QuestProgress[] Values;
 
-        public override byte TypeIdentityByte => 32;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetPlayerQuestTracker;
 
         protected override int GetCacheBufferSize()
             => sizeof(int) + sizeof(byte) + (Values.Length * QuestProgress.SERIALIZED_BYTE_COUNT);

@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
         public bool DungeonCameraSnapback;
         public bool AutoJoinBattles;
 
-        public override byte TypeIdentityByte { get { return 21; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandSetPlayerSettings; } }
 
         protected override int GetCacheBufferSize()
         {

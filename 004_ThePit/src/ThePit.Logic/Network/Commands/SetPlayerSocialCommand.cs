@@ -16,7 +16,7 @@ public class SetPlayerSocialCommand : ServerCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 19; }
+		get { return PitCommandType.CommandSetPlayerSocial; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Commands
 		public int PlayerId;
 		public string[] Values;
 
-        public override byte TypeIdentityByte => 23;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetPlayerTitles;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + Values.Length + Values.Sum(value => value.Length);

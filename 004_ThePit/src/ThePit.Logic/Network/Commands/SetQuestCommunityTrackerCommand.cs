@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Commands
     {
         public readonly QuestProgress Progress = new QuestProgress();
 
-        public override byte TypeIdentityByte => 34;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetQuestCommunityTracker;
 
         protected override int GetCacheBufferSize()
             => QuestProgress.SERIALIZED_BYTE_COUNT;

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Commands
         public int SquadId;
         public int BattleId;
 
-        public override byte TypeIdentityByte => 9;
+        public override byte TypeIdentityByte => PitCommandType.CommandSetSquadBattleStatus;
 
         protected override int GetCacheBufferSize()
         {

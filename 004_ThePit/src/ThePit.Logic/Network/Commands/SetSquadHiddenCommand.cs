@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 45; } }
+            { get { return PitCommandType.CommandSetSquadHidden; } }
 
         protected override int GetCacheBufferSize()
         {

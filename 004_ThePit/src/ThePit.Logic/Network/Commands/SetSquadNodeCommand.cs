@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 43; } }
+            { get { return PitCommandType.CommandSetSquadNode; } }
 
         protected override int GetCacheBufferSize()
         {

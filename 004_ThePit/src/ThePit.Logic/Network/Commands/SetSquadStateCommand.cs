@@ -17,7 +17,7 @@ namespace ThePit.Logic.Network.Commands
         #region Overrides
 
         public override byte TypeIdentityByte
-            { get { return 41; } }
+            { get { return PitCommandType.CommandSetSquadState; } }
 
         protected override int GetCacheBufferSize()
         {

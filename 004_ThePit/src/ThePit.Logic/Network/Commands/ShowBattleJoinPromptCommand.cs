@@ -16,7 +16,7 @@ namespace ThePit.Logic.Network.Commands
 
         public int BattleId;
 
-        public override byte TypeIdentityByte => 83;
+        public override byte TypeIdentityByte => PitCommandType.CommandShowBattleJoinPrompt;
 
         protected override int GetCacheBufferSize()
         {

@@ -22,7 +22,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 71; }
+            get { return PitCommandType.CommandShowChat; }
         }
 
         public string Text

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         
         public int FighterId;
 
-        public override byte TypeIdentityByte { get { return 79; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandShowFighterEditor; } }
 
         protected override int GetCacheBufferSize()
         {

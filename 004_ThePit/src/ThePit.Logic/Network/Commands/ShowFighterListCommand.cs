@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
         
         public int[] FighterIds;
 
-        public override byte TypeIdentityByte { get { return 81; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandShowFighterList; } }
 
         protected override int GetCacheBufferSize()
         {

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Commands
         private static readonly Dictionary<int, ShowGuildInviteCommand> _cache = new Dictionary<int, ShowGuildInviteCommand>();
         public int GuildId;
 
-        public override byte TypeIdentityByte => 101;
+        public override byte TypeIdentityByte => PitCommandType.CommandShowGuildInvite;
 
         protected override int GetCacheBufferSize()
         {

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Commands
         
         public int FighterId;
 
-        public override byte TypeIdentityByte { get { return 77; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandShowNewFighter; } }
 
         protected override int GetCacheBufferSize()
         {

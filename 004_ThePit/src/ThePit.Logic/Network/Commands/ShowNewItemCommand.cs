@@ -17,7 +17,7 @@ public class ShowNewItemCommand : ServerCommand
 
 	public override byte TypeIdentityByte
 	{
-		get { return 75; }
+		get { return PitCommandType.CommandShowNewItem; }
 	}
 
 	protected override int GetCacheBufferSize()

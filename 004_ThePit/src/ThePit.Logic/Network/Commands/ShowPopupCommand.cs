@@ -13,7 +13,7 @@ namespace ThePit.Logic.Network.Commands
 
         public override byte TypeIdentityByte
         {
-            get { return 69; }
+            get { return PitCommandType.CommandShowPopup; }
         }
 
         protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Commands
         public int QuestId;
         public string Story;
 
-        public override byte TypeIdentityByte { get { return 63; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandShowQuestStory; } }
 
         protected override int GetCacheBufferSize()
         {

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Commands
     {
         public ShowUnlockPvPPopupCommand() { }
 
-        public override byte TypeIdentityByte { get { return 73; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandShowUnlockPvPPopup; } }
 
         protected override int GetCacheBufferSize()
         {

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Commands
         public short ServerNetworkVersion;
         public int ServerId;
 
-        public override byte TypeIdentityByte { get { return 1; } }
+        public override byte TypeIdentityByte { get { return PitCommandType.CommandSync; } }
 
         protected override int GetCacheBufferSize()
         {

@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests {
 		public int FighterId;
 		public FighterAction Action;
 
-		public override byte TypeIdentityByte { get { return 34; } }
+		public override byte TypeIdentityByte { get { return PitRequestType.RequestBattleAction; } }
 		protected override int GetCacheBufferSize() { return 5; }
 
 		public override void Serialize(IBinaryBuffer data) {

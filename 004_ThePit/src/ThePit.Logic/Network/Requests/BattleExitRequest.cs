@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public bool GiveUp;
 
-        public override byte TypeIdentityByte => 108;
+        public override byte TypeIdentityByte => PitRequestType.RequestBattleExit;
 
         protected override int GetCacheBufferSize()
         {

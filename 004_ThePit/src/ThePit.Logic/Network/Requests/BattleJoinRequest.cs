@@ -14,7 +14,7 @@ public class BattleJoinRequest : ClientRequest
 
 	public override byte TypeIdentityByte
 	{
-		get { return 106; }
+		get { return PitRequestType.RequestBattleJoin; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly CapIncreaseFightersRequest _cache = new CapIncreaseFightersRequest();
 
-        public override byte TypeIdentityByte => 142;
+        public override byte TypeIdentityByte => PitRequestType.RequestCapIncreaseFighters;
 		protected override int GetCacheBufferSize()
 		{
 			return 1;

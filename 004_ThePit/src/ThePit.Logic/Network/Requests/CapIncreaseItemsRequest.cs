@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly CapIncreaseItemsRequest _cache = new CapIncreaseItemsRequest();
 
-        public override byte TypeIdentityByte => 140;
+        public override byte TypeIdentityByte => PitRequestType.RequestCapIncreaseItems;
 		protected override int GetCacheBufferSize()
 		{
 			return 1;

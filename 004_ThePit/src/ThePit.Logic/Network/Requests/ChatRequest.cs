@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 86; }
+            get { return PitRequestType.RequestChat; }
         }
 
         protected override int GetCacheBufferSize()

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 4; }
+            get { return PitRequestType.RequestAccountCreate; }
         }
 
         protected override int GetCacheBufferSize()

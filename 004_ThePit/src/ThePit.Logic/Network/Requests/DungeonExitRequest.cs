@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public override byte TypeIdentityByte
         {
-            get { return 112; }
+            get { return PitRequestType.RequestDungeonExit; }
         }
 
         protected override int GetCacheBufferSize()

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 66; }
+            get { return PitRequestType.RequestFighterBuy; }
         }
 
         protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ public class FighterDismissRequest : ClientRequest
 
 	public override byte TypeIdentityByte
 	{
-		get { return 58; }
+		get { return PitRequestType.RequestFighterDismiss; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 80; }
+            get { return PitRequestType.RequestFighterEnhance; }
         }
 
         protected override int GetCacheBufferSize()

@@ -19,7 +19,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly FighterHireRequest _cache = new FighterHireRequest();
 
-        public override byte TypeIdentityByte => 104;
+        public override byte TypeIdentityByte => PitRequestType.RequestFighterHire;
 		protected override int GetCacheBufferSize()
 		{
 			return 2;

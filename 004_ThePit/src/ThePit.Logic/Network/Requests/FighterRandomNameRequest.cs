@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int FighterId;
 
-        public override byte TypeIdentityByte => 76;
+        public override byte TypeIdentityByte => PitRequestType.RequestFighterRandomName;
 
         protected override int GetCacheBufferSize()
         {

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests {
         public int FighterId;
         public byte[] Data;
 
-        public override byte TypeIdentityByte { get { return 62; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestFighterSetPortrait; } }
 
         protected override int GetCacheBufferSize() {
             return 8 + this.Data.Length;

@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests
         public int FighterId;
         public int Price;
 
-        public override byte TypeIdentityByte => 60;
+        public override byte TypeIdentityByte => PitRequestType.RequestFighterSetSalePrice;
 
         protected override int GetCacheBufferSize()
         {

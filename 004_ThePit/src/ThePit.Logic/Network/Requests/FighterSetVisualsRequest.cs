@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Requests {
         public byte Pose;
         public byte PortraitBackground;
 
-        public override byte TypeIdentityByte { get { return 64; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestFighterSetVisuals; } }
 
         protected override int GetCacheBufferSize() {
             return 10;

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 74; }
+            get { return PitRequestType.RequestFighterToggleAi; }
         }
 
         protected override int GetCacheBufferSize()

@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int FighterId;
 
-        public override byte TypeIdentityByte => 68;
+        public override byte TypeIdentityByte => PitRequestType.RequestFighterToggleHelm;
 
         protected override int GetCacheBufferSize()
         {

@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests {
 
         public int FighterId;
 
-        public override byte TypeIdentityByte { get { return 72; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestFighterToggleSex; } }
 
         protected override int GetCacheBufferSize() {
             return 4;

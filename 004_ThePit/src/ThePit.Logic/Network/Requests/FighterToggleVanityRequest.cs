@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int FighterId;
 
-        public override byte TypeIdentityByte => 70;
+        public override byte TypeIdentityByte => PitRequestType.RequestFighterToggleVanity;
 
         protected override int GetCacheBufferSize()
         {

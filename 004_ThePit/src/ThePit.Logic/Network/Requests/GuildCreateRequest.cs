@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public string Name;
 
-        public override byte TypeIdentityByte => 114;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildCreate;
 
         protected override int GetCacheBufferSize()
         {

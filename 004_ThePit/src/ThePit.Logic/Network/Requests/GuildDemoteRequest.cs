@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int PlayerId;
 
-        public override byte TypeIdentityByte => 134;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildDemote;
 
         protected override int GetCacheBufferSize()
         {

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 128; }
+            get { return PitRequestType.RequestGuildHallDeploy; }
         }
 
         protected override int GetCacheBufferSize()

@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public override byte TypeIdentityByte
         {
-            get { return 130; }
+            get { return PitRequestType.RequestGuildHallRecall; }
         }
 
         protected override int GetCacheBufferSize()

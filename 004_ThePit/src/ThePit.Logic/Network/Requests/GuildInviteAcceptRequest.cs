@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int GuildId;
 
-        public override byte TypeIdentityByte => 120;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildInviteAccept;
 
         protected override int GetCacheBufferSize()
         {

@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int GuildId;
 
-        public override byte TypeIdentityByte => 122;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildInviteReject;
 
         protected override int GetCacheBufferSize()
         {

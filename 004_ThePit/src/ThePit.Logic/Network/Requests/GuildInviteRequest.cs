@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int PlayerId;
 
-        public override byte TypeIdentityByte => 124;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildInvite;
 
         protected override int GetCacheBufferSize()
         {

@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests {
 
         public int GuildId;
 
-        public override byte TypeIdentityByte { get { return 116; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestGuildJoin; } }
 
         protected override int GetCacheBufferSize() {
             return 4;

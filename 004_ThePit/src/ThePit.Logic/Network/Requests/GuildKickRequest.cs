@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int PlayerId;
 
-        public override byte TypeIdentityByte => 136;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildKick;
 
         protected override int GetCacheBufferSize()
         {

@@ -4,7 +4,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class GuildLeaveRequest : ClientRequest
     {
-        public override byte TypeIdentityByte => 126;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildLeave;
 
         protected override int GetCacheBufferSize()
         {

@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int PlayerId;
 
-        public override byte TypeIdentityByte => 132;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildPromote;
 
         protected override int GetCacheBufferSize()
         {

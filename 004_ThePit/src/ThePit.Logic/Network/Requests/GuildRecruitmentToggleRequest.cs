@@ -3,7 +3,7 @@ using NUtility.Shared.Network;
 namespace ThePit.Logic.Network.Requests {
     public class GuildRecruitmentToggleRequest : ClientRequest {
         
-        public override byte TypeIdentityByte { get { return 118; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestGuildRecruitmentToggle; } }
 
         protected override int GetCacheBufferSize() {
             return 1;

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly GuildToggleSeeInvitesRequest _cache = new GuildToggleSeeInvitesRequest();
 
-        public override byte TypeIdentityByte => 138;
+        public override byte TypeIdentityByte => PitRequestType.RequestGuildToggleSeeInvites;
 		protected override int GetCacheBufferSize()
 		{
 			return 1;

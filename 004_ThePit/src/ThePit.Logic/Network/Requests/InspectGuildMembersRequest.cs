@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int GuildId;
 
-        public override byte TypeIdentityByte => 30;
+        public override byte TypeIdentityByte => PitRequestType.RequestInspectGuildMembers;
 
         protected override int GetCacheBufferSize()
         {

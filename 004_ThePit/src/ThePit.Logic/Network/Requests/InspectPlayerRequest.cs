@@ -11,7 +11,7 @@ public class InspectPlayerRequest : ClientRequest
 
 	public override byte TypeIdentityByte
 	{
-		get { return 28; }
+		get { return PitRequestType.RequestInspectPlayer; }
 	}
 
 	protected override int GetCacheBufferSize()

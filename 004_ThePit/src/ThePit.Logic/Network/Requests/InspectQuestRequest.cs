@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
 
         public int QuestId;
 
-        public override byte TypeIdentityByte => 102;
+        public override byte TypeIdentityByte => PitRequestType.RequestInspectQuest;
 
         protected override int GetCacheBufferSize()
             => sizeof(int);

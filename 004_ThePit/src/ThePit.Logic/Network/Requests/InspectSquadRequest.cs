@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 32; }
+            get { return PitRequestType.RequestInspectSquad; }
         }
 
         protected override int GetCacheBufferSize()

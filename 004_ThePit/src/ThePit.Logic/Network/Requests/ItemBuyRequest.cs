@@ -15,7 +15,7 @@ public class ItemBuyRequest : ClientRequest
 
 	public override byte TypeIdentityByte
 	{
-		get { return 44; }
+		get { return PitRequestType.RequestItemBuy; }
 	}
 
 	protected override int GetCacheBufferSize()

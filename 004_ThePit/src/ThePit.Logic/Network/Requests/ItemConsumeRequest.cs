@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests {
         public int ItemId;
         public int TargetId;
 
-		public override byte TypeIdentityByte { get { return 52; } }
+		public override byte TypeIdentityByte { get { return PitRequestType.RequestItemConsume; } }
 
 		protected override int GetCacheBufferSize() {
 			return 8; // 4 + 4

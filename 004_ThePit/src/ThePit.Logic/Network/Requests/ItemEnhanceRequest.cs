@@ -15,7 +15,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 54; }
+            get { return PitRequestType.RequestItemEnhance; }
         }
 
         protected override int GetCacheBufferSize()

@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class ItemEquipSwapRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 40; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestItemEquipSwap; } }
         protected override int GetCacheBufferSize()
         {
             return 4 + 4 + 1; // int + int + byte

@@ -14,7 +14,7 @@ public class ItemRepairRequest : ClientRequest
 
 	public override byte TypeIdentityByte
 	{
-		get { return 50; }
+		get { return PitRequestType.RequestItemRepair; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ public class ItemScrapRequest : ClientRequest
 
 	public override byte TypeIdentityByte
 	{
-		get { return 46; }
+		get { return PitRequestType.RequestItemScrap; }
 	}
 
 	protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 42; }
+            get { return PitRequestType.RequestItemSetSalePrice; }
         }
 
         protected override int GetCacheBufferSize()

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 38; }
+            get { return PitRequestType.RequestItemUnequip; }
         }
 
         protected override int GetCacheBufferSize()

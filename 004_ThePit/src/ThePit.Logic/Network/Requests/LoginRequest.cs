@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 2; }
+            get { return PitRequestType.RequestAccountLogin; }
         }
 
         protected override int GetCacheBufferSize()

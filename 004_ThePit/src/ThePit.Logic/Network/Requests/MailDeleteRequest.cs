@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class MailDeleteRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 19; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestMailDelete; } }
         protected override int GetCacheBufferSize()
         {
             return 4; // int

@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class MailGetPageRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 210; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestMailGetPage; } }
         protected override int GetCacheBufferSize()
         {
             return 1; // byte

@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class MailReadRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 18; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestMailRead; } }
         protected override int GetCacheBufferSize()
         {
             return 4; // int

@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class MailSendRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 17; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestMailSend; } }
         protected override int GetCacheBufferSize()
         {
             return 17 + Subject.Length + Body.Length; // int + string + longstring + int + int

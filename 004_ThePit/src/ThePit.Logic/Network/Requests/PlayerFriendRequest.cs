@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests {
 
         public int PlayerId;
 
-		public override byte TypeIdentityByte { get { return 26; } }
+		public override byte TypeIdentityByte { get { return PitRequestType.RequestPlayerFriend; } }
 
 		protected override int GetCacheBufferSize() {
 			return 4; //Int

@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
     {
         public int PlayerId;
 
-        public override byte TypeIdentityByte => 24;
+        public override byte TypeIdentityByte => PitRequestType.RequestPlayerIgnore;
 
         protected override int GetCacheBufferSize()
         {

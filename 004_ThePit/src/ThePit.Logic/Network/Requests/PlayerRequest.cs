@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 16; }
+            get { return PitRequestType.RequestPlayer; }
         }
 
         protected override int GetCacheBufferSize()

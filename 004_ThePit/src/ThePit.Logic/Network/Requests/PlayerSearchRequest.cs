@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests {
 		public string Filter;
 		public byte Page;
 
-		public override byte TypeIdentityByte { get { return 14; } }
+		public override byte TypeIdentityByte { get { return PitRequestType.RequestPlayerSearch; } }
 
 		protected override int GetCacheBufferSize() {
 			return 2 + this.Filter.Length;

@@ -22,7 +22,7 @@ namespace ThePit.Logic.Network.Requests
 		public bool IsHardcore; //put last
 
 		public override byte TypeIdentityByte
-			{ get { return 178; } }
+			{ get { return PitRequestType.RequestSuperFighterModType; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -69,7 +69,7 @@ namespace ThePit.Logic.Network.Requests
 		public RarityType Rarity;
 
 		public override byte TypeIdentityByte
-			{ get { return 186; } }
+			{ get { return PitRequestType.RequestSuperItemModRarity; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -112,7 +112,7 @@ namespace ThePit.Logic.Network.Requests
 		public byte Level;
 
 		public override byte TypeIdentityByte
-			{ get { return 188; } }
+			{ get { return PitRequestType.RequestSuperItemModLevel; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -156,7 +156,7 @@ namespace ThePit.Logic.Network.Requests
 		public float Value;
 
 		public override byte TypeIdentityByte
-			{ get { return 184; } }
+			{ get { return PitRequestType.RequestSuperItemModStat; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -203,7 +203,7 @@ namespace ThePit.Logic.Network.Requests
 		public float Value;
 
 		public override byte TypeIdentityByte
-			{ get { return 176; } }
+			{ get { return PitRequestType.RequestSuperFighterModStat; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -248,7 +248,7 @@ namespace ThePit.Logic.Network.Requests
 		public int ItemId;
 
 		public override byte TypeIdentityByte
-			{ get { return 170; } }
+			{ get { return PitRequestType.RequestSuperItemClone; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -288,7 +288,7 @@ namespace ThePit.Logic.Network.Requests
 		public string Name;
 
 		public override byte TypeIdentityByte
-			{ get { return 158; } }
+			{ get { return PitRequestType.RequestSuperGuildSetName; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -331,7 +331,7 @@ namespace ThePit.Logic.Network.Requests
 		public string Title;
 
 		public override byte TypeIdentityByte
-			{ get { return 156; } }
+			{ get { return PitRequestType.RequestSuperRemoveTitle; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -374,7 +374,7 @@ namespace ThePit.Logic.Network.Requests
 		public string Title;
 
 		public override byte TypeIdentityByte
-			{ get { return 154; } }
+			{ get { return PitRequestType.RequestSuperAddTitle; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -417,7 +417,7 @@ namespace ThePit.Logic.Network.Requests
 		public int Amount;
 
 		public override byte TypeIdentityByte
-			{ get { return 152; } }
+			{ get { return PitRequestType.RequestSuperRemoveMoney; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -460,7 +460,7 @@ namespace ThePit.Logic.Network.Requests
 		public int Amount;
 
 		public override byte TypeIdentityByte
-			{ get { return 150; } }
+			{ get { return PitRequestType.RequestSuperAddMoney; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -502,7 +502,7 @@ namespace ThePit.Logic.Network.Requests
 		public int GuildId;
 
 		public override byte TypeIdentityByte
-			{ get { return 148; } }
+			{ get { return PitRequestType.RequestSuperJoinGuild; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -541,7 +541,7 @@ namespace ThePit.Logic.Network.Requests
 		public int FighterId;
 
 		public override byte TypeIdentityByte
-			{ get { return 164; } }
+			{ get { return PitRequestType.RequestSuperFighterClone; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -580,7 +580,7 @@ namespace ThePit.Logic.Network.Requests
 		public int PlayerId;
 
 		public override byte TypeIdentityByte
-			{ get { return 146; } }
+			{ get { return PitRequestType.RequestSuperBan; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -619,7 +619,7 @@ namespace ThePit.Logic.Network.Requests
 		public int PlayerId;
 
 		public override byte TypeIdentityByte
-			{ get { return 144; } }
+			{ get { return PitRequestType.RequestSuperSilence; } }
 
 		protected override int GetCacheBufferSize()
 		{
@@ -661,7 +661,7 @@ namespace ThePit.Logic.Network.Requests
 		public bool Hardcore;
 
 		public override byte TypeIdentityByte
-			{ get { return 10; } }
+			{ get { return PitRequestType.RequestSearchFighters; } }
 
 		public bool IsValid(PitFighter value)
 		{
@@ -734,7 +734,7 @@ namespace ThePit.Logic.Network.Requests
 		public int ItemId;
 
 		public override byte TypeIdentityByte
-			{ get { return 48; } }
+			{ get { return PitRequestType.RequestItemUnbind; } }
 
 		protected override int GetCacheBufferSize()
 		{

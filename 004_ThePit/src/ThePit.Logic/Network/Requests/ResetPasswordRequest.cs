@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 6; }
+            get { return PitRequestType.RequestAccountResetPassword; }
         }
 
         protected override int GetCacheBufferSize()

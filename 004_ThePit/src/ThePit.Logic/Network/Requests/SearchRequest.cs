@@ -98,7 +98,7 @@ namespace ThePit.Logic.Network.Requests {
         /// </summary>
         public StatType Stat;
 
-        public override byte TypeIdentityByte { get { return 12; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSearchItems; } }
         
         public bool IsValid(PitItem value) {
 

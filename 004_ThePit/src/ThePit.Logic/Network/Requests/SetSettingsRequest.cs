@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests {
         public bool DungeonCameraSnapback;
         public bool AutoJoinBattles;
 
-		public override byte TypeIdentityByte { get { return 84; } }
+		public override byte TypeIdentityByte { get { return PitRequestType.RequestSetSettings; } }
 
 		protected override int GetCacheBufferSize() {
 			return 4;

@@ -19,7 +19,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SetTitleRequest _cache = new SetTitleRequest();
 
-        public override byte TypeIdentityByte => 82;
+        public override byte TypeIdentityByte => PitRequestType.RequestSetTitle;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + Title.Length;

@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests {
         public int SquadId;
         public int EnemySquadId;
 
-        public override byte TypeIdentityByte { get { return 90; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSquadAttack; } }
 
         protected override int GetCacheBufferSize() {
             return 8;

@@ -8,7 +8,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class SquadCancelActionRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 100; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSquadCancelAction; } }
         protected override int GetCacheBufferSize()
         {
             return 4; // int

@@ -12,7 +12,7 @@ namespace ThePit.Logic.Network.Requests {
         public int FighterIdB;
         public int FighterIdC;
 
-        public override byte TypeIdentityByte { get { return 88; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSquadDeploy; } }
 
         protected override int GetCacheBufferSize() {
             return 18;

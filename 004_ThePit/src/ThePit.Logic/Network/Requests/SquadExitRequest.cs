@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 98; }
+            get { return PitRequestType.RequestSquadExit; }
         }
 
         protected override int GetCacheBufferSize()

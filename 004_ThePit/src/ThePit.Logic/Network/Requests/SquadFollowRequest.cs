@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Requests
         public int SquadId;
         public int TargetId;
 
-        public override byte TypeIdentityByte => 97;
+        public override byte TypeIdentityByte => PitRequestType.RequestSquadFollow;
 
         protected override int GetCacheBufferSize()
             => (sizeof(int) * 2);

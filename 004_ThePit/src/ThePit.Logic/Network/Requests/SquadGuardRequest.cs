@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 92; }
+            get { return PitRequestType.RequestSquadGuard; }
         }
 
         protected override int GetCacheBufferSize()

@@ -14,7 +14,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 96; }
+            get { return PitRequestType.RequestSquadMove; }
         }
 
         protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 94; }
+            get { return PitRequestType.RequestSquadSearch; }
         }
 
         protected override int GetCacheBufferSize()

@@ -11,7 +11,7 @@ namespace ThePit.Logic.Network.Requests
 
         public override byte TypeIdentityByte
         {
-            get { return 110; }
+            get { return PitRequestType.RequestSelectSquad; }
         }
 
         protected override int GetCacheBufferSize()

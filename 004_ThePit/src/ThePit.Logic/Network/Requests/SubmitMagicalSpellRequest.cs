@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class SubmitMagicalSpellRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 9; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSubmitMagicalSpell; } }
         protected override int GetCacheBufferSize()
         {
             return 1 + MagicalSpell.Length; // string

@@ -6,7 +6,7 @@ namespace ThePit.Logic.Network.Requests {
 
 		public string PromoCode;
 
-		public override byte TypeIdentityByte { get { return 8; } }
+		public override byte TypeIdentityByte { get { return PitRequestType.RequestSubmitPromoCode; } }
 
 		protected override int GetCacheBufferSize() {
 			return 1 + this.PromoCode.Length;

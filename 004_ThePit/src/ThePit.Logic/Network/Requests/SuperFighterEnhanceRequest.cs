@@ -22,7 +22,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperFighterEnhanceRequest _cache = new SuperFighterEnhanceRequest();
 
-        public override byte TypeIdentityByte => 166;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperFighterEnhance;
 		protected override int GetCacheBufferSize()
 		{
 			return 6;

@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperFighterModLevelRequest _cache = new SuperFighterModLevelRequest();
 
-        public override byte TypeIdentityByte => 182;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperFighterModLevel;
 		protected override int GetCacheBufferSize()
 		{
 			return 5;

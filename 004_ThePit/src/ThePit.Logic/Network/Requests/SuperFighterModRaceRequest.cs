@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperFighterModRaceRequest _cache = new SuperFighterModRaceRequest();
 
-        public override byte TypeIdentityByte => 180;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperFighterModRace;
 		protected override int GetCacheBufferSize()
 		{
 			return 5;

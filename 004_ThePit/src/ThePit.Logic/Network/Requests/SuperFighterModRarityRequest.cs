@@ -7,7 +7,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class SuperFighterModRarityRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 177; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSuperFighterModRarity; } }
         protected override int GetCacheBufferSize()
         {
             return 4 + 1; // int + byte

@@ -19,7 +19,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperFighterMoveRequest _cache = new SuperFighterMoveRequest();
 
-        public override byte TypeIdentityByte => 168;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperFighterMove;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + PlayerName.Length;

@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperFighterSetNameRequest _cache = new SuperFighterSetNameRequest();
 
-        public override byte TypeIdentityByte => 160;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperFighterSetName;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + Name.Length;

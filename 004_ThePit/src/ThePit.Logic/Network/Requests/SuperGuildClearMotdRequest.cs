@@ -9,7 +9,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class SuperGuildClearMotdRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 159; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSuperClearMotd; } }
         protected override int GetCacheBufferSize()
         {
             return 4; // int

@@ -21,7 +21,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperItemEnhanceRequest _cache = new SuperItemEnhanceRequest();
 
-        public override byte TypeIdentityByte => 172;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperItemEnhance;
 		protected override int GetCacheBufferSize()
 		{
 			return 6;

@@ -19,7 +19,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperItemModEnchantRequest _cache = new SuperItemModEnchantRequest();
 
-        public override byte TypeIdentityByte => 190;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperItemModEnchant;
 		protected override int GetCacheBufferSize()
 		{
 			return 5;

@@ -20,7 +20,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperItemMoveRequest _cache = new SuperItemMoveRequest();
 
-        public override byte TypeIdentityByte => 174;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperItemMove;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + PlayerName.Length;

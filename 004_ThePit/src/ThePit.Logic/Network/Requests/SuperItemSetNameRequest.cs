@@ -18,7 +18,7 @@ namespace ThePit.Logic.Network.Requests
 
 	    private static readonly SuperItemSetNameRequest _cache = new SuperItemSetNameRequest();
 
-        public override byte TypeIdentityByte => 162;
+        public override byte TypeIdentityByte => PitRequestType.RequestSuperItemSetName;
 		protected override int GetCacheBufferSize()
 		{
 			return 5 + Name.Length;

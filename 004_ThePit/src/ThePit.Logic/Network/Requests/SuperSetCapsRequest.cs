@@ -10,7 +10,7 @@ namespace ThePit.Logic.Network.Requests
     /// </summary>
     public class SuperSetCapsRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 149; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestSuperSetCaps; } }
         protected override int GetCacheBufferSize()
         {
             return 12; // PlayerId + NumFighters + NumItems

@@ -5,7 +5,7 @@ namespace ThePit.Logic.Network.Requests
 {
     public class UnlockPvPRequest : ClientRequest
     {
-        public override byte TypeIdentityByte { get { return 7; } }
+        public override byte TypeIdentityByte { get { return PitRequestType.RequestUnlockPvP; } }
         protected override int GetCacheBufferSize()
         {
             return 1;
