@@ -44,7 +44,7 @@ namespace ThePit.Logic
                 case RarityType.R1:
                     return 5;
                 case RarityType.R2:
-                    return SEND_MAIL_FEE_NO_ITEM;
+                    return 10;
                 case RarityType.R3:
                     return 25;
                 case RarityType.R4:
@@ -52,7 +52,7 @@ namespace ThePit.Logic
                 case RarityType.R5:
                     return 100;
                 case RarityType.R6:
-                    return SELL_ITEM_MIN_PRICE;
+                    return 200;
             }
         }
 

@@ -101,8 +101,8 @@ namespace ThePit.Logic
             text = RegexHelper.StripMarkup(text).Trim();
             text = ProfanityFilter.Clean(text);
 
-            if (text.Length > 220)
-                return text.Substring(0, 220);
+            if (text.Length > PitConstants.GUILD_MOTD_MAX_LENGTH)
+                return text.Substring(0, PitConstants.GUILD_MOTD_MAX_LENGTH);
 
             return text;
         }
@@ -201,8 +201,8 @@ namespace ThePit.Logic
             //--- Replace our markup with nothing
             text = RegexHelper.StripMarkup(text).Trim();
 
-            if (text.Length > 200)
-                return text.Substring(0, 200);
+            if (text.Length > PitConstants.CHAT_LINE_MAX_LENGTH)
+                return text.Substring(0, PitConstants.CHAT_LINE_MAX_LENGTH);
 
             return text;
         }
@@ -225,8 +225,8 @@ namespace ThePit.Logic
             //--- Filter profanity
             text = ProfanityFilter.Clean(text);
 
-            if (text.Length > 26)
-                return text.Substring(0, 26);
+            if (text.Length > PitConstants.MAIL_MAX_SUBJECT_LENGTH)
+                return text.Substring(0, PitConstants.MAIL_MAX_SUBJECT_LENGTH);
 
             return text;
         }
@@ -247,8 +247,8 @@ namespace ThePit.Logic
             //--- Filter profanity
             text = ProfanityFilter.Clean(text);
 
-            if (text.Length > 500)
-                return text.Substring(0, 500);
+            if (text.Length > PitConstants.MAIL_MAX_BODY_LENGTH)
+                return text.Substring(0, PitConstants.MAIL_MAX_BODY_LENGTH);
 
             return text;
         }
@@ -298,19 +298,19 @@ namespace ThePit.Logic
         //--- Validators
         public static bool IsGuildNameValid(string name, out string errorMsg)
         {
-            return IsNameValid(name, 16, true, false, false, out errorMsg);
+            return IsNameValid(name, PitConstants.GUILD_NAME_MAX_LENGTH, true, false, false, out errorMsg);
         }
         public static bool IsPlayerTitleValid(string title, out string errorMsg)
         {
-            return IsNameValid(title, 22, true, true, true, out errorMsg);
+            return IsNameValid(title, PitConstants.PLAYER_TITLE_MAX_LENGTH, true, true, true, out errorMsg);
         }
         public static bool IsFighterNameValid(string name, out string errorMsg)
         {
-            return IsNameValid(name, 22, true, true, true, out errorMsg);
+            return IsNameValid(name, PitConstants.FIGHTER_NAME_MAX_LENGTH, true, true, true, out errorMsg);
         }
         public static bool IsItemNameValid(string name, out string errorMsg)
         {
-            return IsNameValid(name, 20, true, true, true, out errorMsg);
+            return IsNameValid(name, PitConstants.ITEM_NAME_MAX_LENGTH, true, true, true, out errorMsg);
         }
         private static bool IsNameValid(string name, int maxLength, bool spacesAllowed, bool numbersAllowed, bool specialCharactersAllowed, out string errorMsg)
         {

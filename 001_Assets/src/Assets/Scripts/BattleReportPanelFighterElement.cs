@@ -81,7 +81,7 @@ public class BattleReportPanelFighterElement : SbBehaviour
             Enable(XpContainer, false);
             XpGainedText.text = $"+{report.XpGained} Xp";
 
-            if (_fighter.Level < 20)
+            if (_fighter.Level < PitConstants.MAX_FIGHTER_LEVEL)
             {
                 var pct = (int) (_fighter.GetLevelUpPercent() * 100d);
                 XpBar.Percent = pct;

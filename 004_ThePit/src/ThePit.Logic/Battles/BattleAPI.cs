@@ -134,7 +134,7 @@ namespace ThePit.Logic.Battles
                     GetGuildHallStatBonusPerRoom(type, out var stat, out var value);
                     return "+" + value.ToString(stat == StatType.MaxHealth ? "0" : "0.0") + " Fighter " + stat.GetName();
                 case MapType.GuildHallBarracks:
-                    return "+" + 10 + " guild member cap";
+                    return "+" + PitConstants.GUILD_MEMBER_CAP_PER_BARRACKS + " guild member cap";
                 case MapType.GuildHallCorridor:
                     return "Required for guards to block movement";
                 case MapType.GuildHallEntrance:

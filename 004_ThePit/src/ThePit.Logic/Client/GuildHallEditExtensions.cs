@@ -28,9 +28,9 @@ namespace ThePit.Logic.Client
             switch (edit)
             {
                 case GuildHallEdit.TogglePath:
-                    return 5000;
+                    return SilverCost.GUILDHALL_MOD_PATH;
                 case GuildHallEdit.SwapRoom:
-                    return 5000;
+                    return SilverCost.GUILDHALL_MOD_SWAP_ROOM;
                 case GuildHallEdit.DestroyRoom:
                     var neighbor = myNode.GetNeighbor(selectedDir);
                     if (neighbor == null || neighbor.IsDisabled || !neighbor.HasExit || !neighbor.CanGuildHallEdit)

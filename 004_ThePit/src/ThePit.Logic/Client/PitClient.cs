@@ -187,14 +187,14 @@ namespace ThePit.Logic.Client
                 return;
             }
             
-            if (3000 <= MyPlayer.Money.Value)
+            if (SilverCost.UNLOCK_PVP <= MyPlayer.Money.Value)
             {
                 var request = UnlockPvPRequest.Get();
-                ShowAcceptDecline(3000, "Unlock PvP", "Unlock Player vs Player on this account?", request);
+                ShowAcceptDecline(SilverCost.UNLOCK_PVP, "Unlock PvP", "Unlock Player vs Player on this account?", request);
             }
             else
             {
-                ShowNotEnoughMoney("Unlock PvP", 3000);
+                ShowNotEnoughMoney("Unlock PvP", SilverCost.UNLOCK_PVP);
             }
         }
 
@@ -472,7 +472,7 @@ namespace ThePit.Logic.Client
 
         public bool DoMailSend(PitPlayer receiver, string subject, string body, int silvers, PitItem item)
         {            
-            int fee = (receiver.StaffMember ? 0 : item == null ? 10 : 50);
+            int fee = (receiver.StaffMember ? 0 : item == null ? SilverCost.SEND_MAIL_FEE_NO_ITEM : SilverCost.SEND_MAIL_FEE_WITH_ITEM);
             int total = silvers + fee;
 
             if (total > MyPlayer.Money.Value)
@@ -529,9 +529,9 @@ namespace ThePit.Logic.Client
 
         public bool DoMailSendGuild(PitGuild guild, string subject, string body, GuildRankType minRank, int expireInDays)
         {
-            if (50 > MyPlayer.Money.Value)
+            if (SilverCost.SEND_MAIL_FEE_GUILD > MyPlayer.Money.Value)
             {
-                ShowNotEnoughMoney("Guild Mail Failed", 50);
+                ShowNotEnoughMoney("Guild Mail Failed", SilverCost.SEND_MAIL_FEE_GUILD);
                 return false;
             }
 
@@ -561,7 +561,7 @@ namespace ThePit.Logic.Client
             }
 
             var request = MailSendGuildRequest.Get(guild, subject, body, minRank, expireInDays);
-            ShowAcceptDecline(50, "Send Guild Mail", text, request);
+            ShowAcceptDecline(SilverCost.SEND_MAIL_FEE_GUILD, "Send Guild Mail", text, request);
             return true;
         }
 
@@ -1112,16 +1112,16 @@ namespace ThePit.Logic.Client
             PlayerMoney money = MyPlayer.Money;
             if (money.FreeBasicItems > 0)
             {
-                string text2 = text + "\n\n" + "You can create " + money.FreeBasicItems + " more free items!" + "\n" + "(Normal cost is " + 100.ToString("#,0") + " Silvers)";
+                string text2 = text + "\n\n" + "You can create " + money.FreeBasicItems + " more free items!" + "\n" + "(Normal cost is " + SilverCost.GET_BASIC_ITEM.ToString("#,0") + " Silvers)";
                 ShowAcceptDecline(0, "Create Basic Item", text2, request);
             }
-            else if (money.Value >= 100)
+            else if (money.Value >= SilverCost.GET_BASIC_ITEM)
             {
-                ShowAcceptDecline(100, "Create Basic Item", text, request);
+                ShowAcceptDecline(SilverCost.GET_BASIC_ITEM, "Create Basic Item", text, request);
             }
             else
             {
-                ShowNotEnoughMoney("Create Basic Item", 100);
+                ShowNotEnoughMoney("Create Basic Item", SilverCost.GET_BASIC_ITEM);
             }
         }
 
@@ -1385,17 +1385,17 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (MyPlayer.Money.Value >= 300)
+            if (MyPlayer.Money.Value >= SilverCost.REROLL_FIGHTER_STATS)
             {
                 var request = FighterReRollStatsRequest.Get(fighter);
                 string text = "Your fighter's BASE STATS will be re-rolled!" + "\n\n"
                               + "This does NOT change fighter rarity! (Common, Rare, etc)" + "\n\n"
                               + "The new stats might be worse! Are you sure?";
-                ShowAcceptDecline(300, "Re-Roll Fighter Stats", text, request);
+                ShowAcceptDecline(SilverCost.REROLL_FIGHTER_STATS, "Re-Roll Fighter Stats", text, request);
             }
             else
             {
-                ShowNotEnoughMoney("Re-Roll Fighter Stats", 300);
+                ShowNotEnoughMoney("Re-Roll Fighter Stats", SilverCost.REROLL_FIGHTER_STATS);
             }
         }
 
@@ -1406,7 +1406,7 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            int cost = isHardcore ? 5000 : 1000;
+            int cost = isHardcore ? SilverCost.HIRE_HARDCORE_FIGHTER : SilverCost.HIRE_NORMAL_FIGHTER;
 
             if (MyPlayer.Money.Value >= cost)
             {
@@ -1533,21 +1533,21 @@ namespace ThePit.Logic.Client
                     ShowPopup("Remove Vanity Failed", "You cannot turn off vanity on your hero!");
                     return;
                 }
-                string text = "It costs " + 5000.ToString("#,0") + " Silvers to turn this back on!\nAre you sure you want to turn it off?";
+                string text = "It costs " + SilverCost.SHOW_VANITY.ToString("#,0") + " Silvers to turn this back on!\nAre you sure you want to turn it off?";
 
                 var request = FighterToggleVanityRequest.Get(fighter);
                 ShowAcceptDecline(0, "Remove Vanity", text, request);
             }
             else
             {
-                if (MyPlayer.Money.Value >= 5000)
+                if (MyPlayer.Money.Value >= SilverCost.SHOW_VANITY)
                 {
                     var request = FighterToggleVanityRequest.Get(fighter);
-                    ShowAcceptDecline(5000, "Fighter Vanity", "Turn on this fighter's vanity effects?", request);
+                    ShowAcceptDecline(SilverCost.SHOW_VANITY, "Fighter Vanity", "Turn on this fighter's vanity effects?", request);
                 }
                 else
                 {
-                    ShowNotEnoughMoney("Fighter Vanity", 5000);
+                    ShowNotEnoughMoney("Fighter Vanity", SilverCost.SHOW_VANITY);
                 }
             }
         }
@@ -1559,16 +1559,16 @@ namespace ThePit.Logic.Client
                 ShowPopup("Rename Failed", reason);
                 return;
             }
-            if (MyPlayer.Money.Value >= 100)
+            if (MyPlayer.Money.Value >= SilverCost.RENAME_FIGHTER)
             {
                 string text = GetPopupDescription(fighter) + "\n\nGenerate a new random name for this fighter?";
 
                 var request = FighterRandomNameRequest.Get(fighter);
-                ShowAcceptDecline(100, "Rename Fighter", text, request);
+                ShowAcceptDecline(SilverCost.RENAME_FIGHTER, "Rename Fighter", text, request);
             }
             else
             {
-                ShowNotEnoughMoney("Rename Fighter", 100);
+                ShowNotEnoughMoney("Rename Fighter", SilverCost.RENAME_FIGHTER);
             }
         }
 
@@ -1619,14 +1619,14 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (MyPlayer.Money.Value >= 100)
+            if (MyPlayer.Money.Value >= SilverCost.SET_PORTRAIT)
             {
                 var request = FighterSetPortraitRequest.Get(fighter, data);
                 _net.Send(request);
             }
             else
             {
-                ShowNotEnoughMoney("Set Portrait", 100);
+                ShowNotEnoughMoney("Set Portrait", SilverCost.SET_PORTRAIT);
             }
         }
 
@@ -1681,16 +1681,16 @@ namespace ThePit.Logic.Client
                 return;
             }
 
-            if (MyPlayer.Money.Value >= 50000)
+            if (MyPlayer.Money.Value >= SilverCost.CREATE_GUILD)
             {
                 string text = "<" + name + ">" + "\n" + "Create a new guild?";
 
                 var request = GuildCreateRequest.Get(name);
-                ShowAcceptDecline(50000, "Create Guild", text, request);
+                ShowAcceptDecline(SilverCost.CREATE_GUILD, "Create Guild", text, request);
             }
             else
             {
-                ShowNotEnoughMoney("Create Guild", 50000);
+                ShowNotEnoughMoney("Create Guild", SilverCost.CREATE_GUILD);
             }
         }
 
@@ -1800,15 +1800,15 @@ namespace ThePit.Logic.Client
                 return;
             }
             GuildMoney money = MyPlayer.Guild.Money;
-            if (money.Value >= 25000)
+            if (money.Value >= SilverCost.DEPLOY_GUILD_HALL)
             {
                 var request = GuildHallDeployRequest.Get(publicEntrancePortalNode);
                 string text = publicEntrancePortalNode.FullName + "\nPlace your Guild Hall here?" + "\n(Guild Silvers)";
-                ShowAcceptDecline(25000, "Place Guild Hall", text, request);
+                ShowAcceptDecline(SilverCost.DEPLOY_GUILD_HALL, "Place Guild Hall", text, request);
             }
             else
             {
-                ShowNotEnoughGuildMoney("Place Guild Hall", 25000, "Could not delpoy the Guild Hall!");
+                ShowNotEnoughGuildMoney("Place Guild Hall", SilverCost.DEPLOY_GUILD_HALL, "Could not delpoy the Guild Hall!");
             }
         }
 
@@ -1959,7 +1959,7 @@ namespace ThePit.Logic.Client
 
         public void DoSuperAddMoney(PitPlayer player, int amount)
         {
-            if (!MyPlayer.SuperUser || amount <= 0 || amount > 9999999)
+            if (!MyPlayer.SuperUser || amount <= 0 || amount > PitConstants.SILVERS_MAX_AMT)
             {
                 return;
             }
@@ -1971,7 +1971,7 @@ namespace ThePit.Logic.Client
 
         public void DoSuperRemoveMoney(PitPlayer player, int amount)
         {
-            if (!MyPlayer.SuperUser || amount <= 0 || amount > 9999999)
+            if (!MyPlayer.SuperUser || amount <= 0 || amount > PitConstants.SILVERS_MAX_AMT)
             {
                 return;
             }
@@ -2348,13 +2348,13 @@ namespace ThePit.Logic.Client
 
             if (!MyPlayer.SuperUser && fighter.Type != FighterType.Hero)
             {
-                if (MyPlayer.Money.Value >= 100)
+                if (MyPlayer.Money.Value >= SilverCost.MODIFY_FIGHTER)
                 {
-                    ShowAcceptDecline(100, "Change Fighter", "Apply all visual changes?", request);
+                    ShowAcceptDecline(SilverCost.MODIFY_FIGHTER, "Change Fighter", "Apply all visual changes?", request);
                 }
                 else
                 {
-                    ShowNotEnoughMoney("Change Fighter", 100);
+                    ShowNotEnoughMoney("Change Fighter", SilverCost.MODIFY_FIGHTER);
                 }
             }
             else

@@ -76,8 +76,8 @@ public class PitGuild : PitObject
 	{
 		get
 		{
-			int max = 15 + 10 * Stats.GuildHallCountBarracks;
-			return (max >= 85) ? 85 : max;
+			int max = PitConstants.GUILD_MEMBER_CAP_MIN + PitConstants.GUILD_MEMBER_CAP_PER_BARRACKS * Stats.GuildHallCountBarracks;
+			return (max >= PitConstants.GUILD_MEMBER_MAX) ? PitConstants.GUILD_MEMBER_MAX : max;
 		}
 	}
 
@@ -181,7 +181,7 @@ public class PitGuild : PitObject
 	public void Send(ShowChatCommand command)
 	{
 		LastChatCommands.Add(command);
-		if (LastChatCommands.Count > 75)
+		if (LastChatCommands.Count > PitConstants.CHAT_HISTORY_LINES_MAX)
 			LastChatCommands.RemoveAt(0);
 		
 		foreach (PitPlayer person in Members.Values)

@@ -70,8 +70,8 @@ namespace ThePit.Logic.Players
         public void Serialize(IBinaryBuffer data)
         {
             //--- Make sure subject is not over the limit
-            if (Subject.Length > 26)
-                Subject = Subject.Substring(0, 26);
+            if (Subject.Length > PitConstants.MAIL_MAX_SUBJECT_LENGTH)
+                Subject = Subject.Substring(0, PitConstants.MAIL_MAX_SUBJECT_LENGTH);
 
             data.Write(Id);
             data.Write(IsNew);

@@ -144,7 +144,7 @@ namespace ThePit.Logic.Players
                 }
             }
 
-            if( mail.Silvers < 0 || mail.Silvers > 9999999 )
+            if( mail.Silvers < 0 || mail.Silvers > PitConstants.SILVERS_MAX_AMT )
             {
                 errorMsg = "Invalid Silvers!";
                 return false;
@@ -203,7 +203,7 @@ namespace ThePit.Logic.Players
                 errorMsg = "You cannot send mail to the AI!";
                 return false;
             }
-            if( 50 > Money.Value )
+            if( SilverCost.SEND_MAIL_FEE_GUILD > Money.Value )
             {
                 errorMsg = "You do not have enough Silvers!";
                 return false;
@@ -241,7 +241,7 @@ namespace ThePit.Logic.Players
                 return false;
             }
 
-            int fee = receiver.StaffMember ? 0 : (item == null ? 10 : 50);
+            int fee = receiver.StaffMember ? 0 : (item == null ? SilverCost.SEND_MAIL_FEE_NO_ITEM : SilverCost.SEND_MAIL_FEE_WITH_ITEM);
             long total = (long)silvers + fee;
             if( total > Money.Value )
             {
@@ -741,9 +741,9 @@ namespace ThePit.Logic.Players
 
             if( price > 0 )
             {
-                if( price < 200 )
+                if( price < SilverCost.SELL_ITEM_MIN_PRICE )
                 {
-                    errorMsg = "Minimum price must be " + 200.ToString( "#,0" ) + " Silvers!";
+                    errorMsg = "Minimum price must be " + SilverCost.SELL_ITEM_MIN_PRICE.ToString( "#,0" ) + " Silvers!";
                     return false;
                 }
                 if( item.NoDrop )
@@ -775,7 +775,7 @@ namespace ThePit.Logic.Players
                 errorMsg = "Fighter is null!";
                 return false;
             }
-            if( target.Level < 20 )
+            if( target.Level < PitConstants.MAX_FIGHTER_LEVEL )
             {
                 errorMsg = PitConstants.ASCEND_WARNING;
                 return false;

@@ -143,7 +143,7 @@ public class FighterInspectPanel : DirePanelBase
 		{
 			XpContainer.Enable(false);
 			
-			if (_fighter.Level < 20)
+			if (_fighter.Level < PitConstants.MAX_FIGHTER_LEVEL)
 			{
 				int xpPercent = (int) (_fighter.GetLevelUpPercent()*100);
 				int xpToNextLevel = _fighter.GetXpToLevel();

@@ -93,7 +93,7 @@ public class FighterStatsContainer : SbBehaviour
             _fighter = fighter;
         }
         if (this.XpToLevel != null)
-        { this.XpToLevel.text = _fighter.Level >= 20 ? "-" : fighter.GetXpToLevel().ToString("#,0"); }
+        { this.XpToLevel.text = _fighter.Level >= PitConstants.MAX_FIGHTER_LEVEL ? "-" : fighter.GetXpToLevel().ToString("#,0"); }
         if (this.MoveSpeedTotal != null)
         { this.MoveSpeedTotal.text = fighter.Armor == null ? "-" : fighter.Armor.MoveSpeed.ToString(); }
 

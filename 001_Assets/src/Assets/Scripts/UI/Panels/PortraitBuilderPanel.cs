@@ -25,7 +25,7 @@ public class PortraitBuilderPanel : DirePanelBase
 		_texture = texture;
 
 		PortraitImage.texture = texture;
-		CostText.text = string.Format("Costs {0} Silvers", 100.ToString("#,0"));
+		CostText.text = string.Format("Costs {0} Silvers", SilverCost.SET_PORTRAIT.ToString("#,0"));
 	}
 
 	private void Cleanup()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Brarator.Unity;
+using ThePit.Logic;
 using ThePit.Logic.Guilds;
 using ThePit.Logic.Players;
 using TMPro;
@@ -58,7 +59,7 @@ public class GuildListPanel : DirePanelBase {
         Reset();
 
         TitleText.text = "Guilds";
-        CreateGuildCostText.text = 50000.ToString("#,0") + " Silvers";
+        CreateGuildCostText.text = SilverCost.CREATE_GUILD.ToString("#,0") + " Silvers";
     }
 
     protected override void OnPanelStart() {
