@@ -12,6 +12,21 @@ namespace NUtility.Shared
         public static int MAX_IO_ATTEMPTS = 5;
         public static int WAIT_BETWEEN_FAIL_MS = 133;
 
+        // A failure is logged where it happens; on a background thread no caller can take it, so it must not end the process.
+        static ParameterizedThreadStart Guarded(ParameterizedThreadStart work)
+        {
+            return input =>
+            {
+                try
+                {
+                    work(input);
+                }
+                catch (Exception)
+                {
+                }
+            };
+        }
+
         #region Read
 
         public static string[] TryReadAllLines(IBraratorLogger logger, string filePath)
@@ -120,7 +135,7 @@ namespace NUtility.Shared
 
             if (async)
             {
-                var thread = new Thread(BeginDeleteFile);
+                var thread = new Thread(Guarded(BeginDeleteFile));
                 thread.Start(new object[] { logger, filePath });
             }
             else
@@ -138,7 +153,7 @@ namespace NUtility.Shared
 
             if (async)
             {
-                var thread = new Thread(BeginDeleteFolder);
+                var thread = new Thread(Guarded(BeginDeleteFolder));
                 thread.Start(new object[] { logger, targetFolder, recursive });
             }
             else
@@ -152,14 +167,7 @@ namespace NUtility.Shared
             var parameters = (object[])input;
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
-            try
-            {
-                DeleteFile(logger, filePath);
-            }
-            catch (Exception)
-            {
-                // already logged; no caller to receive it on a background thread
-            }
+            DeleteFile(logger, filePath);
         }
 
         static void BeginDeleteFolder(object input)
@@ -168,14 +176,7 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var targetFolder = (string)parameters[1];
             var recursive = (bool)parameters[2];
-            try
-            {
-                DeleteFolder(logger, targetFolder, recursive);
-            }
-            catch (Exception)
-            {
-                // already logged; no caller to receive it on a background thread
-            }
+            DeleteFolder(logger, targetFolder, recursive);
         }
 
         static void DeleteFile(IBraratorLogger logger, string filePath)
@@ -348,7 +349,7 @@ namespace NUtility.Shared
 
             if (async)
             {
-                var thread = new Thread(CopyFileFromThread);
+                var thread = new Thread(Guarded(CopyFileFromThread));
                 thread.Start(new object[] { logger, sourceFile, targetFile });
             }
             else
@@ -363,14 +364,7 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var sourceFile = (string)parameters[1];
             var targetFile = (string)parameters[2];
-            try
-            {
-                CopyFile(logger, sourceFile, targetFile);
-            }
-            catch (Exception)
-            {
-                // already logged; no caller to receive it on a background thread
-            }
+            CopyFile(logger, sourceFile, targetFile);
         }
 
         static void CopyFile(IBraratorLogger logger, string sourceFile, string targetFile)
@@ -520,7 +514,7 @@ namespace NUtility.Shared
 
             if (async)
             {
-                var thread = new Thread(SaveBytesThread);
+                var thread = new Thread(Guarded(SaveBytesThread));
                 thread.Start(new object[] { logger, filePath, data });
             }
             else
@@ -543,7 +537,7 @@ namespace NUtility.Shared
 
             if (async)
             {
-                var thread = new Thread(SaveStringThread);
+                var thread = new Thread(Guarded(SaveStringThread));
                 thread.Start(new object[] { logger, filePath, data });
             }
             else
@@ -566,7 +560,7 @@ namespace NUtility.Shared
 
             if (async)
             {
-                var thread = new Thread(SaveLinesThread);
+                var thread = new Thread(Guarded(SaveLinesThread));
                 thread.Start(new object[] { logger, filePath, lines });
             }
             else
@@ -581,14 +575,7 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
             var lines = (string[])parameters[2];
-            try
-            {
-                SaveLines(logger, filePath, lines);
-            }
-            catch (Exception)
-            {
-                // already logged; no caller to receive it on a background thread
-            }
+            SaveLines(logger, filePath, lines);
         }
 
         static void SaveLines(IBraratorLogger logger, string filePath, string[] lines)
@@ -622,14 +609,7 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
             var data = (byte[])parameters[2];
-            try
-            {
-                SaveBytes(logger, filePath, data);
-            }
-            catch (Exception)
-            {
-                // already logged; no caller to receive it on a background thread
-            }
+            SaveBytes(logger, filePath, data);
         }
 
         static void SaveBytes(IBraratorLogger logger, string filePath, byte[] byteData)
@@ -663,14 +643,7 @@ namespace NUtility.Shared
             var logger = (IBraratorLogger)parameters[0];
             var filePath = (string)parameters[1];
             var strData = (string)parameters[2];
-            try
-            {
-                SaveString(logger, filePath, strData);
-            }
-            catch (Exception)
-            {
-                // already logged; no caller to receive it on a background thread
-            }
+            SaveString(logger, filePath, strData);
         }
 
         static void SaveString(IBraratorLogger logger, string filePath, string strData)
