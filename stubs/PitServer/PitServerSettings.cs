@@ -1,5 +1,5 @@
-// Stand-in for the game server's configuration (stubs/PitServer): the port, the staff account
-// and the accounts that exist at start, read from PitServer.settings ("Key = Value" a line).
+// Stand-in for the game server's configuration (stubs/PitServer): the port, the staff account,
+// the accounts that exist at start and the private key that the login blobs are encrypted to, read from PitServer.settings ("Key = Value" a line).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,6 +12,7 @@ namespace ThePit.Stubs.Server
 
         public int Port = DEFAULT_PORT;
         public string StaffAccount = string.Empty;
+        public string PrivateKey = string.Empty;
         public readonly List<string[]> Accounts = new List<string[]>();
 
         public static PitServerSettings Load(string path)
@@ -39,6 +40,9 @@ namespace ThePit.Stubs.Server
                         break;
                     case "StaffAccount":
                         settings.StaffAccount = value;
+                        break;
+                    case "PrivateKey":
+                        settings.PrivateKey = value;
                         break;
                     case "Account":
                         settings.Accounts.Add(Array.ConvertAll(value.Split(','), o => o.Trim()));

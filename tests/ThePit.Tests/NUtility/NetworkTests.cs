@@ -3,12 +3,14 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using NUtility.Shared;
 using NUtility.Shared.Logging;
 using NUtility.Shared.Network;
+using ThePit.Stubs.Server;
 using Xunit;
 
 namespace ThePit.Tests.NUtility
@@ -154,15 +156,22 @@ namespace ThePit.Tests.NUtility
         }
 
         [Fact]
-        public void NCrypt_RoundTripsValuesWithoutShowingThem()
+        public void NCrypt_RoundTripsValuesWithoutShowingThem_ForTheServersKeyOnly()
         {
             var values = new[] { "Name", "pässwörd", "", null };
+            PitServerSettings settings = PitServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "PitServer.settings"));
+            using (ECDiffieHellman serverKey = ECDiffieHellman.Create())
+            using (ECDiffieHellman otherKey = ECDiffieHellman.Create(ECCurve.NamedCurves.nistP256))
+            {
+                serverKey.ImportPkcs8PrivateKey(Convert.FromBase64String(settings.PrivateKey), out _);
 
-            byte[] blob = NCrypt.Serialize(values);
+                byte[] blob = NCrypt.Serialize(values);
 
-            Assert.Equal(values, NCrypt.Deserialize(blob));
-            Assert.DoesNotContain("Name", Encoding.UTF8.GetString(blob));
-            Assert.NotEqual(blob, NCrypt.Serialize(values));
+                Assert.Equal(values, NCrypt.Deserialize(blob, serverKey));
+                Assert.DoesNotContain("Name", Encoding.UTF8.GetString(blob));
+                Assert.NotEqual(blob, NCrypt.Serialize(values));
+                Assert.ThrowsAny<CryptographicException>(() => NCrypt.Deserialize(blob, otherKey));
+            }
         }
 
         private static Socket Connect(int port)
