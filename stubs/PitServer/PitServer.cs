@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Threading;
 using NUtility.Shared;
 using NUtility.Shared.Logging;
@@ -46,7 +45,6 @@ namespace ThePit.Stubs.Server
         private readonly PitServerSettings _settings;
         private readonly PitWorld _world;
         private readonly List<Account> _accounts = new List<Account>();
-        private readonly ECDiffieHellman _key = ECDiffieHellman.Create();
         private readonly List<PitServerSession> _sessions = new List<PitServerSession>();
         private readonly AutoResetEvent _wake = new AutoResetEvent(false);
         private readonly object _sync = new object();
@@ -66,7 +64,6 @@ namespace ThePit.Stubs.Server
 
             PitConstants.ServerId = SERVER_ID;
             _world = new PitWorld();
-            _key.ImportPkcs8PrivateKey(Convert.FromBase64String(settings.PrivateKey), out _);
 
             foreach (string[] values in settings.Accounts)
             {
@@ -257,7 +254,7 @@ namespace ThePit.Stubs.Server
         {
             session.Send(SyncCommand.Get());
 
-            string[] values = NCrypt.Deserialize(request.Blob, _key);
+            string[] values = NCrypt.Deserialize(request.Blob, _settings.PrivateKey);
             Account account = FindAccount(values[0]);
             if (account == null)
             {
@@ -292,7 +289,7 @@ namespace ThePit.Stubs.Server
         {
             session.Send(SyncCommand.Get());
 
-            string[] values = NCrypt.Deserialize(request.Blob, _key);
+            string[] values = NCrypt.Deserialize(request.Blob, _settings.PrivateKey);
             if (FindAccount(values[0]) != null || _world.FindPlayer(values[0]) != null)
             {
                 session.AuthFailed("The account name " + values[0] + " is taken!");
@@ -306,7 +303,7 @@ namespace ThePit.Stubs.Server
         {
             session.Send(SyncCommand.Get());
 
-            string[] values = NCrypt.Deserialize(request.Blob, _key);
+            string[] values = NCrypt.Deserialize(request.Blob, _settings.PrivateKey);
             Account account = _accounts.FirstOrDefault(o => string.Equals(o.Email, values[0], StringComparison.OrdinalIgnoreCase));
             if (account == null)
             {

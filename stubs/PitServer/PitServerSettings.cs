@@ -1,8 +1,10 @@
 // Stand-in for the game server's configuration (stubs/PitServer): the port, the staff account,
-// the accounts that exist at start and the private key that the login blobs are encrypted to, read from PitServer.settings ("Key = Value" a line).
+// the accounts that exist at start and the private key that the login blobs are encrypted to,
+// read from PitServer.settings ("Key = Value" a line).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
 
 namespace ThePit.Stubs.Server
 {
@@ -12,7 +14,7 @@ namespace ThePit.Stubs.Server
 
         public int Port = DEFAULT_PORT;
         public string StaffAccount = string.Empty;
-        public string PrivateKey = string.Empty;
+        public ECDiffieHellman PrivateKey;
         public readonly List<string[]> Accounts = new List<string[]>();
 
         public static PitServerSettings Load(string path)
@@ -42,7 +44,8 @@ namespace ThePit.Stubs.Server
                         settings.StaffAccount = value;
                         break;
                     case "PrivateKey":
-                        settings.PrivateKey = value;
+                        settings.PrivateKey = ECDiffieHellman.Create();
+                        settings.PrivateKey.ImportPkcs8PrivateKey(Convert.FromBase64String(value), out _);
                         break;
                     case "Account":
                         settings.Accounts.Add(Array.ConvertAll(value.Split(','), o => o.Trim()));

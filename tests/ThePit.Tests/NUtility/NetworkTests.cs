@@ -159,12 +159,9 @@ namespace ThePit.Tests.NUtility
         public void NCrypt_RoundTripsValuesWithoutShowingThem_ForTheServersKeyOnly()
         {
             var values = new[] { "Name", "pässwörd", "", null };
-            PitServerSettings settings = PitServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "PitServer.settings"));
-            using (ECDiffieHellman serverKey = ECDiffieHellman.Create())
+            ECDiffieHellman serverKey = PitServerSettings.Load(Path.Combine(AppContext.BaseDirectory, "PitServer.settings")).PrivateKey;
             using (ECDiffieHellman otherKey = ECDiffieHellman.Create(ECCurve.NamedCurves.nistP256))
             {
-                serverKey.ImportPkcs8PrivateKey(Convert.FromBase64String(settings.PrivateKey), out _);
-
                 byte[] blob = NCrypt.Serialize(values);
 
                 Assert.Equal(values, NCrypt.Deserialize(blob, serverKey));
