@@ -21,6 +21,7 @@ namespace ThePit.Tests.Jobs
         private void ShowGuild(string name)
         {
             Run("click DungeonHudPanel.DirePanelBase_Guilds true");
+            WaitForText("GuildListPanel", name);
             Run("click " + Nth<GuildButton>(o => o.Title, name) + ".OnClick");
         }
 
